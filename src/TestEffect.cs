@@ -1,0 +1,17 @@
+using UnityEngine;
+using TypeDefine;
+
+/// <summary>
+/// Empty test behaviour with no Start or Update work.
+/// </summary>
+public class TestEffect : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}
