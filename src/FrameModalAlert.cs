@@ -123,7 +123,7 @@ public class FrameModalAlert : FrameBase
             foreach (KeyValuePair<RewardType, int> pair in reward)
             {
                 // A type other than the three listed keeps the sprite the row had before.
-                if (pair.Key == RewardType.DIAMOND)
+                if (pair.Key == RewardType.CASH)
                 {
                     rewardItems[j].FindChild("sprite").GetComponent<UISprite>().spriteName = "[DV]popup-06_reward-icon_2-diamond";
                 }

@@ -278,7 +278,7 @@ public class FrameModalIAMProduct : FrameBase
 			// The flag stays set until cbSuccess or cbFailed runs.
 			RootData.instance.m_isBillingProcess = true;
 			UserData.instance.SendPurchasePackage(serial, serial_grp, shopPackageData.price, 
-            shopPackageData.cashAmount, shopPackageData.dollorAmount, shopPackageData.couponAmount, sku_id, cbSuccess, cbFailed);
+            shopPackageData.cashAmount, shopPackageData.dollorAmount, shopPackageData.couponAmount, sku_id, cbSuccess, cbFailed, 1);
 			
 			// The action is logged when the request is sent, before its result is known.
 			SwayEventLogManager.instance.iam_act(serial, serial_grp);

@@ -228,7 +228,7 @@ public class FrameSubBingo : FrameBase {
             GameLogManager.instance.log("bingo_use_gold", m_totalBetMoney);
             GameLogManager.instance.log("bingo_one_card", 1);
 			// 미션 체크
-            UserData.instance.AddDailyMissionCount((int)E_DAILY_MISSION_LIST.E_BINGO_GAME_PLAY_1_MISSION, 1);
+            UserData.instance.AddDailyMissionCount((int)DailyMissionType.E_BINGO_GAME_PLAY_1_MISSION, 1);
             // 빙고 미션 추가 - 다른 미션과 달리 티켓장수별로 미션이 다름
             RootData.instance.m_RootView.Notify(NOTIFICATION_TYPE.UpdateMenuInfo, null, null);
 		}
@@ -262,7 +262,7 @@ public class FrameSubBingo : FrameBase {
             GameLogManager.instance.log("bingo_use_gold", m_totalBetMoney);
             GameLogManager.instance.log("bingo_two_card", 1);
 			// 미션 체크
-            UserData.instance.AddDailyMissionCount((int)E_DAILY_MISSION_LIST.E_BINGO_GAME_PLAY_2_MISSION, 1);
+            UserData.instance.AddDailyMissionCount((int)DailyMissionType.E_BINGO_GAME_PLAY_2_MISSION, 1);
            	// 빙고 미션 추가 - 다른 미션과 달리 티켓장수별로 미션이 다름
             RootData.instance.m_RootView.Notify(NOTIFICATION_TYPE.UpdateMenuInfo, null, null);
         }
@@ -295,7 +295,7 @@ public class FrameSubBingo : FrameBase {
             GameLogManager.instance.log("bingo_use_gold", m_totalBetMoney);
             GameLogManager.instance.log("bingo_three_card", 1);
 			// 미션 체크
-            UserData.instance.AddDailyMissionCount((int)E_DAILY_MISSION_LIST.E_BINGO_GAME_PLAY_3_MISSION, 1);
+            UserData.instance.AddDailyMissionCount((int)DailyMissionType.E_BINGO_GAME_PLAY_3_MISSION, 1);
             // 빙고 미션 추가 - 다른 미션과 달리 티켓장수별로 미션이 다름
             RootData.instance.m_RootView.Notify(NOTIFICATION_TYPE.UpdateMenuInfo, null, null);
         }
@@ -895,7 +895,7 @@ public class FrameSubBingo : FrameBase {
             GameLogManager.instance.log("bingo_use_gold", m_totalBetMoney);
             GameLogManager.instance.log("bingo_three_card", 1);
             // 미션 체크
-            UserData.instance.AddDailyMissionCount((int)E_DAILY_MISSION_LIST.E_BINGO_GAME_PLAY_3_MISSION, 1);
+            UserData.instance.AddDailyMissionCount((int)DailyMissionType.E_BINGO_GAME_PLAY_3_MISSION, 1);
             RootData.instance.m_RootView.Notify(NOTIFICATION_TYPE.UpdateMenuInfo, null, null);	// 메뉴에 미션카운트도 함께 갱신됨.
         }
     }

@@ -114,7 +114,7 @@ public class FrameSubRacing : FrameBase
 		{
 			foreach(var kv in UserData.instance.m_dicBettingData[key])
 			{
-				if(kv.Value.type == BetType.Single)
+				if(kv.Value.type == (int)BettingType.TICKETTYPE_SINGLE)
 				{
 					// A single bet wins when its horse finished first, and pays money × single_.
 					// Each later winning bet of the same type overwrites this reward rather than
@@ -124,7 +124,7 @@ public class FrameSubRacing : FrameBase
 						m_singleReward = (int)(kv.Value.money * raceData.result.single_);
 					}
 				}
-				else if(kv.Value.type == BetType.Double)
+				else if(kv.Value.type == (int)BettingType.TICKETTYPE_DOUBLE)
 				{
 					// A pair bet wins when its two horses took first and second in either order.
 					if(kv.Value.number[0][0] == raceData.result.ranks[0] && kv.Value.number[0][1] == raceData.result.ranks[1]
@@ -133,7 +133,7 @@ public class FrameSubRacing : FrameBase
 						m_doubleReward = (int)(kv.Value.money * raceData.result.double_);
 					}
 				}
-				else if(kv.Value.type == BetType.Triple)
+				else if(kv.Value.type == (int)BettingType.TICKETTYPE_TRIPLE)
 				{
 					// A trio bet wins when its three horses make up the top three in any of the
 					// six orders.
@@ -392,7 +392,7 @@ public class FrameSubRacing : FrameBase
 				yield return new WaitForSeconds (0.3f);
 				RootData.instance.m_RootView.Notify(NOTIFICATION_TYPE.PlayDerbyRewardAnimation);
 
-				UserData.instance.AddDailyMissionCount((int)DailyMission.Derby, 1);
+				UserData.instance.AddDailyMissionCount((int)DailyMissionType.Derby, 1);
 				RootData.instance.m_RootView.Notify(NOTIFICATION_TYPE.UpdateMenuInfo);
 
 				GameLogManager.instance.log("horse_win", 1L);

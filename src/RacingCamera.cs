@@ -20,7 +20,7 @@ public class RacingCamera : MonoBehaviour {
 	void Update () {	
 		if(m_RacingMain != null)
 		{		
-			if( m_RacingMain.m_RacingState == RacingState.NONE) //스톱에 세팅되어 있는 말에 따라서 위치, 그리고 바라보고있는곳을 정해줌.				
+			if( m_RacingMain.m_RacingState == RacingState.Wait) //스톱에 세팅되어 있는 말에 따라서 위치, 그리고 바라보고있는곳을 정해줌.				
 			{
 				if(m_TargetHorse != null)
 				{

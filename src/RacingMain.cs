@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using sGraph;
 
 /// <summary>
 /// Sorts horses by distance covered, furthest first, giving the live race order.

@@ -74,7 +74,7 @@ public class RootData : MonoBehaviour
 
     public void ShowAlert(string title, string message, AlertButtonType buttonType, Action confirm = null, Action cancel = null)
     {
-        if (m_currentScene == Scene.Entry)
+        if (m_currentScene == Scene.ENTRY)
         {
             m_RootEntry.ShowAlert(title, message, buttonType, confirm, cancel);
         }

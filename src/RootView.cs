@@ -630,7 +630,7 @@ public class RootView : RootBase
 		// Exp gained inside the current level. The table's exp is the cumulative threshold for the
 		// next level, so subtracting requireExp gives the level's start. Example: exp 1500,
 		// requireExp 500, mExp 1200 gives 200, which fills 0.4 of the bar.
-		float exp = UserData.instance.mExp - (UserData.instance.MyLevelTableData.exp - UserData.instance.MyLevelTableData.requireExp);
+		float exp = (float)(UserData.instance.mExp - (UserData.instance.MyLevelTableData.exp - UserData.instance.MyLevelTableData.requireExp));
 		
 		SpriteLevel.fillAmount = exp / UserData.instance.MyLevelTableData.requireExp;		
 		LabelLevel.text = UserData.instance.MyLevelTableData.level.ToString();

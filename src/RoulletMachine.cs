@@ -373,7 +373,7 @@ public class RoulletMachine : MonoBehaviour
                 int iDestCell = GetRewardCell();
                 float fTotalRotate = GetTotalRotate(iDestCell);
 
-                UserData.instance.AddDailyMissionCount((int)MISSION_TYPE.CASH_GACHA, 1);
+                UserData.instance.AddDailyMissionCount((int)DailyMissionType.CASH_GACHA, 1);
 
                 RootData.instance.m_RootView.Notify(NOTIFICATION_TYPE.UpdateMenuInfo);
 

@@ -37,6 +37,11 @@ public class ServerProcess : MonoBehaviour
 
     string getServerURL()
     {
+        if (!string.IsNullOrEmpty(GameDebug.SERVER_URL))
+        {
+            return GameDebug.SERVER_URL;
+        }
+
         if (GameDebug.BUILD == Build.TEST)
         {
             return SERVER_URL_TEST;

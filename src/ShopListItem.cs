@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using LitJson;
-using Fyber;
+using FyberPlugin;
 
 /// <summary>
 /// One shop row for a single table-defined product; SetData must run before OnClickBuy, which reads
@@ -94,7 +94,7 @@ public class ShopListItem : MonoBehaviour
 
                 RootData.instance.m_RootView.ShowAlertReward(StringTable.ALERT_TITLE_SHOP, StringTable.ALERT_SHOP_PURCHASE_SUCCESS, rewardList);
 
-				UserData.instance.AddDailyMissionCount(DailyMissionType.HORSE_SHOP_TAP_2_TIMES, 1);
+				UserData.instance.AddDailyMissionCount((int)DailyMissionType.HORSE_SHOP_TAP_2_TIMES, 1);
                 RootData.instance.m_RootView.Notify(NOTIFICATION_TYPE.UpdateMenuInfo, null);
 
             }

@@ -264,7 +264,7 @@ public class ShopPackageListItem : MonoBehaviour
             }
             setRebuyableState();
 
-			UserData.instance.AddDailyMissionCount(DailyMissionType.HORSE_SHOP_TAP_2_TIMES, 1);
+			UserData.instance.AddDailyMissionCount((int)DailyMissionType.HORSE_SHOP_TAP_2_TIMES, 1);
         });
 
         Action failEvent = new Action(() => {
@@ -286,7 +286,7 @@ public class ShopPackageListItem : MonoBehaviour
         UserData.instance.SendPurchasePackage(serial, serial_grp, price, 
             m_shopPackageData.cashAmount, 
             m_shopPackageData.dollorAmount, 
-            m_shopPackageData.couponAmount, sku_id, successEvent, failEvent);
+            m_shopPackageData.couponAmount, sku_id, successEvent, failEvent, 0);
     }
 
     public void onClickInfo()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TypeDefine;
 
 /// <summary>
 /// Empty test behaviour with no Start or Update work.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TypeDefine;
 
 /// <summary>
 /// Test scene: each press of Space plays the coin effect at this object's transform.

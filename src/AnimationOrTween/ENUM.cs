@@ -82,6 +82,12 @@ public enum BettingTYPE
 	QUINELLA,
 	TRIO,
 }
+public enum BettingType
+{
+	TICKETTYPE_SINGLE = 1,
+	TICKETTYPE_DOUBLE = 2,
+	TICKETTYPE_TRIPLE = 3,
+}
 //--------------------------------------------------------------------------
 //	Bgm
 //--------------------------------------------------------------------------
@@ -103,6 +109,21 @@ public enum DailyState
 	NORMAL,
 	REWARD,
 	COMPLETED
+}
+/// <summary>
+/// The uids of the daily table (StringTable.DAILY_TABLE_n). The derby trio count has no row there.
+/// </summary>
+public enum DailyMissionType
+{
+	DAILY_MISSION_TYPE_DERBY_SINGLE = 0,
+	Derby = 2,
+	E_BINGO_GAME_PLAY_1_MISSION = 9,
+	E_BINGO_GAME_PLAY_2_MISSION = 10,
+	E_BINGO_GAME_PLAY_3_MISSION = 11,
+	CASH_GACHA = 13,
+	HORSE_SHOP_TAP_2_TIMES = 14,
+	WATCH_AD = 17,
+	DAILY_MISSION_TYPE_DERBY_TRIO = 18,
 }
 //--------------------------------------------------------------------------
 //	Derby
@@ -518,7 +539,7 @@ public enum SoundTag
 //--------------------------------------------------------------------------
 //	Sway 2.0
 //--------------------------------------------------------------------------
-public enum SwayBuild
+public enum Build
 {
 	LIVE, TEST
 }
