@@ -1,0 +1,101 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Quinella (double) bets of the current race: one BettingDoubleListItem row per pair of horses
+/// (the lower number first), made from PrefabItem under "grid". RefreshData fills the rows from
+/// the race and RefreshBetRate moves their odds with the time passed in the betting window.
+/// </summary>
+public class BettingDoubleView : MonoBehaviour
+{
+	#region Public Property
+	public GameObject PrefabItem;
+	#endregion
+
+	#region Private Property
+	UIGrid m_grid;
+	List<BettingDoubleListItem> m_listItem = new List<BettingDoubleListItem>();
+	List<float> m_listBetRate = new List<float>();	// the rates last shown, to mark the ones that moved
+	int m_itemCount;
+	#endregion
+
+	#region Public Function
+	public void CreateUI()
+	{
+		m_grid = transform.FindChild("grid").GetComponent<UIGrid>();
+	}
+
+	/// <summary>
+	/// One row per pair, in horse number order, with the pair's opening quinella odds.
+	/// </summary>
+	public void RefreshData()
+	{
+		RaceData raceData = RootData.instance.m_CurrentRaceData;
+
+		m_itemCount = 0;
+		for(int number1 = 1; number1 <= raceData.horseEntryCount; ++number1)
+		{
+			for(int number2 = number1 + 1; number2 <= raceData.horseEntryCount; ++number2)
+			{
+				if(m_itemCount == m_listItem.Count)
+				{
+					GameObject obj = NGUITools.AddChild(m_grid.gameObject, PrefabItem);
+					BettingDoubleListItem newItem = obj.GetComponent<BettingDoubleListItem>();
+					newItem.CreateUI();
+					m_listItem.Add(newItem);
+				}
+
+				int totalPr = int.Parse(raceData.raceInfo[0].common[number1 - 1].p_r) + int.Parse(raceData.raceInfo[0].common[number2 - 1].p_r);
+				BettingDoubleListItem item = m_listItem[m_itemCount];
+				item.gameObject.name = "item_" + number1 + "_" + number2;
+				item.gameObject.SetActive(true);
+				item.SetData(number1, number2, (float)raceData.dividend.double_[number1.ToString()][number2.ToString()], totalPr);
+				item.isItemBetted = UserData.instance.GetBettingData(raceData.endDate, number1, number2) != null;
+				++m_itemCount;
+			}
+		}
+		for(int i = m_itemCount; i < m_listItem.Count; ++i)
+		{
+			m_listItem[i].gameObject.SetActive(false);
+		}
+
+		m_listBetRate.Clear();
+		m_grid.repositionNow = true;
+	}
+
+	/// <summary>
+	/// passTime: seconds passed in the betting window (BETTING_WAIT_TIME at its end).
+	/// </summary>
+	public void RefreshBetRate(double passTime)
+	{
+		double passRate = passTime / GameDefine.BETTING_WAIT_TIME;
+		for(int i = 0; i < m_itemCount; ++i)
+		{
+			float rate = m_listItem[i].UpdateBetRate(passRate);
+			if(i == m_listBetRate.Count)
+			{
+				m_listBetRate.Add(rate);
+			}
+
+			// A rate that moved since the last refresh blinks: 1 went down, 2 went up.
+			float lastRate = m_listBetRate[i];
+			m_listItem[i].SetBetRateStatus(rate < lastRate ? 1 : (rate > lastRate ? 2 : 0), rate != lastRate);
+			m_listBetRate[i] = rate;
+		}
+	}
+
+	/// <summary>
+	/// A row with a bet reports the bet's current rate (number = {horse1, horse2, 0}); the betting
+	/// board of SubShow shows it.
+	/// </summary>
+	public void AddDoubleBettedItemIndex(int[] number, string betRate)
+	{
+		FrameSubShow frameSubShow = (FrameSubShow)RootData.instance.m_RootView.GetFrame(FRAME_NAME.SubShow);
+		if(frameSubShow != null && frameSubShow.IsActive())
+		{
+			frameSubShow.ChangeBettingBoardRates(number[0], number[1], number[2], betRate);
+			frameSubShow.RefreshBettingBoardRates();
+		}
+	}
+	#endregion
+}

@@ -1,0 +1,117 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Win (single) bets of the current race: one BettingSingleListItem row per horse, made from
+/// PrefabItem as direct children of this view. RefreshData fills the rows from the race and
+/// RefreshBetRate moves their odds with the time passed in the betting window.
+/// </summary>
+public class BettingSingleView : MonoBehaviour
+{
+	#region Public Property
+	public GameObject PrefabItem;
+	#endregion
+
+	#region Private Property
+	UIGrid m_grid;
+	List<BettingSingleListItem> m_listItem = new List<BettingSingleListItem>();
+	List<float> m_listBetRate = new List<float>();	// the rates last shown, to mark the ones that moved
+	int m_itemCount;
+	#endregion
+
+	#region Public Function
+	public void CreateUI()
+	{
+		m_grid = GetComponent<UIGrid>();
+	}
+
+	/// <summary>
+	/// One row per horse of the current race, in horse number order, with its opening win odds.
+	/// </summary>
+	public void RefreshData()
+	{
+		RaceData raceData = RootData.instance.m_CurrentRaceData;
+
+		m_itemCount = raceData.horseEntryCount;
+		for(int i = 0; i < m_itemCount; ++i)
+		{
+			if(i == m_listItem.Count)
+			{
+				GameObject obj = NGUITools.AddChild(gameObject, PrefabItem);
+				BettingSingleListItem newItem = obj.GetComponent<BettingSingleListItem>();
+				newItem.CreateUI();
+				m_listItem.Add(newItem);
+			}
+
+			int number = i + 1;
+			BettingSingleListItem item = m_listItem[i];
+			item.gameObject.name = "item_" + number;
+			item.gameObject.SetActive(true);
+			item.SetData(i, raceData.raceInfo[0].common[i], (float)raceData.dividend.single_[number.ToString()]);
+			item.isItemBetted = UserData.instance.GetBettingData(raceData.endDate, number) != null;
+		}
+		for(int i = m_itemCount; i < m_listItem.Count; ++i)
+		{
+			m_listItem[i].gameObject.SetActive(false);
+		}
+
+		m_listBetRate.Clear();
+		m_grid.repositionNow = true;
+
+		UpdateHint();
+	}
+
+	/// <summary>
+	/// passTime: seconds passed in the betting window (BETTING_WAIT_TIME at its end).
+	/// </summary>
+	public void RefreshBetRate(double passTime)
+	{
+		double passRate = passTime / GameDefine.BETTING_WAIT_TIME;
+		for(int i = 0; i < m_itemCount; ++i)
+		{
+			float rate = m_listItem[i].UpdateBetRate(passRate);
+			if(i == m_listBetRate.Count)
+			{
+				m_listBetRate.Add(rate);
+			}
+
+			// A rate that moved since the last refresh blinks: 1 went down, 2 went up.
+			float lastRate = m_listBetRate[i];
+			m_listItem[i].SetBetRateStatus(rate < lastRate ? 1 : (rate > lastRate ? 2 : 0), rate != lastRate);
+			m_listBetRate[i] = rate;
+		}
+	}
+
+	/// <summary>
+	/// In a hint race the row of the winner points itself out.
+	/// </summary>
+	public void UpdateHint()
+	{
+		RaceData raceData = RootData.instance.m_CurrentRaceData;
+		if(!raceData.isHint)
+		{
+			return;
+		}
+
+		Transform row = m_listItem[raceData.result.ranks[0] - 1].transform;
+		row.FindChild("sprite_hint_animation_0").gameObject.SetActive(true);
+		row.FindChild("sprite_hint_animation_1").gameObject.SetActive(true);
+		row.FindChild("sprite_hint_arrow").gameObject.SetActive(true);
+		row.FindChild("sprite_hint_focus").gameObject.SetActive(true);
+	}
+
+	/// <summary>
+	/// A row with a bet reports the bet's current rate (number = {horse, 0, 0}); the betting board
+	/// of SubShow shows it.
+	/// </summary>
+	public void AddSingleBettedItemIndex(int[] number, string betRate)
+	{
+		FrameSubShow frameSubShow = (FrameSubShow)RootData.instance.m_RootView.GetFrame(FRAME_NAME.SubShow);
+		if(frameSubShow != null && frameSubShow.IsActive())
+		{
+			frameSubShow.ChangeBettingBoardRates(number[0], number[1], number[2], betRate);
+			frameSubShow.RefreshBettingBoardRates();
+		}
+	}
+	#endregion
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// An event given to IEventListener.HandleEvent.
+/// </summary>
+public interface IEvent
+{
+}

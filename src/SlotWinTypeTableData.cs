@@ -1,0 +1,7 @@
+/// <summary>
+/// A row of Tables/SlotWinTypeTableData.
+/// </summary>
+public class SlotWinTypeTableData
+{
+	public int uid;
+}

@@ -1,0 +1,76 @@
+// Stand-in for the game's server: gacha.php (the cash and ticket roulettes, reward tickets).
+using System.Collections.Generic;
+using LitJson;
+
+namespace GameServer
+{
+	static class Gacha
+	{
+		/// <summary>The wheel's cells: the first RoulletDefine.CELL_COUNT rows of a roulette table.</summary>
+		public static List<Dictionary<string, string>> Cells(List<Dictionary<string, string>> rows)
+		{
+			int cells = GameServerHost.GameConstant("CELL_COUNT", 12, "RoulletDefine");
+			return rows.Count > cells ? rows.GetRange(0, cells) : rows;
+		}
+
+		/// <summary>Draws a cell by the table's rates; returns its index.</summary>
+		static int Draw(Call call, List<Dictionary<string, string>> cells)
+		{
+			double total = 0;
+			foreach (Dictionary<string, string> cell in cells) total += GameTables.Double(cell, "rate");
+			double pick = call.State.RandomDouble() * total;
+			for (int i = 0; i < cells.Count; i++)
+			{
+				pick -= GameTables.Double(cells[i], "rate");
+				if (pick < 0) return i;
+			}
+			return cells.Count - 1;
+		}
+
+		/// <summary>Cash spin: one cash (401 without); answers the cash left, the drawn cell and its gold
+		/// (the client pays the gold into its money and syncs it).</summary>
+		[Protocol("gacha.php", 2)]
+		static JsonData CashSpin(Call call)
+		{
+			User user = call.User;
+			if (user.Cash <= 0) throw new ProtocolError("401", "not enough cash");
+			user.Cash--;
+			List<Dictionary<string, string>> cells = Cells(call.Server.Tables.Rows("CashRoulletData"));
+			user.LastGachaCell = Draw(call, cells);
+			JsonData data = Json.Obj();
+			data["cash"] = user.Cash;
+			data["cell"] = user.LastGachaCell;
+			data["gold"] = Json.Int(GameTables.Long(cells[user.LastGachaCell], "amount"));
+			return data;
+		}
+
+		/// <summary>Ticket spin with data.useCount tickets (403 when short); answers the tickets left, the
+		/// drawn cell and its gold times the tickets used.</summary>
+		[Protocol("gacha.php", 3)]
+		static JsonData TicketSpin(Call call)
+		{
+			User user = call.User;
+			int use = (int)Call.Num(call.Data, "useCount", 1);
+			if (use <= 0 || user.Ticket < use) throw new ProtocolError("403", "not enough tickets");
+			user.Ticket -= use;
+			List<Dictionary<string, string>> cells = Cells(call.Server.Tables.Rows("CouponRoulletData"));
+			user.LastGachaCell = Draw(call, cells);
+			JsonData data = Json.Obj();
+			data["ticket"] = user.Ticket;
+			data["cell"] = user.LastGachaCell;
+			data["gold"] = Json.Int(GameTables.Long(cells[user.LastGachaCell], "amount") * use);
+			return data;
+		}
+
+		/// <summary>Reward tickets (the rewarded ad): data.count tickets more.</summary>
+		[Protocol("gacha.php", 4)]
+		static JsonData RewardTicket(Call call)
+		{
+			User user = call.User;
+			user.Ticket += (int)Call.Num(call.Data, "count", 1);
+			JsonData data = Json.Obj();
+			data["ticket"] = user.Ticket;
+			return data;
+		}
+	}
+}

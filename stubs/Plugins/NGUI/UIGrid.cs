@@ -1,0 +1,39 @@
+// Stand-in for NGUI (UIGrid): lays its active children out in cells, row after row (or column
+// after column), maxPerLine to a line (0: one line).
+using UnityEngine;
+
+public class UIGrid : MonoBehaviour
+{
+	public enum Arrangement { Horizontal, Vertical }
+
+	public Arrangement arrangement = Arrangement.Horizontal;
+	public int maxPerLine;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+	/// <summary>Set to lay the children out in the next Update.</summary>
+	public bool repositionNow;
+
+	void Update()
+	{
+		if (!repositionNow) return;
+		repositionNow = false;
+		Reposition();
+	}
+
+	public void Reposition()
+	{
+		int index = 0;
+		for (int i = 0; i < transform.childCount; i++)
+		{
+			Transform child = transform.GetChild(i);
+			if (!child.gameObject.activeSelf) continue;
+			int line = maxPerLine > 0 ? index / maxPerLine : 0;
+			int cell = maxPerLine > 0 ? index % maxPerLine : index;
+			Vector3 pos = arrangement == Arrangement.Horizontal
+				? new Vector3(cell * cellWidth, -line * cellHeight, child.localPosition.z)
+				: new Vector3(line * cellWidth, -cell * cellHeight, child.localPosition.z);
+			child.localPosition = pos;
+			index++;
+		}
+	}
+}

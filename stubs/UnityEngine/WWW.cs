@@ -1,0 +1,73 @@
+// Part of the stand-in for the Unity engine (UnityEngine): WWW, a real HTTP request (GET, or POST
+// of the given bytes), done synchronously when the WWW is made (simulated time does not run
+// during it; 10 s timeout). error is null on success, else the connection failure or the HTTP
+// status line (status >= 400, the body still in text/bytes).
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public sealed class WWW : IDisposable
+	{
+		static readonly HttpClient s_http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+
+		readonly byte[] m_bytes = new byte[0];
+		Texture2D m_texture;
+
+		public string url { get; }
+		public string error { get; }
+		public bool isDone { get { return true; } }
+		public float progress { get { return 1f; } }
+		public byte[] bytes { get { return m_bytes; } }
+		public string text { get { string s = Encoding.UTF8.GetString(m_bytes); return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s; } }
+		public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
+
+		public WWW(string url) : this(url, null, null) { }
+		public WWW(string url, byte[] postData) : this(url, postData, null) { }
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		{
+			this.url = url;
+			try
+			{
+				HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
+				if (postData != null)
+				{
+					req.Content = new ByteArrayContent(postData);
+					req.Content.Headers.ContentType = new MediaTypeHeaderValue("application/x-www-form-urlencoded");
+				}
+				if (headers != null)
+					foreach (KeyValuePair<string, string> h in headers)
+						if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value) && req.Content != null) req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+				using (HttpResponseMessage res = s_http.Send(req))
+				{
+					m_bytes = res.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+					foreach (KeyValuePair<string, IEnumerable<string>> h in res.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+					foreach (KeyValuePair<string, IEnumerable<string>> h in res.Content.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+					if ((int)res.StatusCode >= 400) error = (int)res.StatusCode + " " + res.ReasonPhrase;
+				}
+			}
+			catch (Exception e)
+			{
+				error = e is TaskCanceledException ? "Request timeout" : e.InnerException?.Message ?? e.Message;
+			}
+		}
+
+		/// <summary>A placeholder with the image's size when the bytes are a PNG/JPEG (else 8x8).</summary>
+		public Texture2D texture
+		{
+			get
+			{
+				if (m_texture == null) { m_texture = new Texture2D(2, 2); m_texture.LoadImage(m_bytes); }
+				return m_texture;
+			}
+		}
+		public void Dispose() { }
+
+		public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
+		public static string EscapeURL(string s, Encoding e) { return System.Net.WebUtility.UrlEncode(s); }
+	}
+}
