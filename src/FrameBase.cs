@@ -27,10 +27,14 @@ public abstract class FrameBase : MonoBehaviour
 
 	#region Inherit Function
 	// Inherit Function : FrameBase
+	/// <summary>
+	/// A frame starts hidden, so the AttachFrame that found it enters it.
+	/// </summary>
 	public virtual void OnInit( RootBase root )
 	{
 		m_Root = root;
 		m_HomePosition = transform.localPosition;
+		gameObject.SetActive( false );
 	}
 
 	public virtual void OnEnter()

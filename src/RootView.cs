@@ -1089,8 +1089,8 @@ public class RootView : RootBase
 	}
 
 	/// <summary>
-	/// Slides every bar piece open (flag true) or closed over 0.25 s. It needs
-	/// m_currentMenuButtonType to be 0 or more, because it indexes MenuFrameName and MenuButton.
+	/// Slides every bar piece open (flag true) or closed over 0.25 s, with the selected menu's button
+	/// and popup background when a menu is selected.
 	/// </summary>
 	public void ShowMeneBar(bool flag, bool playSound = true)
 	{
@@ -1138,14 +1138,17 @@ public class RootView : RootBase
 		
 		TweenPosition.Begin(openButton.gameObject, 0.25f, openButtonPosition).method = UITweener.Method.EaseOut;
 		
-		Vector3 frameMenuButtonPosition = new Vector3(0, flag == true ? 99 : -115, 0);
-		FRAME_NAME frameName = MenuFrameName[m_currentMenuButtonType];
-		GameObject frameMenuButton = GetFrame(frameName).transform.FindChild("btn_background").gameObject;
-		TweenPosition.Begin(frameMenuButton, 0.25f, frameMenuButtonPosition).method = UITweener.Method.EaseOut;
+		if(m_currentMenuButtonType >= 0)
+		{
+			Vector3 frameMenuButtonPosition = new Vector3(0, flag == true ? 99 : -115, 0);
+			FRAME_NAME frameName = MenuFrameName[m_currentMenuButtonType];
+			GameObject frameMenuButton = GetFrame(frameName).transform.FindChild("btn_background").gameObject;
+			TweenPosition.Begin(frameMenuButton, 0.25f, frameMenuButtonPosition).method = UITweener.Method.EaseOut;
 		
-		// ButtonEvent keeps its relative position in step with the moved button.
-		MenuButton[m_currentMenuButtonType].transform.localPosition = new Vector2(MenuButton[m_currentMenuButtonType].transform.localPosition.x, flag == true ? -202 : 8);
-		MenuButton[m_currentMenuButtonType].GetComponent<ButtonEvent>().relativePosition = MenuButton[m_currentMenuButtonType].transform.localPosition;
+			// ButtonEvent keeps its relative position in step with the moved button.
+			MenuButton[m_currentMenuButtonType].transform.localPosition = new Vector2(MenuButton[m_currentMenuButtonType].transform.localPosition.x, flag == true ? -202 : 8);
+			MenuButton[m_currentMenuButtonType].GetComponent<ButtonEvent>().relativePosition = MenuButton[m_currentMenuButtonType].transform.localPosition;
+		}
 		
 		m_isMenu = flag;
 	}

@@ -106,7 +106,7 @@ namespace UnityEngine
 
 		const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-		static void SetValues(object target, JsonElement values)
+		internal static void SetValues(object target, JsonElement values)
 		{
 			if (values.ValueKind != JsonValueKind.Object) return;
 			GameObject holder = (target as Component)?.gameObject;

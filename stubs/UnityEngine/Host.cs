@@ -109,6 +109,25 @@ namespace UnityEngine
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return null; }
 		}
 
+		/// <summary>A scene object named after the script, holding it with the inspector values that a scene
+		/// serializes (field=value text: a number, a bool, numbers split by ',' for a vector, else a string),
+		/// set before its Awake.</summary>
+		public static Component AddSceneObject(string className, IDictionary<string, string> values)
+		{
+			Type t = Materializer.FindType(className) ?? throw new TypeLoadException("no script " + className);
+			var json = new Dictionary<string, object>();
+			foreach (KeyValuePair<string, string> kv in values)
+			{
+				string[] parts = kv.Value.Split(',');
+				double[] nums = Array.ConvertAll(parts, x => double.TryParse(x, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double d) ? d : double.NaN);
+				if (Array.TrueForAll(nums, d => !double.IsNaN(d))) json[kv.Key] = parts.Length > 1 ? (object)nums : nums[0];
+				else if (kv.Value == "true" || kv.Value == "false") json[kv.Key] = kv.Value == "true";
+				else json[kv.Key] = kv.Value;
+			}
+			System.Text.Json.JsonElement v = System.Text.Json.JsonSerializer.SerializeToElement(json);
+			return Lifecycle.AddComponent(Materializer.Make(className, null, 0), t, c => AssetData.SetValues(c, v));
+		}
+
 		/// <summary>Application.OpenURL calls.</summary>
 		public static List<string> OpenedUrls { get; } = new List<string>();
 		/// <summary>What OnGUI drew (GUILayout) in the last frame, one line per label/button/row.</summary>

@@ -8,7 +8,7 @@
 //     abstract (or Component/Behaviour/MonoBehaviour), the concrete subclass named like the object.
 //  3. When a component is added to such an object, each null inspector field (public or
 //     [SerializeField], not [NonSerialized]/[HideInInspector]) of type GameObject, Transform or a
-//     component is filled with the child named after the field (its component by rule 2).
+//     component that no method of the code stores into is filled with the child named after the field (its component by rule 2).
 //     Cycles of types are cut by depth: an object made by such a fill counts one more than its
 //     parent, and fields are filled only on objects of depth < 3 (objects made by Find, scenes
 //     and prefab loads are depth 0). Arrays and lists stay empty unless prefab data lists them.
@@ -17,6 +17,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Reflection.Emit;
 
 namespace UnityEngine
 {
@@ -121,10 +122,63 @@ namespace UnityEngine
 				Type ft = f.FieldType;
 				if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
 				if (f.GetValue(c) is Object current && current) continue;
+				if (CodeAssigned(f)) continue;
 				GameObject child = FindChild(go.transform, f.Name, true, go.m_fillDepth + 1);
 				object value = ft == typeof(GameObject) ? child : (object)child.GetComponent(ft);
 				if (value != null) f.SetValue(c, value);
 			}
+		}
+
+		// A field that some method (not a constructor: those hold field initializers) stores into is
+		// the code's own, not the inspector's; found once per assembly by walking the IL for stfld.
+		static readonly Dictionary<Assembly, HashSet<FieldInfo>> s_assigned = new Dictionary<Assembly, HashSet<FieldInfo>>();
+		static Dictionary<short, OpCode> s_opcodes;
+
+		static bool CodeAssigned(FieldInfo f)
+		{
+			Assembly asm = f.DeclaringType.Assembly;
+			if (!s_assigned.TryGetValue(asm, out HashSet<FieldInfo> set)) s_assigned[asm] = set = StoredFields(asm);
+			return set.Contains(f);
+		}
+
+		static HashSet<FieldInfo> StoredFields(Assembly asm)
+		{
+			if (s_opcodes == null)
+			{
+				s_opcodes = new Dictionary<short, OpCode>();
+				foreach (FieldInfo op in typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static))
+					if (op.GetValue(null) is OpCode code) s_opcodes[code.Value] = code;
+			}
+			HashSet<FieldInfo> set = new HashSet<FieldInfo>();
+			Type[] types;
+			try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { types = Array.FindAll(e.Types, x => x != null); }
+			foreach (Type t in types)
+				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					byte[] il = m.GetMethodBody()?.GetILAsByteArray();
+					if (il == null) continue;
+					for (int i = 0; i < il.Length;)
+					{
+						short value = il[i] == 0xFE && i + 1 < il.Length ? (short)(0xFE00 | il[i + 1]) : il[i];
+						if (!s_opcodes.TryGetValue(value, out OpCode code)) break;
+						i += code.Size;
+						if (code.Value == OpCodes.Stfld.Value)
+						{
+							try { if (m.Module.ResolveField(BitConverter.ToInt32(il, i), t.IsGenericType ? t.GetGenericArguments() : null, null) is FieldInfo fi) set.Add(fi); }
+							catch (ArgumentException) { }
+						}
+						switch (code.OperandType)
+						{
+							case OperandType.InlineNone: break;
+							case OperandType.ShortInlineBrTarget: case OperandType.ShortInlineI: case OperandType.ShortInlineVar: i += 1; break;
+							case OperandType.InlineVar: i += 2; break;
+							case OperandType.InlineI8: case OperandType.InlineR: i += 8; break;
+							case OperandType.InlineSwitch: i += 4 + 4 * BitConverter.ToInt32(il, i); break;
+							default: i += 4; break;
+						}
+					}
+				}
+			return set;
 		}
 
 		static readonly Dictionary<Type, FieldInfo[]> s_fields = new Dictionary<Type, FieldInfo[]>();

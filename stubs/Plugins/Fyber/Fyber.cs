@@ -53,6 +53,7 @@ namespace FyberPlugin
 
 	public static class FyberCallback
 	{
+#pragma warning disable CS0067	// the stand-in's ads never fail: these are listened to but never raised
 		public static event Action<Ad> AdAvailable;
 		public static event Action<AdFormat> AdNotAvailable;
 		public static event Action<RequestError> RequestFail;
@@ -61,6 +62,7 @@ namespace FyberPlugin
 		public static event Action<AdResult> AdFinished;
 		public static event Action<VirtualCurrencyResponse> VirtualCurrencySuccess;
 		public static event Action<VirtualCurrencyErrorResponse> VirtualCurrencyError;
+#pragma warning restore CS0067
 
 		internal static void OnAdAvailable(Ad ad) { if (AdAvailable != null) AdAvailable(ad); }
 		internal static void OnAdStarted(Ad ad) { if (AdStarted != null) AdStarted(ad); }
