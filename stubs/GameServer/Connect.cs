@@ -1,5 +1,4 @@
 // Stand-in for the game's server: connect.php (join, login, Facebook link, friends, user key, time).
-using System.Collections.Generic;
 using LitJson;
 
 namespace GameServer
@@ -41,7 +40,7 @@ namespace GameServer
 			{
 				user = call.State.FindById(null, Call.Str(call.Request, "gt_id")) ?? call.State.CreateUser(null, null);
 				user.FacebookId = fbId;
-				user.Ticket += GameServerHost.GameConstant("FACEBOOK_LINK_REWARD_TICKET", 5);
+				user.Ticket += GameServerHost.GameConstant("FACEBOOK_LINK_REWARD_TICKET", 10);
 			}
 			user.Nickname = Call.Str(data, "bindFBName");
 			user.Locale = Call.Str(data, "locale");

@@ -36,11 +36,12 @@ namespace GameServer
 	{
 		public string AppVersion = GameDebug.CLIENT_VERSION;   // system.php 0 "appVer"
 		public string AppSeason = GameDebug.CLIENT_SEASON;     // system.php 0 "appSeason"
-		public long StartMoney = 1000000;
+		public long StartMoney = 100000;
 		public int StartCash = 10;
 		public int StartTicket = 10;
 		public string ResourcesDir;                            // null: the Resources folder beside the game assembly
-		public string BillingKey = Environment.GetEnvironmentVariable("GAME_BILLING_KEY") ?? "local-billing-key";
+		public string BillingKey = string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_BILLING_KEY"))
+			? "local-billing-key" : Environment.GetEnvironmentVariable("GAME_BILLING_KEY");  // as the engine's billing stand-in
 		public bool Log;                                       // one console line a request
 	}
 
@@ -126,11 +127,30 @@ namespace GameServer
 		public int Port { get; private set; }
 		/// <summary>The client's base URL, e.g. http://127.0.0.1:8787/vegas/ (GAME_SERVER_URL).</summary>
 		public string BaseUrl { get { return "http://127.0.0.1:" + Port + "/vegas/"; } }
-		/// <summary>Unix seconds of "now"; a test may replace it to follow its own clock.</summary>
-		public Func<long> Clock = () => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		/// <summary>Unix seconds of "now": the real time at the device's first request, plus the device's
+		/// own (simulated) time since then, which each request sends as X-Device-Time; a test may replace it.</summary>
+		public Func<long> Clock;
+		double m_deviceTime = -1, m_deviceAnchor;
+		long m_realAnchor;
+
+		long DeviceClock()
+		{
+			if (m_deviceTime < 0) return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			return m_realAnchor + (long)(m_deviceTime - m_deviceAnchor);
+		}
+
+		void SetDeviceTime(string header)
+		{
+			if (!double.TryParse(header, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double t)) return;
+			lock (m_lock)
+			{
+				// A device that starts again (its clock went back) is anchored anew, at the time already reached.
+				if (m_deviceTime < 0 || t < m_deviceTime) { m_realAnchor = Math.Max(DeviceClock(), DateTimeOffset.UtcNow.ToUnixTimeSeconds()); m_deviceAnchor = t; }
+				m_deviceTime = t;
+			}
+		}
 		/// <summary>While true every request fails at the HTTP level (the client's network-error path).</summary>
 		public volatile bool RefuseRequests;
-		public int RequestCount { get; private set; }
 
 		/// <summary>ServerProcess's private SECURE_KEY, read from the game assembly.</summary>
 		public static string SecureKey
@@ -151,6 +171,7 @@ namespace GameServer
 
 		GameServerHost(GameServerSettings settings)
 		{
+			Clock = DeviceClock;
 			Settings = settings ?? new GameServerSettings();
 			Tables = new GameTables(Settings.ResourcesDir);
 			State = new ServerState(this);
@@ -214,6 +235,7 @@ namespace GameServer
 			try
 			{
 				string path = context.Request.Url.AbsolutePath;
+				SetDeviceTime(context.Request.Headers["X-Device-Time"]);
 				if (RefuseRequests)
 				{
 					response.StatusCode = 503;
@@ -241,7 +263,7 @@ namespace GameServer
 			}
 			catch (Exception e)
 			{
-				Console.Error.WriteLine("#GameServer " + e);
+				Console.Error.WriteLine("#GameServer " + context.Request.Url.AbsolutePath + ": " + e);
 				response.StatusCode = 500;
 			}
 			try { response.Close(); } catch (Exception) { }
@@ -252,7 +274,6 @@ namespace GameServer
 		{
 			lock (m_lock)
 			{
-				RequestCount++;
 				var call = new Call { Server = this, Request = JsonMapper.ToObject(json), Now = Clock(), BaseUrl = baseUrl ?? BaseUrl };
 				string type = Call.Str(call.Request, "type");
 				JsonData envelope = Json.Obj();

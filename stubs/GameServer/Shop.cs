@@ -1,6 +1,7 @@
 // Stand-in for the game's server: shop.php (gold for cash, store purchases, the package list).
-// A store purchase is granted only for purchase data signed as the billing stand-in signs it:
-// signature = Base64(HMAC-SHA256(key, UTF-8 signed_data)), key = env GAME_BILLING_KEY (default shared).
+// A store purchase is granted only for purchase data signed as the engine's billing stand-in signs it
+// (signature = Base64(HMAC-SHA256(key, UTF-8 signed_data)), key = env GAME_BILLING_KEY, default
+// "local-billing-key" on both sides) and naming the product bought ("productId").
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -47,36 +48,38 @@ namespace GameServer
 			return data;
 		}
 
-		public static bool Verify(string key, string signedData, string signature)
+		/// <summary>Whether the purchase data is signed with the key and names the product.</summary>
+		public static bool Verify(string key, string signedData, string signature, string product)
 		{
 			using (var hmac = new HMACSHA256(Encoding.UTF8.GetBytes(key)))
-				return Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(signedData))) == signature;
+				if (Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(signedData))) != signature) return false;
+			return Call.Str(JsonMapper.ToObject(signedData), "productId") == product;
 		}
 
-		/// <summary>Store purchase: refused (418) unless data.signed_data carries a valid data.signature.
-		/// sway 0: shop row data.uid, its productAmount in cash; sway 1: package data.uid, its cash,
-		/// tickets and gold (addPoint, paid by the client).</summary>
+		/// <summary>Store purchase: refused (418) unless data.signed_data with data.signature verifies.
+		/// sway 0: shop row data.uid (its googlePlayProduct), its productAmount in cash; sway 1: package
+		/// data.uid, its cash, tickets and gold (addPoint, paid by the client).</summary>
 		[Protocol("shop.php", 1)]
 		static JsonData Purchase(Call call)
 		{
 			User user = call.User;
 			JsonData data = call.Data;
-			if (!Verify(call.Server.Settings.BillingKey, Call.Str(data, "signed_data"), Call.Str(data, "signature")))
-				throw new ProtocolError("418", "purchase not verified");
 			string uid = Call.Str(data, "uid");
+			bool isPackage = Call.Num(data, "sway") == 1;
+			Package package = call.State.Packages.Find(p => p.Uid == uid);
+			Dictionary<string, string> row = call.Server.Tables.Row("ShopTableData", "uid", uid);
+			string product = isPackage ? (package != null ? package.Uid : null) : (row != null ? row["googlePlayProduct"] : null);
+			if (product == null || !Verify(call.Server.Settings.BillingKey, Call.Str(data, "signed_data"), Call.Str(data, "signature"), product))
+				throw new ProtocolError("418", "purchase not verified");
 			JsonData reply = Json.Obj();
-			if (Call.Num(data, "sway") == 1)
+			if (isPackage)
 			{
-				Package package = call.State.Packages.Find(p => p.Uid == uid);
-				if (package == null) throw new ProtocolError("418", "no such package");
 				user.Cash += package.CashAmount;
 				user.Ticket += package.CouponAmount;
 				reply["addPoint"] = package.DollorAmount;
 			}
 			else
 			{
-				Dictionary<string, string> row = call.Server.Tables.Row("ShopTableData", "uid", uid);
-				if (row == null) throw new ProtocolError("418", "no such product");
 				user.Cash += GameTables.Int(row, "productAmount");
 			}
 			user.Purchases.Add(uid);

@@ -39,6 +39,8 @@ namespace UnityEngine
 					req.Content = new ByteArrayContent(postData);
 					req.Content.Headers.ContentType = new MediaTypeHeaderValue("application/x-www-form-urlencoded");
 				}
+				// The device's simulated clock, so that a local stand-in server can keep its time in step.
+				req.Headers.TryAddWithoutValidation("X-Device-Time", Time.realtimeSinceStartup.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
 				if (headers != null)
 					foreach (KeyValuePair<string, string> h in headers)
 						if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value) && req.Content != null) req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);

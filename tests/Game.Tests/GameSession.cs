@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior( DisableTestParallelization = true )]
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// One run of the game as the player starts it: the game-server stand-in on a free loopback
+	/// port, a new data folder (tutorial marked done), the registered scenes, and Splash loaded.
+	/// </summary>
+	public sealed class GameSession : IDisposable
+	{
+		public readonly GameServerHost Server;
+		public readonly string DataDir;
+
+		readonly bool m_ownsServer;
+
+		public GameSession( GameServerSettings settings = null, string dataDir = null, GameServerHost server = null )
+		{
+			m_ownsServer = server == null;
+			DataDir = dataDir ?? Path.Combine( Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString( "N" ) );
+			Directory.CreateDirectory( Path.Combine( DataDir, "cache" ) );
+			File.WriteAllText( Path.Combine( DataDir, "cache", "tutorial" ), "" );
+			Server = server ?? GameServerHost.Start( 0, settings );
+			Environment.SetEnvironmentVariable( "GAME_SERVER_URL", Server.BaseUrl );
+			Environment.SetEnvironmentVariable( "GAME_DATA_DIR", DataDir );
+			GameScenes.Register();
+			Host.Reset();
+			Host.LoadScene( "Splash" );
+		}
+
+		/// <summary>The users that joined as guests (the server also holds other players of the ranks).</summary>
+		public System.Collections.Generic.List<User> Guests => Server.State.Users.FindAll( u => u.GuestId.Length > 0 );
+
+		/// <summary>The player's user on the server (the last one that joined).</summary>
+		public User User => Server.State.Users[Server.State.Users.Count - 1];
+
+		public RootMain Main => Host.Find( "RootMain" )?.GetComponent<RootMain>();
+
+		/// <summary>Runs frames until the Main scene has opened its game room.</summary>
+		public void StartToMain( float maxSeconds = 120f )
+		{
+			Assert.True( Host.RunUntil( () => Main != null && RootData.instance.m_currentScene == Scene.GAME, maxSeconds ), "Main not reached: " + Host.StopReason );
+			Wait( 2f );
+		}
+
+		public void Wait( float seconds ) => Host.Run( seconds );
+
+		/// <summary>What a tap on a button does: the handler on the object at the path, then a frame.</summary>
+		public object Tap( string path, string method, params object[] args )
+		{
+			object result = Host.Call( path, method, args );
+			Host.Step();
+			return result;
+		}
+
+		public GameObject Find( string path ) => Host.Find( path );
+
+		public string Label( string path ) => Host.Find( path ).GetComponent<UILabel>().text;
+
+		/// <summary>The open alert's message, or null when no alert is open.</summary>
+		public string AlertMessage( string root )
+		{
+			GameObject alert = Host.Find( root + "/FrameModalAlert" );
+			return alert != null && alert.activeSelf ? Label( root + "/FrameModalAlert/contents/label_message" ) : null;
+		}
+
+		public void Dispose()
+		{
+			Host.Reset();
+			if( m_ownsServer )
+			{
+				Server.Stop();
+				try { Directory.Delete( DataDir, true ); } catch( IOException ) { }
+			}
+		}
+	}
+}

@@ -1,0 +1,100 @@
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Issue 4: Splash, Entry's startup steps against the server stand-in, then Main.</summary>
+	public class StartTests
+	{
+		[Fact]
+		public void A_new_device_starts_into_Main_with_the_money_that_the_server_holds()
+		{
+			using( GameSession game = new GameSession() )
+			{
+				game.StartToMain();
+
+				Assert.Single( game.Guests );
+				Assert.False( string.IsNullOrEmpty( game.User.GuestId ) );
+				Assert.Equal( game.User.GuestId, UserData.instance.GuestId );
+				game.Wait( 3f );
+				Assert.Equal( UtilString.CommaFormat( game.User.Money.ToString() ), game.Label( "RootMain/CommonView/label_gold" ) );
+				Assert.Equal( game.User.Cash.ToString(), game.Label( "RootMain/CommonView/label_cash" ) );
+				Assert.NotNull( RootData.instance.m_CurrentRaceData );
+
+				Host.PressKey( KeyCode.Escape );
+				game.Wait( 1f );
+				Assert.Equal( StringTable.ALERT_BACK_LOBBY_ESC, game.AlertMessage( "RootMain" ) );
+			}
+		}
+
+		[Theory]
+		[InlineData( "2.0", "1" )]
+		[InlineData( "1.0", "2" )]
+		public void A_higher_major_or_another_season_sends_the_player_to_the_market_and_stops( string version, string season )
+		{
+			using( GameSession game = new GameSession( new GameServerSettings { AppVersion = version, AppSeason = season } ) )
+			{
+				Host.RunUntil( () => game.AlertMessage( "RootEntry" ) != null, 30f );
+				Assert.Equal( StringTable.ALERT_MAJOR_UPDATE, game.AlertMessage( "RootEntry" ) );
+
+				game.Tap( "RootEntry/FrameModalAlert", "OnConfirm" );
+				Assert.Contains( GameDebug.GOOGLEPLAY_URL, Host.OpenedUrls );
+				game.Wait( 10f );
+				Assert.Null( game.Main );
+				Assert.Empty( game.Guests );
+			}
+		}
+
+		[Fact]
+		public void A_higher_minor_offers_the_update_and_cancel_goes_on()
+		{
+			using( GameSession game = new GameSession( new GameServerSettings { AppVersion = "1.5" } ) )
+			{
+				Host.RunUntil( () => game.AlertMessage( "RootEntry" ) != null, 30f );
+				Assert.Equal( StringTable.ALERT_MINOR_UPDATE, game.AlertMessage( "RootEntry" ) );
+
+				game.Tap( "RootEntry/FrameModalAlert", "OnCancel" );
+				game.StartToMain();
+				Assert.Empty( Host.OpenedUrls );
+			}
+		}
+
+		[Fact]
+		public void A_failed_request_asks_to_retry_and_the_retry_goes_on_once_the_server_answers()
+		{
+			using( GameSession game = new GameSession() )
+			{
+				game.Server.RefuseRequests = true;
+				Host.RunUntil( () => game.AlertMessage( "RootEntry" ) != null, 30f );
+				Assert.Equal( StringTable.ALERT_RETRY, game.AlertMessage( "RootEntry" ) );
+
+				game.Server.RefuseRequests = false;
+				game.Tap( "RootEntry/FrameModalAlert", "OnConfirm" );
+				game.StartToMain();
+			}
+		}
+
+		[Fact]
+		public void A_second_start_on_the_device_logs_in_as_the_same_guest_with_the_kept_money()
+		{
+			using( GameSession first = new GameSession() )
+			{
+				first.StartToMain();
+				string guest = first.User.GuestId;
+				first.User.Money = 4321000;
+
+				using( GameSession second = new GameSession( dataDir: first.DataDir, server: first.Server ) )
+				{
+					second.StartToMain();
+					Assert.Single( second.Guests );
+					Assert.Equal( guest, UserData.instance.GuestId );
+					second.Wait( 3f );
+					Assert.Equal( 4321000, UserData.instance.mMoney );
+					Assert.Equal( "4,321,000", second.Label( "RootMain/CommonView/label_gold" ) );
+				}
+			}
+		}
+	}
+}
