@@ -62,7 +62,7 @@ public class BettingBoardRateController : MonoBehaviour {
                     }
                     else
                     {
-                        if (tempBettingData.number[0].Count > 1 &&
+                        if (tempBettingData.number[0].Count == 2 &&
                         num1.Equals(tempBettingData.number[0][0]) && num2.Equals(tempBettingData.number[0][1]))
                         {
                             tempBettingData.betRate = value;

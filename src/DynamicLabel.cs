@@ -47,7 +47,9 @@ public class DynamicLabel : MonoBehaviour
 		}
 
 		float rate = m_Duration > 0f ? ( Time.time - m_StartTime ) / m_Duration : 1f;
-		if( rate >= 1f )
+		// Ends no later than a WaitForSeconds( GetDestTime() ) started with the count resumes, so
+		// the text its caller writes then is not overwritten.
+		if( Time.time >= m_StartTime + m_Duration - 1E-5f )
 		{
 			m_IsCounting = false;
 			ShowValue( m_DestValue );

@@ -183,13 +183,12 @@ public class FrameModalBetting : FrameBase
         int number = int.Parse(go.name.Substring(0, 1));
         long betGold = UserData.instance.MyClassTableData.derbyBet[number];
 
-        // Not enough gold: ask for money and stop before any callback or log, so no bet is placed.
+        // Not enough gold: ask for money and close before the completion callback or log, so no bet
+        // is placed.
         if (betGold > (long)UserData.instance.mMoney)
         {
             m_Root.Notify(NOTIFICATION_TYPE.NeedMoney, "race", betGold);
-            // close() is an iterator, so calling it directly runs none of its body; the popup
-            // stays open and the cancel callback is not invoked.
-            close();
+            StartCoroutine("close");
             return;
         }
 

@@ -36,6 +36,7 @@ public class FrameModalLevelUp : FrameBase
 		base.OnEnter();
         BaseSingleton<MgrSound>.Instance.PlaySound(CommonSound.COMMON_LEVEL_UP, SoundLayer.None);
         gameObject.SetActive(true);
+        isCollect = false;
         // Started by name, so it can be stopped by that same name.
         StartCoroutine("autoClose");
     }

@@ -245,8 +245,8 @@ public class FrameModalRoullet : FrameBase {
 		
 		MgrSound.Instance.PlaySound(CommonSound.COMMON_CLICK_3, SoundLayer.Popup);
 		
-		panelCouponControl.transform.FindChild("BtnSpin").GetComponent<UIButton>().enabled = false;
-		panelCouponControl.transform.FindChild("BtnSpin").GetComponent<UIButton>().state = UIButtonColor.State.Disabled;
+		panelCashConrol.transform.FindChild("BtnSpin").GetComponent<UIButton>().enabled = false;
+		panelCashConrol.transform.FindChild("BtnSpin").GetComponent<UIButton>().state = UIButtonColor.State.Disabled;
 		
 		MachineCash.OnSpin (cashBetCount);
 	}
@@ -376,6 +376,8 @@ public class FrameModalRoullet : FrameBase {
 	}
 	
 	private void UpdateCashState(){
+		panelCashConrol.transform.FindChild("BtnSpin").GetComponent<UIButton>().state = UIButtonColor.State.Normal;
+		panelCashConrol.transform.FindChild("BtnSpin").GetComponent<UIButton>().enabled = true;
 		panelCashConrol.transform.FindChild("label_count").GetComponent<UILabel>().text = cashBetCount.ToString();
 		panelBackground.spriteName = "[DV]roullet(2)-12_board_2-cash";
 		panelCouponControl.gameObject.SetActive(false);

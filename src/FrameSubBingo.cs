@@ -692,6 +692,16 @@ public class FrameSubBingo : FrameBase {
         return null;
     }
 
+	// Each rival bingo queued by BingoUserProcess counts down the remaining count when its time comes.
+	void Update()
+	{
+		while(m_queOtherBingoProcess.Count > 0 && m_queOtherBingoProcess.Peek() <= Time.time && m_iRemainBingoCount > 0)
+		{
+			m_queOtherBingoProcess.Dequeue();
+			UpdateRemainCount();
+		}
+	}
+
 	public void UpdateRemainCount()
 	{
 		m_iRemainBingoCount --;

@@ -312,7 +312,7 @@ public class FrameSubSlot : FrameBase
 			m_Root.Notify(NOTIFICATION_TYPE.EffectReward, EffectGoldType.GET_SLOT_MONEY);
 		}
 
-		m_labelWin.label.text = "0";
+		m_labelWin.SetUpdateAnimationValue(0);
 		m_highLow.Hide();
 		OnState(SlotState.SLOT_READY, null);
 	}

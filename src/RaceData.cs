@@ -13,7 +13,6 @@ public class RaceData
 	public int horseEntryCount;
 	public bool isTutorial;
 	public bool isHint;
-	public List<int> rank;
 	public List<RaceInfoData> raceInfo;
 	public List<SimulatorRecodedData> recoded;
 	public RaceDividendData dividend;

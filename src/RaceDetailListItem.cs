@@ -63,9 +63,9 @@ public class RaceDetailListItem : MonoBehaviour {
         
         spriteNumber.spriteName     = "[DV]monitor-sign_05-horse_no(rank)-" + (index+1);
         
-        // In a hint race the entrant matching rank[0] shows condition icon 0 in place of its own
+        // In a hint race the winner (result.ranks[0]) shows condition icon 0 in place of its own
         // c_d value.
-        if(RootData.instance.m_CurrentRaceData.isHint && RootData.instance.m_CurrentRaceData.rank[0] == data.hno)
+        if(RootData.instance.m_CurrentRaceData.isHint && RootData.instance.m_CurrentRaceData.result.ranks[0] == data.hno)
         {
             spriteCondition.spriteName  = "[DV]1_derby(single)-list_1condition_icon_0";
         }

@@ -190,9 +190,9 @@ public class RootView : RootBase
 		{
 			SetMenuType(2);		
 			// m_activeMenuPopup is set synchronously by SetMenuType(2), because the mail-loading
-			// path applies only to type 0. This call carries no argument. The cash and gold
-			// variants pass 1 and 2.
-			m_activeMenuPopup.SendMessage("MoveCategory", SendMessageOptions.DontRequireReceiver);
+			// path applies only to type 0. The package tab is 0; the cash and gold variants pass 1
+			// and 2.
+			m_activeMenuPopup.SendMessage("MoveCategory", 0, SendMessageOptions.DontRequireReceiver);
 		}
 		else
 		if(type == ENTER_VIEW_TYPE.SHOP_CASH_POPUP)
@@ -809,6 +809,8 @@ public class RootView : RootBase
 		m_ShowMain.gameObject.SetActive(true);
 		m_RacingMain.gameObject.SetActive(false);
 		
+		// The lock panels follow the class of the room entered.
+		LockGames();
 		// SetGameType returns early if this tab is already selected. Its ADUIState then does not
 		// run, but the call below covers it.
 		SetGameType(m_readyGameType);
@@ -819,6 +821,7 @@ public class RootView : RootBase
 		Notify(NOTIFICATION_TYPE.ADUIState, false);
 		
 		transform.FindChild("CommonView/button_games").gameObject.SetActive(true);
+		transform.FindChild("CommonView/button_open").gameObject.SetActive(true);
 		transform.FindChild("CommonView/button_exit").gameObject.SetActive(false);
 		transform.FindChild("CommonView/button_home").gameObject.SetActive(true);
 		transform.FindChild("CommonView/CouponEffect").gameObject.SetActive(false);

@@ -323,11 +323,10 @@ public class RoulletMachine : MonoBehaviour
                 return;
             }
 
-            Action spin = delegate()
+            Action<int> spin = delegate(int iDestCell)
             {
                 StopCoroutine("LightEffectOnOffHalf");
 
-                int iDestCell = GetRewardCell();
                 float fTotalRotate = GetTotalRotate(iDestCell);
 
                 long rewardMoney = m_RewardAmount[iDestCell] * count;
@@ -352,7 +351,7 @@ public class RoulletMachine : MonoBehaviour
             if (GameDebug.USE_DUMMY_DATA == true)
             {
                 // 테스트 진행
-                spin();
+                spin(GetRewardCell());
             }
             else
             {
@@ -366,11 +365,10 @@ public class RoulletMachine : MonoBehaviour
                 return;
             }
 
-            Action spin = () =>
+            Action<int> spin = (iDestCell) =>
             {
                 StopCoroutine("LightEffectOnOffHalf");
 
-                int iDestCell = GetRewardCell();
                 float fTotalRotate = GetTotalRotate(iDestCell);
 
                 UserData.instance.AddDailyMissionCount((int)DailyMissionType.CASH_GACHA, 1);
@@ -381,7 +379,7 @@ public class RoulletMachine : MonoBehaviour
 
                 GameLogManager.instance.log("cash_gacha_get_gold", m_RewardAmount[iDestCell]);
 
-                SwayEventLogManager.instance.spin(-1, 0, (int)m_RewardAmount[iDestCell]);
+                SwayEventLogManager.instance.spin(0, -1, (int)m_RewardAmount[iDestCell]);
 
                 StartCoroutine(DoSpin(fTotalRotate, m_RewardAmount[iDestCell]));
 
@@ -395,7 +393,7 @@ public class RoulletMachine : MonoBehaviour
             if (GameDebug.USE_DUMMY_DATA == true)
             {
                 // 테스트 진행
-                spin();
+                spin(GetRewardCell());
             }
             else
             {

@@ -1350,14 +1350,14 @@ public class UserData : MonoBehaviour
 		}
 	}
 	
-	public void CashGacha(Action complete)
+	public void CashGacha(Action<int> complete)
 	{
 		Action<JsonData> success = delegate(JsonData data)
 		{			
 			mCash = (int)data["cash"];
 			
 			if(complete != null)
-				complete();
+				complete((int)data["cell"]);
 
 
             RootBase.GetRoot.Notify(NOTIFICATION_TYPE.RoulletMenuAni);
@@ -1367,14 +1367,14 @@ public class UserData : MonoBehaviour
 		ServerProcess.instance.CashGacha(success);
 	}
 	
-	public void TicketGacha(int useCount, Action complete)
+	public void TicketGacha(int useCount, Action<int> complete)
 	{		
 		Action<JsonData> success = delegate(JsonData data)
 		{			
 			m_ticket = (int)data["ticket"];
 			
 			if(complete != null)
-				complete();
+				complete((int)data["cell"]);
 
 
             RootBase.GetRoot.Notify(NOTIFICATION_TYPE.RoulletMenuAni);

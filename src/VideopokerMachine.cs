@@ -77,8 +77,14 @@ public class VideopokerMachine
 		m_frame.setState(_state);
 	}
 
+	/// <summary>
+	/// Starts a hand from READY, POKER_LOSE or DOUBLE_LOSE: READY first turns the last hand's
+	/// cards, win names and board light back, then the new cards are dealt.
+	/// </summary>
 	public void deal()
 	{
+		setState(VideopokerState.POKER_READY);
+
 		m_deck.Clear();
 		for (int i = 0; i < CARD_TYPE_COUNT * CARD_NUMBER_COUNT; ++i)
 		{

@@ -27,8 +27,8 @@ namespace GameServer
 			return cells.Count - 1;
 		}
 
-		/// <summary>Cash spin: one cash (401 without); answers the cash left, the drawn cell and its gold
-		/// (the client pays the gold into its money and syncs it).</summary>
+		/// <summary>Cash spin: one cash (401 without); answers the cash left and the drawn cell (the wheel
+		/// stops there; the client pays the cell's gold into its money and syncs it).</summary>
 		[Protocol("gacha.php", 2)]
 		static JsonData CashSpin(Call call)
 		{
@@ -40,12 +40,11 @@ namespace GameServer
 			JsonData data = Json.Obj();
 			data["cash"] = user.Cash;
 			data["cell"] = user.LastGachaCell;
-			data["gold"] = Json.Int(GameTables.Long(cells[user.LastGachaCell], "amount"));
 			return data;
 		}
 
-		/// <summary>Ticket spin with data.useCount tickets (403 when short); answers the tickets left, the
-		/// drawn cell and its gold times the tickets used.</summary>
+		/// <summary>Ticket spin with data.useCount tickets (403 when short); answers the tickets left and
+		/// the drawn cell (the client pays its gold times the tickets used).</summary>
 		[Protocol("gacha.php", 3)]
 		static JsonData TicketSpin(Call call)
 		{
@@ -58,7 +57,6 @@ namespace GameServer
 			JsonData data = Json.Obj();
 			data["ticket"] = user.Ticket;
 			data["cell"] = user.LastGachaCell;
-			data["gold"] = Json.Int(GameTables.Long(cells[user.LastGachaCell], "amount") * use);
 			return data;
 		}
 

@@ -36,7 +36,8 @@ namespace GameServer
 	{
 		public string AppVersion = GameDebug.CLIENT_VERSION;   // system.php 0 "appVer"
 		public string AppSeason = GameDebug.CLIENT_SEASON;     // system.php 0 "appSeason"
-		public long StartMoney = 100000;
+		public long StartMoney = string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_START_MONEY"))
+			? 100000 : long.Parse(Environment.GetEnvironmentVariable("GAME_START_MONEY"));  // a new user's money
 		public int StartCash = 10;
 		public int StartTicket = 10;
 		public string ResourcesDir;                            // null: the Resources folder beside the game assembly

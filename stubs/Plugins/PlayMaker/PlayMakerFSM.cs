@@ -8,10 +8,12 @@
 //        {"call":"StartAnimation", "args":["ready", 0.5]},     with arguments; an IEnumerator result runs as a coroutine
 //        {"call":"AutoMark", "args":["$m_iCurBallIndex"]},     "$name": the value of that field or property of the scripts
 //        {"wait":1.5},                                         simulated seconds
+//        {"activate":"1_GamePlay", "active":true},             a child (path from the object) set active or inactive
 //        {"event":"End", "if":["$m_iRemainBingoCount", "<=", 0]},  sends the event when the comparison holds
 //        {"event":"FINISHED"}],                                    (operators < <= > >= == !=; numbers or "$name")
 //      "transitions":{"FINISHED":"Play", "End":"AddBallPopup"}}]}
-// The first state is the start state, entered at Start. Entering a state runs its actions in order over simulated
+// The first state is the start state, entered at Start, and again on enable after a disable (the component resets on
+// disable, as the plug-in does by default). Entering a state runs its actions in order over simulated
 // time. An event that the active state has a transition for moves to that state at once: the old state's remaining
 // actions are dropped and the new state's begin (a transition to the same state runs its actions again). Events
 // without a transition in the active state are ignored.
@@ -36,6 +38,8 @@ public class PlayMakerFSM : MonoBehaviour
 	}
 
 	void Start() { Fsm.Begin(); }
+	void OnEnable() { if (m_fsm != null) m_fsm.Begin(); }
+	void OnDisable() { if (m_fsm != null) m_fsm.Reset(); }
 }
 
 namespace HutongGames.PlayMaker
@@ -64,6 +68,8 @@ namespace HutongGames.PlayMaker
 			if (m_active == null && m_states != null && m_states.Count > 0) Enter(m_states[0]);
 		}
 
+		internal void Reset() { m_active = null; m_entries++; }
+
 		public void Event(string name)
 		{
 			if (m_active == null || !m_active.Keys.Contains("transitions") || !m_active["transitions"].Keys.Contains(name)) return;
@@ -88,6 +94,7 @@ namespace HutongGames.PlayMaker
 				JsonData action = actions[i];
 				if (action.Keys.Contains("wait")) yield return new WaitForSeconds(Convert.ToSingle(Value(action["wait"])));
 				else if (action.Keys.Contains("call")) Call((string)action["call"], action.Keys.Contains("args") ? action["args"] : null);
+				else if (action.Keys.Contains("activate")) Owner.transform.Find((string)action["activate"]).gameObject.SetActive((bool)action["active"]);
 				else if (action.Keys.Contains("event") && Holds(action)) Event((string)action["event"]);
 			}
 		}
