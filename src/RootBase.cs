@@ -119,6 +119,11 @@ public class RootBase : MonoBehaviour
         {
             UIPanel panel = frame.transform.GetComponent<UIPanel>();
             FrameBase temp = GetMostTopModal();
+            // A modal opened over another goes above it, so it also takes the back key first.
+            if( temp != frame )
+            {
+                panel.depth = GetMostTopDepth();
+            }
 
             // Modals are pushed to z = -800 so they draw in front of main frames. Opening any
             // modal turns the Popup sound layer on.

@@ -46,6 +46,12 @@ namespace Game.Tests
 				List<int> ranks = race.result.ranks;
 				int low = Math.Min( ranks[6], ranks[7] ), high = Math.Max( ranks[6], ranks[7] );
 
+				game.Tap( DERBY + "/SingleView/item_" + ranks[1], "OnClickBetting" );
+				Assert.True( game.Find( DERBY + "/SingleView/item_" + ranks[1] + "/sprite_bet_on" ).activeSelf );
+				game.Tap( POPUP, "OnClickClose" );
+				game.Wait( 1f );
+				Assert.False( game.Find( POPUP ).activeSelf );
+				Assert.False( game.Find( DERBY + "/SingleView/item_" + ranks[1] + "/sprite_bet_on" ).activeSelf );
 				Bet( game, "SingleView/item_" + ranks[0], 0 );
 				Assert.False( game.Find( POPUP ).activeSelf );
 				game.Tap( DERBY, "OnTrioView" );

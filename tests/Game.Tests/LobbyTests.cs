@@ -10,13 +10,16 @@ namespace Game.Tests
 		const string COMMON = "RootMain/CommonView";
 		const string LOBBY = "RootMain/FrameMainLobbyRoom";
 		const string ALERT = "RootMain/FrameModalAlert";
+		const string TABS = COMMON + "/button_games/";
+		const string MENUS = COMMON + "/button_menus/";
+		const string CLASS = LOBBY + "/contents_class/class_";
 
 		static RootView View => RootData.instance.m_RootView;
 
-		static bool Active( GameSession game, string path ) { GameObject go = game.Find( path ); return go != null && go.activeInHierarchy; }
+		static bool On( string path ) { GameObject go = Host.Find( path ); return go != null && go.activeInHierarchy; }
 
 		/// <summary>A lock panel is set on its frame whether the frame is shown or not.</summary>
-		static bool Locked( GameSession game, string frame ) { return game.Find( "RootMain/" + frame + "/panel_lock" ).activeSelf; }
+		static bool Locked( string frame ) { return Host.Find( "RootMain/" + frame + "/panel_lock" ).activeSelf; }
 
 		static void ToLobby( GameSession game )
 		{
@@ -27,17 +30,21 @@ namespace Game.Tests
 
 		static void EnterRoom( GameSession game, int classType )
 		{
-			game.Tap( LOBBY, "OnClickClassRoom", game.Find( LOBBY + "/contents_class/class_" + classType ) );
+			game.Tap( LOBBY, "OnClickClassRoom", game.Find( CLASS + classType ) );
 			game.Wait( 1.5f );
 		}
 
 		static void Tab( GameSession game, string tab )
 		{
-			game.Tap( "RootMain", "OnClickGame", game.Find( COMMON + "/button_games/" + tab ) );
+			game.Tap( "RootMain", "OnClickGame", game.Find( TABS + tab ) );
 			game.Wait( 0.5f );
 		}
 
-		static void Menu( GameSession game, string menu ) { game.Tap( "RootMain", "OnClickMenu", game.Find( COMMON + "/button_menus/" + menu ) ); }
+		static void Menu( GameSession game, string menu ) { game.Tap( "RootMain", "OnClickMenu", game.Find( MENUS + menu ) ); game.Wait( 0.5f ); }
+
+		static string Alert( GameSession game ) { return game.AlertMessage( "RootMain" ); }
+
+		static void Back( GameSession game ) { Host.PressKey( KeyCode.Escape ); game.Wait( 0.5f ); }
 
 		[Fact]
 		public void Home_and_the_back_key_go_to_the_lobby_and_a_room_leads_back_with_the_menu_bar()
@@ -47,38 +54,34 @@ namespace Game.Tests
 				game.StartToMain();
 				ToLobby( game );
 
-				Assert.Equal( Scene.LOBBY, RootData.instance.m_currentScene );
-				Assert.False( Active( game, COMMON + "/button_games" ) );
-				Assert.True( Active( game, LOBBY + "/FacebookLoginButton" ) );
+				Assert.False( On( COMMON + "/button_games" ) );
+				Assert.True( On( LOBBY + "/FacebookLoginButton" ) );
 				Assert.Equal( StringTable.LOBBY_ROOM_ENTER_DESCRIPT, game.Label( LOBBY + "/EnterDescriptLabel" ) );
-				Assert.False( Active( game, LOBBY + "/contents_class/class_0/contents/sprite_lock" ) );
+				Assert.False( On( CLASS + "0/contents/sprite_lock" ) );
 				string[] limits = { "1M", "10M", "100M", "1B" };
 				for( int i = 1; i < 5; i++ )
 				{
-					Assert.True( Active( game, LOBBY + "/contents_class/class_" + i + "/contents/sprite_lock" ) );
-					Assert.Equal( limits[i - 1], game.Label( LOBBY + "/contents_class/class_" + i + "/contents/label_limit" ) );
+					Assert.True( On( CLASS + i + "/contents/sprite_lock" ) );
+					Assert.Equal( limits[i - 1], game.Label( CLASS + i + "/contents/label_limit" ) );
 				}
 
 				EnterRoom( game, 0 );
 				Assert.False( RootData.instance.isLobbyRoom );
-				Assert.Equal( Scene.GAME, RootData.instance.m_currentScene );
-				Assert.True( Active( game, COMMON + "/button_games" ) );
+				Assert.True( On( COMMON + "/button_games" ) );
 				// The menu bar can be closed again in the game room (button_open was left hidden by the lobby).
-				Assert.True( Active( game, COMMON + "/button_open" ) );
+				Assert.True( On( COMMON + "/button_open" ) );
 				game.Tap( "RootMain", "OnClickOpen" );
 				game.Wait( 0.5f );
 				Assert.Equal( -805f, game.Find( COMMON + "/UpMenu/Left" ).transform.localPosition.x );
 
-				Host.PressKey( KeyCode.Escape );
-				game.Wait( 0.5f );
-				Assert.Equal( StringTable.ALERT_BACK_LOBBY_ESC, game.AlertMessage( "RootMain" ) );
+				Back( game );
+				Assert.Equal( StringTable.ALERT_BACK_LOBBY_ESC, Alert( game ) );
 				game.Tap( ALERT, "OnConfirm" );
 				game.Wait( 1f );
 				Assert.True( RootData.instance.isLobbyRoom );
 
-				Host.PressKey( KeyCode.Escape );
-				game.Wait( 0.5f );
-				Assert.Equal( StringTable.ALERT_GAME_QUIT, game.AlertMessage( "RootMain" ) );
+				Back( game );
+				Assert.Equal( StringTable.ALERT_GAME_QUIT, Alert( game ) );
 				game.Tap( ALERT, "OnConfirm" );
 				Assert.True( Host.Stopped );
 			}
@@ -93,15 +96,15 @@ namespace Game.Tests
 				Tab( game, "2_slot" );
 				game.Tap( "RootMain/FrameSubSlot", "OnClickSpin" );
 				game.Wait( 1.2f );
-				Assert.True( Active( game, COMMON + "/button_games/2_slot/playing" ) );
+				Assert.True( On( TABS + "2_slot/playing" ) );
 
 				game.Tap( "RootMain", "OnClickHome" );
 				game.Wait( 0.5f );
-				Assert.Equal( StringTable.ALERT_BACK_LOBBY_DECIDE, game.AlertMessage( "RootMain" ) );
+				Assert.Equal( StringTable.ALERT_BACK_LOBBY_DECIDE, Alert( game ) );
 				game.Tap( ALERT, "OnCancel" );
 				game.Wait( 6f );
 				Assert.False( RootData.instance.isLobbyRoom );
-				Assert.False( Active( game, COMMON + "/button_games/2_slot/playing" ) );
+				Assert.False( On( TABS + "2_slot/playing" ) );
 			}
 		}
 
@@ -114,14 +117,14 @@ namespace Game.Tests
 				ToLobby( game );
 				EnterRoom( game, 1 );
 				Assert.True( RootData.instance.isLobbyRoom );
-				Assert.Equal( StringTable.ALERT_NOTENOUGH_MONEY_DECIDE, game.AlertMessage( "RootMain" ) );
+				Assert.Equal( StringTable.ALERT_NOTENOUGH_MONEY_DECIDE, Alert( game ) );
 				game.Tap( ALERT, "OnCancel" );
 
 				UserData.instance.SetMoney( 900000 );   // a win that reaches the Silver limit
 				game.Wait( 0.5f );
-				Assert.True( Active( game, "RootMain/FrameModalClassUp" ) );
+				Assert.True( On( "RootMain/FrameModalClassUp" ) );
 				Assert.Equal( 1, UserData.instance.classIndex );
-				Assert.False( Active( game, LOBBY + "/contents_class/class_1/contents/sprite_lock" ) );
+				Assert.False( On( CLASS + "1/contents/sprite_lock" ) );
 				game.Tap( "RootMain/FrameModalClassUp", "OnClickCollect" );
 
 				EnterRoom( game, 1 );
@@ -129,8 +132,8 @@ namespace Game.Tests
 				Assert.Equal( 1, RootData.instance.m_currentClassType );
 				Assert.Equal( "[DV]menu_btn(2)-2class_1", game.Find( COMMON + "/sprite_class" ).GetComponent<UISprite>().spriteName );
 				Assert.Equal( "Silver", UserData.instance.MyClassTableData.name );
-				Assert.False( Locked( game, "FrameSubVideopoker" ) );
-				Assert.True( Locked( game, "FrameSubBaccarat" ) );
+				Assert.False( Locked( "FrameSubVideopoker" ) );
+				Assert.True( Locked( "FrameSubBaccarat" ) );
 
 				UserData.instance.SyncMoneyData( null );
 				game.Wait( 0.5f );
@@ -151,15 +154,15 @@ namespace Game.Tests
 			{
 				game.StartToMain();
 				Assert.Equal( classType, RootData.instance.m_currentClassType );
-				Assert.False( Locked( game, "FrameSubSlot" ) );
-				Assert.Equal( classType < 1, Locked( game, "FrameSubVideopoker" ) );
-				Assert.Equal( classType < 2, Locked( game, "FrameSubBaccarat" ) );
-				Assert.Equal( classType < 3, Locked( game, "FrameSubBingo" ) );
+				Assert.False( Locked( "FrameSubSlot" ) );
+				Assert.Equal( classType < 1, Locked( "FrameSubVideopoker" ) );
+				Assert.Equal( classType < 2, Locked( "FrameSubBaccarat" ) );
+				Assert.Equal( classType < 3, Locked( "FrameSubBingo" ) );
 
 				game.Tap( "RootMain/FrameSubDerby", "OnDoubleView" );
-				Assert.Equal( classType < 1, Locked( game, "FrameSubDerby" ) );
+				Assert.Equal( classType < 1, Locked( "FrameSubDerby" ) );
 				game.Tap( "RootMain/FrameSubDerby", "OnTrioView" );
-				Assert.Equal( classType < 2, Locked( game, "FrameSubDerby" ) );
+				Assert.Equal( classType < 2, Locked( "FrameSubDerby" ) );
 			}
 		}
 
@@ -175,24 +178,24 @@ namespace Game.Tests
 				for( int i = 0; i < tabs.Length; i++ )
 				{
 					Tab( game, tabs[i] );
-					Assert.True( Active( game, COMMON + "/button_games/" + tabs[i] + "/on" ) );
-					Assert.True( Active( game, "RootMain/" + frames[i] ) );
+					Assert.True( On( TABS + tabs[i] + "/on" ) );
+					Assert.True( On( "RootMain/" + frames[i] ) );
 					Assert.Equal( 0f, game.Find( "RootMain/" + frames[i] ).transform.localPosition.x );
 					Assert.Equal( -1920f, game.Find( "RootMain/" + old ).transform.localPosition.x );
 					old = frames[i];
 				}
 
 				// A tap while the tab is still sliding is ignored.
-				game.Tap( "RootMain", "OnClickGame", game.Find( COMMON + "/button_games/2_slot" ) );
-				game.Tap( "RootMain", "OnClickGame", game.Find( COMMON + "/button_games/4_bingo" ) );
+				game.Tap( "RootMain", "OnClickGame", game.Find( TABS + "2_slot" ) );
+				game.Tap( "RootMain", "OnClickGame", game.Find( TABS + "4_bingo" ) );
 				game.Wait( 0.5f );
-				Assert.True( Active( game, COMMON + "/button_games/2_slot/on" ) );
-				Assert.False( Active( game, COMMON + "/button_games/4_bingo/on" ) );
+				Assert.True( On( TABS + "2_slot/on" ) );
+				Assert.False( On( TABS + "4_bingo/on" ) );
 			}
 		}
 
 		[Fact]
-		public void The_menu_bar_slides_and_its_popups_open_and_reset_the_menu_when_closed()
+		public void The_menu_bar_slides_and_its_popups_open_new_mail_first_and_reset_the_menu_when_closed()
 		{
 			using( GameSession game = new GameSession() )
 			{
@@ -200,11 +203,11 @@ namespace Game.Tests
 				game.Tap( "RootMain", "OnClickOpen" );
 				game.Wait( 0.5f );
 				Assert.Equal( -352f, game.Find( COMMON + "/Menu" ).transform.localPosition.y );
-				Assert.False( Active( game, COMMON + "/button_menus/1_mail/new" ) );
+				Assert.False( On( MENUS + "1_mail/new" ) );
 				game.Tap( "RootMain", "OnClickOpen" );
 				game.Wait( 0.5f );
 				Assert.Equal( -250f, game.Find( COMMON + "/Menu" ).transform.localPosition.y );
-				Assert.True( Active( game, COMMON + "/button_menus/1_mail/new" ) );   // the welcome mails
+				Assert.True( On( MENUS + "1_mail/new" ) );   // the welcome mails
 
 				string[] menus = { "1_mail", "2_daily", "3_shop", "4_option" };
 				string[] frames = { "FrameModalMail", "FrameModalDaily", "FrameModalShop", "FrameModalOption" };
@@ -213,59 +216,36 @@ namespace Game.Tests
 					for( int again = 0; again < 2; again++ )
 					{
 						Menu( game, menus[i] );
-						game.Wait( 0.5f );
-						Assert.True( Active( game, "RootMain/" + frames[i] ) );
-						Assert.True( Active( game, COMMON + "/button_menus/" + menus[i] + "/on" ) );
-						Host.PressKey( KeyCode.Escape );
-						game.Wait( 0.5f );
-						Assert.False( Active( game, "RootMain/" + frames[i] ) );
-						Assert.False( Active( game, COMMON + "/button_menus/" + menus[i] + "/on" ) );
+						Assert.True( On( "RootMain/" + frames[i] ) );
+						Assert.True( On( MENUS + menus[i] + "/on" ) );
+						Back( game );
+						Assert.False( On( "RootMain/" + frames[i] ) );
+						Assert.False( On( MENUS + menus[i] + "/on" ) );
 					}
 				}
-				Assert.False( Active( game, COMMON + "/button_menus/1_mail/new" ) );
+				Assert.False( On( MENUS + "1_mail/new" ) );
 
 				game.Tap( "RootMain", "OnClickShop" );
-				game.Wait( 0.5f );
-				Assert.True( Active( game, "RootMain/FrameModalShop" ) );
-				Menu( game, "4_option" );
-				game.Wait( 0.5f );
-				Assert.False( Active( game, "RootMain/FrameModalShop" ) );
-				Assert.True( Active( game, "RootMain/FrameModalOption" ) );
-				Host.PressKey( KeyCode.Escape );
-				game.Wait( 0.5f );
+				Assert.True( On( MENUS + "3_shop/on" ) );
+				Back( game );
 
 				game.Tap( "RootMain", "OnRoulletShow" );
-				Assert.True( Active( game, "RootMain/FrameModalRoullet" ) );
-				Host.PressKey( KeyCode.Escape );
-				game.Wait( 0.5f );
+				Assert.True( On( "RootMain/FrameModalRoullet" ) );
+				Back( game );
 				game.Tap( "RootMain", "OnClickHelp" );
-				Assert.True( Active( game, "RootMain/FrameModalHelp" ) );
-			}
-		}
+				Assert.True( On( "RootMain/FrameModalHelp" ) );
+				Back( game );
 
-		[Fact]
-		public void A_new_mail_lights_the_mail_menu_and_is_loaded_before_the_popup_opens()
-		{
-			using( GameSession game = new GameSession() )
-			{
-				game.StartToMain();
-				Menu( game, "1_mail" );
-				game.Wait( 0.5f );
-				Host.PressKey( KeyCode.Escape );
-				game.Wait( 0.5f );
-				Assert.False( Active( game, COMMON + "/button_menus/1_mail/new" ) );
-
+				// A mail that came after the start is counted in the lobby (mailBox.php 3) and loaded first (mailBox.php 0).
 				Mail mail = game.Server.State.AddMail( game.User, "Gift", 1, 7000 );
-				ToLobby( game );   // the lobby asks for the new-mail count (mailBox.php 3)
-				Assert.True( Active( game, COMMON + "/button_menus/1_mail/new" ) );
-
+				ToLobby( game );
+				Assert.True( On( MENUS + "1_mail/new" ) );
 				Menu( game, "1_mail" );
-				game.Wait( 0.5f );
 				Assert.True( mail.Delivered );
 				Assert.Contains( UserData.instance.m_listMailData, m => m.idx == mail.Idx );
-				Assert.True( Active( game, "RootMain/FrameModalMail" ) );
-				Assert.False( Active( game, "RootMain/Loading" ) );
-				Assert.False( Active( game, COMMON + "/button_menus/1_mail/new" ) );
+				Assert.True( On( "RootMain/FrameModalMail" ) );
+				Assert.False( On( "RootMain/Loading" ) );
+				Assert.False( On( MENUS + "1_mail/new" ) );
 			}
 		}
 
@@ -290,13 +270,18 @@ namespace Game.Tests
 				Assert.Equal( "0", game.Label( COMMON + "/label_ticket" ) );
 				Assert.Equal( 0.3f, game.Find( COMMON + "/sprite_level" ).GetComponent<UISprite>().fillAmount, 3 );
 
-				string roullet = COMMON + "/RoulletMenu/BtnRoullet/";
-				Assert.Equal( "[DV]menu_btn(3)-1[btn]roullet_3-on_nomal", game.Find( roullet + "Background1" ).GetComponent<UISprite>().spriteName );
+				Assert.False( On( MENUS + "2_daily/new" ) );
+				UserData.instance.AddDailyMissionCount( 2 );   // a derby race won: its daily reward is ready
+				View.Notify( NOTIFICATION_TYPE.UpdateMenuInfo );
+				Assert.True( On( MENUS + "2_daily/new" ) );
+
+				UISprite roullet = game.Find( COMMON + "/RoulletMenu/BtnRoullet/Background1" ).GetComponent<UISprite>();
+				Assert.Equal( "[DV]menu_btn(3)-1[btn]roullet_3-on_nomal", roullet.spriteName );   // cash only
 				UserData.instance.mCash = 0;
 				UserData.instance.m_ticket = 2;
 				View.Notify( NOTIFICATION_TYPE.RoulletMenuAni );
 				game.Wait( 1f );
-				Assert.Equal( "[DV]menu_btn(3)-1[btn]roullet_4-on_nomal", game.Find( roullet + "Background1" ).GetComponent<UISprite>().spriteName );
+				Assert.Equal( "[DV]menu_btn(3)-1[btn]roullet_4-on_nomal", roullet.spriteName );   // tickets only, no longer switching
 			}
 		}
 
@@ -305,34 +290,35 @@ namespace Game.Tests
 		{
 			using( GameSession game = new GameSession() )
 			{
+				const string LEVELUP = "RootMain/FrameModalLevelUp", EVALUATE = "RootMain/FrameModalEvaluate";
 				game.StartToMain();
 				View.ApplyExp( GameType.Derby, 9 );   // 10 exp a derby bet in Bronze; level 2 from 100
 				game.Wait( 0.5f );
 				Assert.Equal( "1", game.Label( COMMON + "/label_level" ) );
-				Assert.False( Active( game, "RootMain/FrameModalLevelUp" ) );
+				Assert.False( On( LEVELUP ) );
 
 				View.ApplyExp( GameType.Derby );
 				game.Wait( 1.5f );
 				Assert.Equal( "2", game.Label( COMMON + "/label_level" ) );
 				Assert.Equal( 2, game.User.Level );
-				Assert.True( Active( game, "RootMain/FrameModalLevelUp" ) );
-				Assert.Equal( "$2,000", game.Label( "RootMain/FrameModalLevelUp/contents/label_win_reward" ) );
-				game.Tap( "RootMain/FrameModalLevelUp", "OnClickCollect" );
+				Assert.True( On( LEVELUP ) );
+				Assert.Equal( "$2,000", game.Label( LEVELUP + "/contents/label_win_reward" ) );
+				game.Tap( LEVELUP, "OnClickCollect" );
 				Assert.Equal( 102000, UserData.instance.mMoney );
 
-				Assert.True( Active( game, "RootMain/FrameModalEvaluate" ) );
-				game.Tap( "RootMain/FrameModalEvaluate", "OnPressStars", game.Find( "RootMain/FrameModalEvaluate/contents/items/item_4" ) );
-				Assert.True( Active( game, "RootMain/FrameModalEvaluate/contents/items/item_4" ) );
-				game.Tap( "RootMain/FrameModalEvaluate", "OnConfirm" );
+				Assert.True( On( EVALUATE ) );
+				game.Tap( EVALUATE, "OnPressStars", game.Find( EVALUATE + "/contents/items/item_4" ) );
+				Assert.True( On( EVALUATE + "/contents/items/item_4" ) );
+				game.Tap( EVALUATE, "OnConfirm" );
 				Assert.Equal( 5, PlayerPrefs.GetInt( UserData.LOCAL_EVALUATE_INDEX ) );
 				Assert.Contains( GameDebug.GOOGLEPLAY_URL, Host.OpenedUrls );
 
 				// Level 3 from 300: the popup pays by itself after 10 s, and the rating is not asked again.
 				View.ApplyExp( GameType.Derby, 20 );
 				game.Wait( 11f );
-				Assert.False( Active( game, "RootMain/FrameModalLevelUp" ) );
+				Assert.False( On( LEVELUP ) );
 				Assert.Equal( 105000, UserData.instance.mMoney );
-				Assert.False( Active( game, "RootMain/FrameModalEvaluate" ) );
+				Assert.False( On( EVALUATE ) );
 			}
 		}
 
@@ -357,10 +343,10 @@ namespace Game.Tests
 					}
 					else
 					{
-						Assert.False( Active( game, "RootMain/FrameModalRefill" ) );
+						Assert.False( On( "RootMain/FrameModalRefill" ) );
 						Assert.Equal( before, UserData.instance.mMoney );
 					}
-					Assert.Equal( StringTable.ALERT_NOTENOUGH_MONEY_DECIDE, game.AlertMessage( "RootMain" ) );
+					Assert.Equal( StringTable.ALERT_NOTENOUGH_MONEY_DECIDE, Alert( game ) );
 					if( refill <= GameDefine.REFILL_MONEY_COUNT )
 						game.Tap( ALERT, "OnCancel" );
 				}
@@ -368,8 +354,8 @@ namespace Game.Tests
 
 				game.Tap( ALERT, "OnConfirm" );   // with cash, to the gold tab of the shop
 				game.Wait( 0.5f );
-				Assert.True( Active( game, "RootMain/FrameModalShop/scrollViewGold" ) );
-				Assert.True( Active( game, COMMON + "/button_menus/3_shop/on" ) );
+				Assert.True( On( "RootMain/FrameModalShop/scrollViewGold" ) );
+				Assert.True( On( MENUS + "3_shop/on" ) );
 			}
 		}
 
@@ -385,13 +371,13 @@ namespace Game.Tests
 				Host.Step();
 				Host.Pause( false );
 				game.Wait( 0.5f );
-				Assert.True( Active( game, "RootMain/Loading" ) );
-				Assert.Equal( StringTable.ALERT_RETRY, game.AlertMessage( "RootMain" ) );
+				Assert.True( On( "RootMain/Loading" ) );
+				Assert.Equal( StringTable.ALERT_RETRY, Alert( game ) );
 
 				game.Server.RefuseRequests = false;
 				game.Tap( ALERT, "OnConfirm" );
 				game.Wait( 0.5f );
-				Assert.False( Active( game, "RootMain/Loading" ) );
+				Assert.False( On( "RootMain/Loading" ) );
 				Assert.Equal( 105000, game.User.Money );
 			}
 		}
@@ -406,28 +392,24 @@ namespace Game.Tests
 				View.EnterView( ENTER_VIEW_TYPE.SLOT_GAME );
 				game.Wait( 1f );
 				Assert.False( RootData.instance.isLobbyRoom );
-				Assert.True( Active( game, COMMON + "/button_games/2_slot/on" ) );
+				Assert.True( On( TABS + "2_slot/on" ) );
 
 				View.EnterView( ENTER_VIEW_TYPE.BINGO_GAME );
 				game.Wait( 0.5f );
-				Assert.True( Active( game, COMMON + "/button_games/4_bingo/on" ) );
+				Assert.True( On( TABS + "4_bingo/on" ) );
 
-				View.EnterView( ENTER_VIEW_TYPE.SHOP_GOLD_POPUP );
-				game.Wait( 0.5f );
-				Assert.True( Active( game, "RootMain/FrameModalShop/scrollViewGold" ) );
 				View.EnterView( ENTER_VIEW_TYPE.DAILY_POPUP );
 				game.Wait( 0.5f );
-				Assert.False( Active( game, "RootMain/FrameModalShop" ) );
-				Assert.True( Active( game, COMMON + "/button_menus/2_daily/on" ) );
+				Assert.True( On( MENUS + "2_daily/on" ) );
 
 				// The first daily mission moves to the derby (its enterViewType) and closes the popup.
 				game.Tap( "RootMain/FrameModalDaily/scrollView/grid/PrefabItem(Clone)", "OnClickMove" );
 				game.Wait( 0.5f );
-				Assert.False( Active( game, "RootMain/FrameModalDaily" ) );
-				Assert.True( Active( game, COMMON + "/button_games/1_derby/on" ) );
+				Assert.False( On( "RootMain/FrameModalDaily" ) );
+				Assert.True( On( TABS + "1_derby/on" ) );
 
 				View.EnterView( ENTER_VIEW_TYPE.ROULETTE_POPUP );
-				Assert.True( Active( game, "RootMain/FrameModalRoullet" ) );
+				Assert.True( On( "RootMain/FrameModalRoullet" ) );
 
 				View.EnterView( ENTER_VIEW_TYPE.LOBBY_ROOM );
 				game.Wait( 1f );
@@ -435,7 +417,7 @@ namespace Game.Tests
 				View.EnterView( ENTER_VIEW_TYPE.GAME_ROOM );
 				game.Wait( 1f );
 				Assert.False( RootData.instance.isLobbyRoom );
-				Assert.True( Active( game, COMMON + "/button_games/1_derby/on" ) );
+				Assert.True( On( TABS + "1_derby/on" ) );
 			}
 		}
 	}

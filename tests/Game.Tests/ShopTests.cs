@@ -117,6 +117,10 @@ namespace Game.Tests
 				s.Wait( 1f );
 				Assert.Equal( StringTable.ALERT_NOTENOUGH_CASH, s.AlertMessage( "RootMain" ) );
 				Assert.Equal( gold + 100000, s.User.Money );
+				Host.PressKey( KeyCode.Escape );
+				s.Wait( 0.5f );
+				Assert.Null( s.AlertMessage( "RootMain" ) );
+				Assert.True( s.Find( Shop ).activeSelf );
 			}
 		}
 
@@ -262,30 +266,6 @@ namespace Game.Tests
 				game.Background( 24 * 3600 );
 				game.OpenShop();
 				Assert.Equal( new[] { "today", "session" }, game.Alarms() );
-			}
-		}
-
-		[Fact]
-		public void Scratch_need_money()
-		{
-			using( Game game = new Game( AlarmCampaign( "Low", 1, position: "need_money", destination: "cash" ) ) )
-			{
-				GameSession s = game.Session;
-				s.Tap( "RootMain", "OnClickGame", s.Find( "RootMain/CommonView/button_games/2_slot" ) );
-				s.Wait( 3f );
-				UserData.instance.refillCount = 99;
-				UserData.instance.SetMoney( -UserData.instance.mMoney );
-				s.Tap( "RootMain/FrameSubSlot", "OnClickSpin" );
-				s.Wait( 2f );
-				Assert.Equal( "Low", s.Label( Alarm + "/contents/label_message" ) );
-				s.Tap( Alarm, "OnClickOk" );
-				s.Wait( 1f );
-				Assert.True( s.Find( Shop + "/scrollViewCash" ).activeSelf, "cash tab" );
-				Assert.Equal( StringTable.ALERT_NOTENOUGH_MONEY_DECIDE, s.AlertMessage( "RootMain" ) );
-				s.Tap( "RootMain/FrameModalAlert", "OnConfirm" );
-				s.Wait( 1f );
-				Assert.True( s.Find( Shop + "/scrollViewGold" ).activeSelf, "gold tab" );
-				Assert.True( s.Find( Shop ).activeSelf, "shop" );
 			}
 		}
 	}

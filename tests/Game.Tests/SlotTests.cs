@@ -44,7 +44,7 @@ namespace Game.Tests
 		static SlotResultData Spin( GameSession game )
 		{
 			game.Tap( SLOT, "OnClickSpin" );
-			game.Wait( 2.6f );   // the last reel stops at 2.04 s and the result shows 0.4 s later
+			game.Wait( 3f );   // the reels stop after 35 ticks of 0.06 s and the result shows 0.4 s later
 			return Machine( game ).m_slotResultData;
 		}
 
@@ -130,6 +130,9 @@ namespace Game.Tests
 				game.Tap( SLOT, "OnClickPayout" );
 				Assert.Equal( before - 500 + result.reward, UserData.instance.mMoney );
 				Assert.Equal( "0", game.Label( SLOT + "/label_win" ) );
+				UserData.instance.SyncMoneyData( null );
+				game.Wait( 0.5f );
+				Assert.Equal( before - 500 + result.reward, game.User.Money );
 			}
 		}
 

@@ -68,6 +68,11 @@ namespace Game.Tests
 				Assert.Equal( UtilString.CommaFormat( ( money + 6000 ).ToString() ), game.Label( "RootMain/CommonView/label_gold" ) );
 				Assert.Equal( "0", game.Label( VP + "/label_winpaid" ) );
 				Assert.True( Active( game, "button_deal" ) );
+
+				Host.Pause( true );   // back from the background, the money goes to the server
+				Host.Pause( false );
+				game.Wait( 2f );
+				Assert.Equal( money + 6000, game.User.Money );
 			}
 		}
 
