@@ -117,9 +117,10 @@ namespace Game.Tests
 				s.Wait( 1f );
 				Assert.Equal( StringTable.ALERT_NOTENOUGH_CASH, s.AlertMessage( "RootMain" ) );
 				Assert.Equal( gold + 100000, s.User.Money );
+				// The back key goes to the alert on top, which ignores it, not to the shop below.
 				Host.PressKey( KeyCode.Escape );
 				s.Wait( 0.5f );
-				Assert.Null( s.AlertMessage( "RootMain" ) );
+				Assert.Equal( StringTable.ALERT_NOTENOUGH_CASH, s.AlertMessage( "RootMain" ) );
 				Assert.True( s.Find( Shop ).activeSelf );
 			}
 		}
