@@ -433,10 +433,7 @@ public class RootView : RootBase
 		}
 		else if(type == NOTIFICATION_TYPE.EffectCouponReward)
 		{
-			List<ClassRewardTableData> classRewardList = MgrTable.GetList<ClassRewardTableData>();
-			// The coupon amount is looked up by class index. classIndex must be within the
-			// ClassRewardTableData list.
-			StartCoroutine("StartCouponEffect", classRewardList[UserData.instance.classIndex].count);
+			StartCoroutine("StartCouponEffect", (int)value1);
 		}
 		else
 		if(type == NOTIFICATION_TYPE.EffectClassUp)

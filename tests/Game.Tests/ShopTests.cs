@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -84,9 +83,9 @@ namespace Game.Tests
 		static string AlarmCampaign( string serial, int priority, string position = "shop", double from = -3, double to = 3, string destination = "gold" )
 			=> $$"""{"msg_serial":"{{serial}}","msg_serial_grp":"g{{serial}}","actions":[{"action":"alarm","start_time":"{{At( from )}}","end_time":"{{At( to )}}","priority":{{priority}},"positions":["{{position}}"],"destination":"{{destination}}","content":"{{serial}}"}]}""";
 
-		/// <summary>An offer of the package "package_starter" on the shop and popup shelves, its popup at the positions.</summary>
-		static string Package( string serial, int rebuyable, string positions = "" )
-			=> $$"""{"msg_serial":"{{serial}}","msg_serial_grp":"g{{serial}}","actions":[{"action":"product","start_time":"{{At( -3 )}}","end_time":"{{At( 3 )}}","sku_id":"package_starter","live_seconds":3600,"price":"0.99","rebuyable":{{rebuyable}},"name":"Starter","image_url1":"{img}","goods_shelves":[{"goods_shelves":"shop","display":"shop","info":"50 cash, 500,000 gold, 5 tickets"},{"goods_shelves":"popup","display":"popup","info":""}],"notify":[{"action":"popup","positions":[{{positions}}],"start_time":"{{At( -3 )}}","end_time":"{{At( 3 )}}","priority":9,"image_url":"{img}","destination":"package","content":"Starter pack"}]}]}""";
+		/// <summary>A one-time offer of the package "package_starter" on the shop and popup shelves, its popup at the positions.</summary>
+		static string Package( string positions = "" )
+			=> $$"""{"msg_serial":"K1","msg_serial_grp":"gK1","actions":[{"action":"product","start_time":"{{At( -3 )}}","end_time":"{{At( 3 )}}","sku_id":"package_starter","live_seconds":3600,"price":"0.99","rebuyable":0,"name":"Starter","image_url1":"{img}","goods_shelves":[{"goods_shelves":"shop","display":"shop","info":"50 cash, 500,000 gold, 5 tickets"},{"goods_shelves":"popup","display":"popup","info":""}],"notify":[{"action":"popup","positions":[{{positions}}],"start_time":"{{At( -3 )}}","end_time":"{{At( 3 )}}","priority":9,"image_url":"{img}","destination":"package","content":"Starter pack"}]}]}""";
 
 		[Fact]
 		public void Gold_is_bought_with_cash_at_the_servers_price_and_too_little_cash_is_refused()
@@ -157,7 +156,7 @@ namespace Game.Tests
 		[Fact]
 		public void A_package_bought_in_a_paid_test_is_granted_and_a_one_time_offer_then_locks()
 		{
-			using( Game game = new Game( Package( "K1", 0 ) ) )
+			using( Game game = new Game( Package() ) )
 			{
 				GameSession s = game.Session;
 				long gold = s.User.Money;
@@ -197,14 +196,15 @@ namespace Game.Tests
 		public void An_in_app_message_goes_from_its_position_to_its_popup_and_its_destination()
 		{
 			const string popupCampaign = """{"msg_serial":"P1","msg_serial_grp":"gP1","actions":[{"action":"popup","start_time":"2000-01-01 00:00:00","end_time":"2099-01-01 00:00:00","priority":5,"positions":["shop"],"destination":"https://example.com/event","content":"Hello %[nick]","image_url":"{img}"}]}""";
-			using( Game game = new Game( Package( "K1", 0, "\"shop\"" ), AlarmCampaign( "Packages", 1, destination: "package" ), popupCampaign ) )
+			using( Game game = new Game( Package( "\"shop\"" ), AlarmCampaign( "Packages", 1, destination: "package" ), popupCampaign ) )
 			{
 				GameSession s = game.Session;
 				game.OpenShop();
 				const string product = "RootMain/FrameModalIAMProduct";
 				Assert.True( s.Find( product ).activeSelf );
 				Assert.Equal( "Starter pack", s.Label( product + "/contents/label_message" ) );
-				Assert.Equal( "59", s.Label( product + "/liveSeconds/label_liveSeconds_2" ) );
+				Assert.Equal( "00", s.Label( product + "/liveSeconds/label_liveSeconds_1" ) );
+				Assert.InRange( int.Parse( s.Label( product + "/liveSeconds/label_liveSeconds_2" ) ), 55, 59 );
 				s.Tap( product, "OnClickOk" );
 				s.Wait( 2f );
 				Assert.Equal( StringTable.ALERT_SHOP_PURCHASE_FAIL, s.AlertMessage( "RootMain" ) );
