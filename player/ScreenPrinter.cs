@@ -27,7 +27,7 @@ public static class ScreenPrinter
 				Print( go.transform, 0, sb );
 		}
 		foreach( string line in Host.GuiLines )
-			sb.AppendLine( "[GUI] " + line );
+			sb.AppendLine( "[GUI] " + line.Replace( "\n", "\\n" ) );
 		return sb.ToString();
 	}
 
@@ -59,6 +59,7 @@ public static class ScreenPrinter
 			else if( c is UISlider slider ) yield return "slider=" + slider.value.ToString( "0.##", CultureInfo.InvariantCulture );
 			else if( c is UIToggle toggle ) yield return "toggle=" + toggle.value;
 			else if( c is UIPanel panel && panel.alpha < 1f ) yield return "alpha=" + panel.alpha.ToString( "0.##", CultureInfo.InvariantCulture );
+			else if( c is Camera camera ) yield return "orthographicSize=" + camera.orthographicSize.ToString( "0.##", CultureInfo.InvariantCulture );
 			else if( c is UIButtonColor button && button.state != UIButtonColor.State.Normal ) yield return "button=" + button.state;
 			else if( c is MonoBehaviour && !( c is UIWidget ) && !( c is UITweener ) ) yield return "<" + c.GetType().Name + ">";
 		}

@@ -81,11 +81,11 @@ public class FrameModalOption : FrameBase
 	{
 		MgrSound.Instance.PlaySound(CommonSound.COMMON_CLICK_2, SoundLayer.Popup);
 
-		// When the main game room frame is absent the choice goes to PlayerPrefs directly;
-		// otherwise the room is notified and handles it.
+		// When the main game room frame is absent or closed the choice goes to PlayerPrefs
+		// directly; otherwise the room is notified and handles it.
 		FrameMainGameRoom root = (FrameMainGameRoom)RootBase.GetRoot.GetFrame(FRAME_NAME.MainGameRoom);
 
-		if(root == null)
+		if(root == null || !root.IsActive())
 		{
 			Debug.Log("NULL !!!!");
 			if (m_BgmToggle.value)

@@ -66,6 +66,7 @@ public class RootEntry : RootBase {
 		m_listProcess.Add (LoadUserKeyProcess);
 		m_listProcess.Add (MoneySyncProcess);
 		m_listProcess.Add (LoginProcess);
+		m_listProcess.Add (AttendanceProcess);
 		m_listProcess.Add (AddFriendsProcess);
 		m_listProcess.Add (LoadRankDataProcess);
 		m_listProcess.Add (LoadFriendRankDataProcess);
@@ -79,8 +80,8 @@ public class RootEntry : RootBase {
 		m_listProcess.Add(LoadJackpotResetTimeProcess);
 		m_listProcess.Add(LoadCoinEffectPrefabsProcess);
 
-		// Read before NextProcess dequeues the first step, so it counts every registered step: 20,
-		// or 19 when Facebook is skipped.
+		// Read before NextProcess dequeues the first step, so it counts every registered step: 21,
+		// or 20 when Facebook is skipped.
 		totalProcess = m_listProcess.Count;
 		
 		// Start Connection Game Process
@@ -317,6 +318,23 @@ public class RootEntry : RootBase {
 		}
 
 		UserData.instance.SendLogin (NextProcess);
+	}
+
+	/// <summary>
+	/// The first start of a day attends the week's and the month's next day (idx); the popups of
+	/// RootMain check the days up to it, and the server mails the day's reward.
+	/// </summary>
+	private void AttendanceProcess () {
+		System.Action<int, int, int, int> process = ((weekIndex, weekTime, monthIndex, monthTime) => {
+			System.DateTime today = RootData.ParseDateTime(RootData.instance.ServerTime).ToLocalTime().Date;
+			UserData.instance.hasNewAttendWeek = RootData.ParseDateTime(weekTime).ToLocalTime().Date != today;
+			UserData.instance.hasNewAttendMonth = RootData.ParseDateTime(monthTime).ToLocalTime().Date != today;
+			UserData.instance.attendWeekIndex = weekIndex;
+			UserData.instance.attendMonthIndex = monthIndex;
+			UserData.instance.SendAttendanceData(UserData.instance.hasNewAttendWeek, weekIndex, (int)RootData.instance.ServerTime,
+			                                     UserData.instance.hasNewAttendMonth, monthIndex, (int)RootData.instance.ServerTime, NextProcess);
+		});
+		UserData.instance.LoadAttendanceData (process);
 	}
 
 	private void MoneySyncProcess() {

@@ -146,6 +146,7 @@ public class RootMain : RootView {
 		}
 
 		// Add Coroutine
+		m_listProcess.Add (showNoticePopup);
 		m_listProcess.Add (showAttendWeekPopupProcess);
 		m_listProcess.Add (showAttendMonthPopupProcess);
 		m_listProcess.Add (showFacebookLoginWarningProcess);

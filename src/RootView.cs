@@ -1020,6 +1020,7 @@ public class RootView : RootBase
 		}
 		else
 		{
+			ShowLoading(false);
 			nextProcess();
 		}
 	}

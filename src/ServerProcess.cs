@@ -1049,7 +1049,7 @@ public class ServerProcess : MonoBehaviour
 			data[ "data" ][ "horse_betting_play_bingo" ] = logData.horse_betting_play_bingo;
 			sendCount ++;
 		}
-		if( logData.horse_betting_play_other_games_count >= 0)
+		if( logData.horse_betting_play_other_games_count > 0)
 		{
 			data[ "data" ][ "horse_betting_play_other_games_count" ] = logData.horse_betting_play_other_games_count;
 			sendCount ++;

@@ -1489,6 +1489,7 @@ public class UserData : MonoBehaviour
 		Action<JsonData> success = delegate(JsonData data)
 		{
             instance.megaRewardTime = (int)data["megaTimeRecharge"];
+            complete();
 		};
 		
         ServerProcess.instance.sendReciveMegaReward(success);

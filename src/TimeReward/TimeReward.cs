@@ -152,6 +152,17 @@ namespace TimeReward
             {
                 return;
             }
+            else
+            {
+                TimeRewardTableData tableData = MgrTable.GetList<TimeRewardTableData>()[1];    // mega
+                System.Action actionDelegate = () => {
+                    RootData.instance.m_RootView.showTimeReward(tableData.reward[UserData.instance.classIndex]);
+                    RootData.instance.m_RootView.ShowLoading(false, false);
+                    setDefaultServerTime(RootData.instance.ServerTime);
+                };
+                RootData.instance.m_RootView.ShowLoading(true, false);
+                UserData.instance.SendReciveMegaReward(actionDelegate);
+            }
         }
 
         double getRemainCoinTime()

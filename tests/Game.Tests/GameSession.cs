@@ -19,7 +19,7 @@ namespace Game.Tests
 
 		readonly bool m_ownsServer;
 
-		public GameSession( GameServerSettings settings = null, string dataDir = null, GameServerHost server = null )
+		public GameSession( GameServerSettings settings = null, string dataDir = null, GameServerHost server = null, string scene = "Splash" )
 		{
 			m_ownsServer = server == null;
 			DataDir = dataDir ?? Path.Combine( Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString( "N" ) );
@@ -30,7 +30,7 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable( "GAME_DATA_DIR", DataDir );
 			GameScenes.Register();
 			Host.Reset();
-			Host.LoadScene( "Splash" );
+			Host.LoadScene( scene );
 		}
 
 		/// <summary>The users that joined as guests (the server also holds other players of the ranks).</summary>
@@ -41,12 +41,22 @@ namespace Game.Tests
 
 		public RootMain Main => Host.Find( "RootMain" )?.GetComponent<RootMain>();
 
-		/// <summary>Runs frames until the Main scene has opened its game room.</summary>
-		public void StartToMain( float maxSeconds = 120f )
+		/// <summary>Runs frames until the Main scene has opened its game room, then closes the start
+		/// popups (notices, attendance) as the player does, unless asked to keep them.</summary>
+		public void StartToMain( float maxSeconds = 120f, bool keepStartPopups = false )
 		{
 			Assert.True( Host.RunUntil( () => Main != null && RootData.instance.m_currentScene == Scene.GAME, maxSeconds ), "Main not reached: " + Host.StopReason );
 			Wait( 2f );
+			string popup;
+			while( !keepStartPopups && ( popup = StartPopup() ) != null )
+			{
+				Tap( popup, "OnClickClose" );
+				Wait( 0.5f );
+			}
 		}
+
+		/// <summary>The open notice or attendance popup of the start, or null.</summary>
+		public string StartPopup() => System.Array.Find( new[] { "RootMain/FrameModalNotice", "RootMain/FrameModalAttendWeek", "RootMain/FrameModalAttendMonth" }, p => Host.Find( p ) != null && Host.Find( p ).activeSelf );
 
 		public void Wait( float seconds ) => Host.Run( seconds );
 

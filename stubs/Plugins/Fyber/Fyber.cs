@@ -64,10 +64,21 @@ namespace FyberPlugin
 		public static event Action<VirtualCurrencyErrorResponse> VirtualCurrencyError;
 #pragma warning restore CS0067
 
-		internal static void OnAdAvailable(Ad ad) { if (AdAvailable != null) AdAvailable(ad); }
-		internal static void OnAdStarted(Ad ad) { if (AdStarted != null) AdStarted(ad); }
-		internal static void OnAdFinished(AdResult result) { if (AdFinished != null) AdFinished(result); }
-		internal static void OnVirtualCurrency(VirtualCurrencyResponse r) { if (VirtualCurrencySuccess != null) VirtualCurrencySuccess(r); }
+		internal static void OnAdAvailable(Ad ad) { Raise(ref AdAvailable, ad); }
+		internal static void OnAdStarted(Ad ad) { Raise(ref AdStarted, ad); }
+		internal static void OnAdFinished(AdResult result) { Raise(ref AdFinished, result); }
+		internal static void OnVirtualCurrency(VirtualCurrencyResponse r) { Raise(ref VirtualCurrencySuccess, r); }
+
+		// A listener whose object is gone without OnDisable (the host's reset ends the app's run) is dropped.
+		static void Raise<T>(ref Action<T> listeners, T arg)
+		{
+			if (listeners == null) return;
+			foreach (Action<T> listener in listeners.GetInvocationList())
+			{
+				if (listener.Target is UnityEngine.Object o && o == null) listeners -= listener;
+				else listener(arg);
+			}
+		}
 	}
 
 	public class VirtualCurrencyRequester

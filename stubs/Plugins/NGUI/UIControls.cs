@@ -1,10 +1,12 @@
 // Stand-in for NGUI (UIToggle, UISlider, UIScrollView, UIAnchor): controls that keep the value the
-// game gives them.
+// game gives them; a tap on a toggle (OnClick) flips it.
 using UnityEngine;
 
 public class UIToggle : MonoBehaviour
 {
 	public bool value;
+
+	void OnClick() { value = !value; }
 }
 
 public class UISlider : MonoBehaviour
