@@ -112,8 +112,8 @@ public class RootEntry : RootBase {
 			loadingRate = RootData.instance.m_AsyncOperation.progress / 0.9f * 0.2f;
 		}
 
-		// The queue steps fill 0-0.8 and the scene load fills the last 0.2. With 20 steps, 19 left
-		// gives (20-19-1)/19*0.8 = 0 and 0 left gives 19/19*0.8 = 0.8. Update first runs after
+		// The queue steps fill 0-0.8 and the scene load fills the last 0.2. With 21 steps, 20 left
+		// gives (21-20-1)/20*0.8 = 0 and 0 left gives 20/20*0.8 = 0.8. Update first runs after
 		// Start has already dequeued one step.
 		float sliderValue = (totalProcess - m_listProcess.Count - 1) / (totalProcess - 1) * 0.8f + loadingRate;
 		

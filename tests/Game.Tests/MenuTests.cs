@@ -30,6 +30,15 @@ namespace Game.Tests
 
 		static bool Checked( string popup, int day ) => On( popup + "/contents/items/item_" + day + "/sprite_check" );
 
+		/// <summary>Moves the server's clock to noon of today plus days, so that starts a few seconds
+		/// apart fall on one day.</summary>
+		static void AtNoon( GameSession game, int days = 0 )
+		{
+			Func<long> clock = game.Server.Clock;
+			long shift = new DateTimeOffset( DateTime.Today.AddDays( days ).AddHours( 12 ) ).ToUnixTimeSeconds() - clock();
+			game.Server.Clock = () => clock() + shift;
+		}
+
 		/// <summary>A tap on a row's button; the server answers and the reward alert opens.</summary>
 		static void TapRow( GameSession game, Action tap ) { tap(); game.Wait( 1f ); }
 
@@ -43,7 +52,8 @@ namespace Game.Tests
 				Menu( game, "1_mail" );
 				Assert.False( On( MENUS + "1_mail/new" ) );
 				Transform rows = Rows( "FrameModalMail" );
-				Assert.Equal( game.User.Mails.Count, rows.childCount );   // the welcome mails and today's attendance
+				int count = game.User.Mails.Count;   // the welcome mails and today's attendance
+				Assert.Equal( count, rows.childCount );
 				Assert.Equal( "Welcome! Here is some gold to start with.", rows.GetChild( 0 ).Find( "label_message" ).GetComponent<UILabel>().text );
 
 				long money = UserData.instance.mMoney;
@@ -51,14 +61,14 @@ namespace Game.Tests
 				Assert.Equal( money + 100000, UserData.instance.mMoney );
 				Assert.Equal( money + 100000, game.User.Money );
 				Assert.Equal( "Welcome! Here is some gold to start with.", game.AlertMessage( "RootMain" ) );
-				Assert.Equal( 3, rows.childCount );
-				Assert.Equal( 3, game.User.Mails.Count );
+				Assert.Equal( count - 1, rows.childCount );
+				Assert.Equal( count - 1, game.User.Mails.Count );
 
 				TapRow( game, rows.GetChild( 0 ).GetComponent<MailListItem>().OnClickAccept );
 				Assert.Equal( 15, UserData.instance.m_ticket );
 				Assert.Equal( 15, game.User.Ticket );
 				Assert.Equal( "15", game.Label( "RootMain/CommonView/label_ticket" ) );
-				Assert.Equal( 2, rows.childCount );
+				Assert.Equal( count - 2, rows.childCount );
 
 				Close( game, "RootMain/FrameModalMail" );
 				Assert.False( On( "RootMain/FrameModalMail" ) );
@@ -101,26 +111,31 @@ namespace Game.Tests
 		[Fact]
 		public void Claimable_missions_come_first_and_claimed_ones_last_and_one_not_finished_shows_only_move()
 		{
-			using( GameSession game = new GameSession() )
+			using( GameSession first = new GameSession() )
 			{
-				game.StartToMain();
+				AtNoon( first );
+				first.StartToMain();
 				UserData.instance.AddDailyMissionCount( 2, 1 );
 				UserData.instance.AddDailyMissionCount( 5, 1 );
 				UserData.instance.AddDailyMissionCount( 4, 2 );   // 2 of 3
-				Menu( game, "2_daily" );
+				Menu( first, "2_daily" );
 				Assert.Equal( new[] { 0, 1 }, new[] { Daily( 2 ), Daily( 5 ) }.Select( r => r.transform.GetSiblingIndex() ).OrderBy( i => i ) );
 				DailyListItem unfinished = Daily( 4 );
 				Assert.Equal( DailyState.NORMAL, unfinished.GetState() );
 				Assert.Equal( "2/3", unfinished.transform.Find( "label_count" ).GetComponent<UILabel>().text );
 				Assert.False( On( unfinished.transform, "button_reward" ) );
 				Assert.True( On( unfinished.transform, "button_move" ) );
+				TapRow( first, Daily( 2 ).OnClickReward );
 
-				TapRow( game, Daily( 2 ).OnClickReward );
-				Close( game, "RootMain/FrameModalDaily" );
-				Menu( game, "2_daily" );
-				Transform rows = Rows( "FrameModalDaily" );
-				Assert.Equal( 0, Daily( 5 ).transform.GetSiblingIndex() );
-				Assert.Equal( rows.childCount - 1, Daily( 2 ).transform.GetSiblingIndex() );
+				// On the next start the mission claimed today (quest.php 0) is listed last.
+				using( GameSession second = new GameSession( dataDir: first.DataDir, server: first.Server ) )
+				{
+					second.StartToMain();
+					Menu( second, "2_daily" );
+					Assert.Equal( DailyState.COMPLETED, Daily( 2 ).GetState() );
+					Assert.Equal( Rows( "FrameModalDaily" ).childCount - 1, Daily( 2 ).transform.GetSiblingIndex() );
+					Assert.Equal( 0, Daily( 5 ).transform.GetSiblingIndex() );
+				}
 			}
 		}
 
@@ -159,6 +174,7 @@ namespace Game.Tests
 		{
 			using( GameSession first = new GameSession() )
 			{
+				AtNoon( first );
 				first.StartToMain();
 				int mails = first.User.Mails.Count;
 
@@ -172,8 +188,7 @@ namespace Game.Tests
 					Assert.Equal( mails, again.User.Mails.Count );
 				}
 
-				Func<long> clock = first.Server.Clock;
-				first.Server.Clock = () => clock() + 86400;
+				AtNoon( first, 1 );
 				using( GameSession tomorrow = new GameSession( dataDir: first.DataDir, server: first.Server ) )
 				{
 					tomorrow.StartToMain( keepStartPopups: true );
