@@ -8,7 +8,7 @@ using System.Security.Cryptography;
 /// </summary>
 public class EncryptedPlayerPrefs
 {
-	private static Crypt s_Crypt = new Crypt( "vegas-local-prefs-7Qm2xK9dLr4Tz8W" );
+	private static Crypt s_Crypt = new Crypt( "local-prefs-7Qm2xK9dLr4Tz8W" );
 
 	public static void SetString( string key, string value )
 	{

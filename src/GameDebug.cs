@@ -27,7 +27,7 @@ public class GameDebug
     public static string SWAY_LOG_VERSION = "1.0";
 
     public static string LOCAL_LANGUAGE = Language.ENGLISH;
-    public static string GOOGLEPLAY_URL = "market://details?id=com.casino.vegas";
+    public static string GOOGLEPLAY_URL = "market://details?id=com.example.casino";
 
     public static string SERVER_URL
     {
