@@ -64,7 +64,7 @@ public static class Program
 
 	static bool Run( string line )
 	{
-		List<string> words = Split( line );
+		List<string> words = new List<string>( line.Split( ' ', StringSplitOptions.RemoveEmptyEntries ) );
 		string command = words[0];
 		switch( command )
 		{
@@ -146,13 +146,5 @@ public static class Program
 		if( type.IsEnum )
 			return Enum.Parse( type, word, true );
 		return System.Convert.ChangeType( word, type, CultureInfo.InvariantCulture );
-	}
-
-	static List<string> Split( string line )
-	{
-		List<string> words = new List<string>();
-		foreach( string w in line.Split( ' ', StringSplitOptions.RemoveEmptyEntries ) )
-			words.Add( w );
-		return words;
 	}
 }

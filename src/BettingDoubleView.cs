@@ -90,12 +90,7 @@ public class BettingDoubleView : MonoBehaviour
 	/// </summary>
 	public void AddDoubleBettedItemIndex(int[] number, string betRate)
 	{
-		FrameSubShow frameSubShow = (FrameSubShow)RootData.instance.m_RootView.GetFrame(FRAME_NAME.SubShow);
-		if(frameSubShow != null && frameSubShow.IsActive())
-		{
-			frameSubShow.ChangeBettingBoardRates(number[0], number[1], number[2], betRate);
-			frameSubShow.RefreshBettingBoardRates();
-		}
+		FrameSubShow.ShowBettedRate(number, betRate);
 	}
 	#endregion
 }

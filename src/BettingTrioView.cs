@@ -96,12 +96,7 @@ public class BettingTrioView : MonoBehaviour
 	/// </summary>
 	public void AddTrioBettedItemIndex(int[] number, string betRate)
 	{
-		FrameSubShow frameSubShow = (FrameSubShow)RootData.instance.m_RootView.GetFrame(FRAME_NAME.SubShow);
-		if(frameSubShow != null && frameSubShow.IsActive())
-		{
-			frameSubShow.ChangeBettingBoardRates(number[0], number[1], number[2], betRate);
-			frameSubShow.RefreshBettingBoardRates();
-		}
+		FrameSubShow.ShowBettedRate(number, betRate);
 	}
 	#endregion
 }

@@ -31,7 +31,7 @@ public class Card : MonoBehaviour
 	/// </summary>
 	public void SetNum(int number)
 	{
-		setNumber(CARD_SETTING.getIndex(Random.Range(0, 4), number));
+		setNumber(CARD_SETTING.getIndex(Random.Range(0, CARD_SETTING.SUIT_COUNT), number));
 	}
 
 	public void setNumber(int cardIndex)

@@ -46,7 +46,6 @@ public class DynamicLabel : MonoBehaviour
 			return;
 		}
 
-		float rate = m_Duration > 0f ? ( Time.time - m_StartTime ) / m_Duration : 1f;
 		// Ends no later than a WaitForSeconds( GetDestTime() ) started with the count resumes, so
 		// the text its caller writes then is not overwritten.
 		if( Time.time >= m_StartTime + m_Duration - 1E-5f )
@@ -56,6 +55,7 @@ public class DynamicLabel : MonoBehaviour
 		}
 		else
 		{
+			float rate = ( Time.time - m_StartTime ) / m_Duration;
 			ShowValue( m_FromValue + (long)( ( m_DestValue - m_FromValue ) * (double)rate ) );
 		}
 	}

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// apart. Play lets them fall, Play2 bursts them outward. Each coin flies COIN_TIME seconds and
 /// goes back to the pool; when the pool is empty a wave has fewer coins.
 /// </summary>
-public class EffectCoinManager : MonoBehaviour
+public class EffectCoinManager : BaseSingleton<EffectCoinManager>
 {
 	#region Private Property
 	private const int POOL_SIZE = 120;
@@ -17,8 +17,6 @@ public class EffectCoinManager : MonoBehaviour
 	private const float FALL_DISTANCE = 500f;
 	private const float BURST_DISTANCE = 400f;
 
-	private static EffectCoinManager s_Instance = null;
-
 	private List<GameObject> m_listFree = new List<GameObject>();
 	private List<GameObject> m_listUsed = new List<GameObject>();
 	#endregion
@@ -26,21 +24,7 @@ public class EffectCoinManager : MonoBehaviour
 	#region Public Property
 	public static EffectCoinManager instance
 	{
-		get
-		{
-			if( s_Instance == null )
-			{
-				s_Instance = FindObjectOfType( typeof( EffectCoinManager ) ) as EffectCoinManager;
-			}
-
-			if( s_Instance == null )
-			{
-				GameObject go = new GameObject( "EffectCoinManager" );
-				s_Instance = go.AddComponent<EffectCoinManager>();
-				DontDestroyOnLoad( go );
-			}
-			return s_Instance;
-		}
+		get { return Instance; }
 	}
 	#endregion
 

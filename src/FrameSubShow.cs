@@ -105,6 +105,20 @@ public class FrameSubShow : FrameBase
 	}
 
 	/// <summary>
+	/// A row of the bet lists with a bet reports the bet's current rate (number = the horses, 0 for
+	/// an unused place); the board shows it while SubShow is open.
+	/// </summary>
+	public static void ShowBettedRate(int[] number, string betRate)
+	{
+		FrameSubShow frameSubShow = (FrameSubShow)RootData.instance.m_RootView.GetFrame(FRAME_NAME.SubShow);
+		if(frameSubShow != null && frameSubShow.IsActive())
+		{
+			frameSubShow.ChangeBettingBoardRates(number[0], number[1], number[2], betRate);
+			frameSubShow.RefreshBettingBoardRates();
+		}
+	}
+
+	/// <summary>
 	/// Opened from the race information panel.
 	/// </summary>
 	public void OnClickRaceDetail()

@@ -27,6 +27,16 @@ namespace GameServer
 			return cells.Count - 1;
 		}
 
+		/// <summary>Draws a cell of the table's wheel for the user; answers what is left (key) and the cell.</summary>
+		static JsonData Spin(Call call, string table, string key, int left)
+		{
+			call.User.LastGachaCell = Draw(call, Cells(call.Server.Tables.Rows(table)));
+			JsonData data = Json.Obj();
+			data[key] = left;
+			data["cell"] = call.User.LastGachaCell;
+			return data;
+		}
+
 		/// <summary>Cash spin: one cash (401 without); answers the cash left and the drawn cell (the wheel
 		/// stops there; the client pays the cell's gold into its money and syncs it).</summary>
 		[Protocol("gacha.php", 2)]
@@ -35,12 +45,7 @@ namespace GameServer
 			User user = call.User;
 			if (user.Cash <= 0) throw new ProtocolError("401", "not enough cash");
 			user.Cash--;
-			List<Dictionary<string, string>> cells = Cells(call.Server.Tables.Rows("CashRoulletData"));
-			user.LastGachaCell = Draw(call, cells);
-			JsonData data = Json.Obj();
-			data["cash"] = user.Cash;
-			data["cell"] = user.LastGachaCell;
-			return data;
+			return Spin(call, "CashRoulletData", "cash", user.Cash);
 		}
 
 		/// <summary>Ticket spin with data.useCount tickets (403 when short); answers the tickets left and
@@ -52,12 +57,7 @@ namespace GameServer
 			int use = (int)Call.Num(call.Data, "useCount", 1);
 			if (use <= 0 || user.Ticket < use) throw new ProtocolError("403", "not enough tickets");
 			user.Ticket -= use;
-			List<Dictionary<string, string>> cells = Cells(call.Server.Tables.Rows("CouponRoulletData"));
-			user.LastGachaCell = Draw(call, cells);
-			JsonData data = Json.Obj();
-			data["ticket"] = user.Ticket;
-			data["cell"] = user.LastGachaCell;
-			return data;
+			return Spin(call, "CouponRoulletData", "ticket", user.Ticket);
 		}
 
 		/// <summary>Reward tickets (the rewarded ad): data.count tickets more.</summary>

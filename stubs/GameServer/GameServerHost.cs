@@ -36,13 +36,10 @@ namespace GameServer
 	{
 		public string AppVersion = GameDebug.CLIENT_VERSION;   // system.php 0 "appVer"
 		public string AppSeason = GameDebug.CLIENT_SEASON;     // system.php 0 "appSeason"
-		public long StartMoney = string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_START_MONEY"))
-			? 100000 : long.Parse(Environment.GetEnvironmentVariable("GAME_START_MONEY"));  // a new user's money
+		public long StartMoney = long.Parse(Environment.GetEnvironmentVariable("GAME_START_MONEY") ?? "100000");  // a new user's money
 		public int StartCash = 10;
 		public int StartTicket = 10;
 		public string ResourcesDir;                            // null: the Resources folder beside the game assembly
-		public string BillingKey = string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_BILLING_KEY"))
-			? "local-billing-key" : Environment.GetEnvironmentVariable("GAME_BILLING_KEY");  // as the engine's billing stand-in
 		public bool Log;                                       // one console line a request
 	}
 
@@ -154,7 +151,7 @@ namespace GameServer
 		public volatile bool RefuseRequests;
 
 		/// <summary>ServerProcess's private SECURE_KEY, read from the game assembly.</summary>
-		public static string SecureKey
+		static string SecureKey
 		{
 			get { return (string)typeof(ServerProcess).GetField("SECURE_KEY", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); }
 		}
@@ -271,11 +268,11 @@ namespace GameServer
 		}
 
 		/// <summary>Answers one decrypted request; returns the envelope JSON (before encryption).</summary>
-		public string Handle(string php, string json, string baseUrl = null)
+		string Handle(string php, string json, string baseUrl)
 		{
 			lock (m_lock)
 			{
-				var call = new Call { Server = this, Request = JsonMapper.ToObject(json), Now = Clock(), BaseUrl = baseUrl ?? BaseUrl };
+				var call = new Call { Server = this, Request = JsonMapper.ToObject(json), Now = Clock(), BaseUrl = baseUrl };
 				string type = Call.Str(call.Request, "type");
 				JsonData envelope = Json.Obj();
 				MethodInfo method;

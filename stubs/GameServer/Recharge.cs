@@ -25,17 +25,22 @@ namespace GameServer
 
 		static int Remaining(Call call, long next) { return (int)Math.Max(0, next - call.Now); }
 
+		/// <summary>The claim of the bonus of TimeRewardData row whose next time is next (see CoinBonus).</summary>
+		static JsonData Claim(Call call, ref long next, int row, string key)
+		{
+			if (next <= call.Now) next = call.Now + RechargeTime(call, row);
+			JsonData data = Json.Obj();
+			data[key] = Remaining(call, next);
+			return data;
+		}
+
 		/// <summary>Coin bonus claimed (TimeRewardData row 0): the next one comes after its recharge
 		/// time; answers the seconds to it. The client pays the class's reward. A claim before its time
 		/// only answers the seconds left.</summary>
 		[Protocol("recharge.php", 1)]
 		static JsonData CoinBonus(Call call)
 		{
-			User user = call.User;
-			if (user.NextCoinTime <= call.Now) user.NextCoinTime = call.Now + RechargeTime(call, 0);
-			JsonData data = Json.Obj();
-			data["normalTimeRecharge"] = Remaining(call, user.NextCoinTime);
-			return data;
+			return Claim(call, ref call.User.NextCoinTime, 0, "normalTimeRecharge");
 		}
 
 		/// <summary>The time bonus table (TimeRewardData rows 0 and 1), as the balance data sends it.</summary>
@@ -63,11 +68,7 @@ namespace GameServer
 		[Protocol("recharge.php", 3)]
 		static JsonData MegaBonus(Call call)
 		{
-			User user = call.User;
-			if (user.NextMegaTime <= call.Now) user.NextMegaTime = call.Now + RechargeTime(call, 1);
-			JsonData data = Json.Obj();
-			data["megaTimeRecharge"] = Remaining(call, user.NextMegaTime);
-			return data;
+			return Claim(call, ref call.User.NextMegaTime, 1, "megaTimeRecharge");
 		}
 
 		/// <summary>Seconds until the coin and mega bonuses can be claimed (0 for a new user).</summary>

@@ -1,11 +1,7 @@
 // Stand-in for the game's server: shop.php (gold for cash, store purchases, the package list).
 // A store purchase is granted only for purchase data signed as the engine's billing stand-in signs it
-// (signature = Base64(HMAC-SHA256(key, UTF-8 signed_data)), key = env GAME_BILLING_KEY, default
-// "local-billing-key" on both sides) and naming the product bought ("productId").
-using System;
+// (UnityEngine.Billing.Sign, under the key GAME_BILLING_KEY) and naming the product bought ("productId").
 using System.Collections.Generic;
-using System.Security.Cryptography;
-using System.Text;
 using LitJson;
 
 namespace GameServer
@@ -48,12 +44,10 @@ namespace GameServer
 			return data;
 		}
 
-		/// <summary>Whether the purchase data is signed with the key and names the product.</summary>
-		public static bool Verify(string key, string signedData, string signature, string product)
+		/// <summary>Whether the purchase data is signed as the billing stand-in signs it and names the product.</summary>
+		static bool Verify(string signedData, string signature, string product)
 		{
-			using (var hmac = new HMACSHA256(Encoding.UTF8.GetBytes(key)))
-				if (Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(signedData))) != signature) return false;
-			return Call.Str(JsonMapper.ToObject(signedData), "productId") == product;
+			return UnityEngine.Billing.Sign(signedData) == signature && Call.Str(JsonMapper.ToObject(signedData), "productId") == product;
 		}
 
 		/// <summary>Store purchase: refused (418) unless data.signed_data with data.signature verifies.
@@ -69,7 +63,7 @@ namespace GameServer
 			Package package = call.State.Packages.Find(p => p.Uid == uid);
 			Dictionary<string, string> row = call.Server.Tables.Row("ShopTableData", "uid", uid);
 			string product = isPackage ? (package != null ? package.Uid : null) : (row != null ? row["googlePlayProduct"] : null);
-			if (product == null || !Verify(call.Server.Settings.BillingKey, Call.Str(data, "signed_data"), Call.Str(data, "signature"), product))
+			if (product == null || !Verify(Call.Str(data, "signed_data"), Call.Str(data, "signature"), product))
 				throw new ProtocolError("418", "purchase not verified");
 			JsonData reply = Json.Obj();
 			if (isPackage)

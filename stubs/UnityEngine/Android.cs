@@ -1,8 +1,8 @@
 // Part of the stand-in for the Unity engine (UnityEngine): the Android bridge. The class
 // com.unity3d.player.UnityPlayer's static "currentActivity" is an activity stand-in answering
 // getLocale (Host.Locale), getLocaleInfo (Host.Language), getMemoryInfo (a plain text), and the
-// billing calls createIap / purchaseItemImp, which go to the billing stand-in (Billing.cs).
-// Other Java classes and calls answer nothing (default values).
+// billing call purchaseItemImp, which goes to the billing stand-in (Billing.cs). Other Java
+// classes and calls (createIap among them) answer nothing (default values).
 using System;
 
 namespace UnityEngine
@@ -16,11 +16,6 @@ namespace UnityEngine
 
 		public void Call(string methodName, params object[] args) { Answer(methodName, args); }
 		public T Call<T>(string methodName, params object[] args) { return As<T>(Answer(methodName, args)); }
-		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
-		public T Get<T>(string fieldName) { return default(T); }
-		public void Set<T>(string fieldName, T value) { }
-		public void SetStatic<T>(string fieldName, T value) { }
 		public T GetStatic<T>(string fieldName)
 		{
 			if (m_class == "com.unity3d.player.UnityPlayer" && fieldName == "currentActivity" && typeof(T) == typeof(AndroidJavaObject))
@@ -43,7 +38,6 @@ namespace UnityEngine
 						case "getLocale": return Host.Locale;
 						case "getLocaleInfo": return Host.Language;
 						case "getMemoryInfo": return "total: " + SystemInfo.systemMemorySize + "MB, available: " + SystemInfo.systemMemorySize / 2 + "MB";
-						case "createIap": Billing.CreateIap(args.Length > 0 ? args[0] as string : null); return null;
 						case "purchaseItemImp": Billing.Purchase(args.Length > 0 ? args[0] as string : null); return null;
 					}
 					return null;

@@ -5,17 +5,12 @@
 // has length 0 and no events: it plays and stops at the next frame. Play() plays the default
 // clip from the data (else nothing); the default clip plays on enable when "auto" (default).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Text.Json;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-
 	public sealed class AnimationEvent
 	{
 		public float time;
@@ -23,19 +18,13 @@ namespace UnityEngine
 		public string stringParameter = "";
 		public int intParameter;
 		public float floatParameter;
-		public Object objectReferenceParameter;
-		public SendMessageOptions messageOptions;
-		public AnimationState animationState { get; internal set; }
 	}
 
 	public sealed class AnimationClip : Object
 	{
 		readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
 		public float length { get; set; }
-		public float frameRate { get; set; } = 30f;
-		public WrapMode wrapMode { get; set; }
-		public bool legacy { get; set; } = true;
-		public AnimationEvent[] events { get { return m_events.ToArray(); } set { m_events.Clear(); m_events.AddRange(value); m_events.Sort((a, b) => a.time.CompareTo(b.time)); } }
+		internal bool loop;
 		public void AddEvent(AnimationEvent e) { m_events.Add(e); m_events.Sort((a, b) => a.time.CompareTo(b.time)); }
 		internal List<AnimationEvent> EventList { get { return m_events; } }
 	}
@@ -48,56 +37,39 @@ namespace UnityEngine
 		public bool enabled { get; set; }
 		public float time { get; set; }
 		public float speed { get; set; } = 1f;
-		public float weight { get; set; } = 1f;
-		public int layer { get; set; }
-		public WrapMode wrapMode { get; set; }
 		public float length { get { return clip.length; } }
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
-		internal bool Loops { get { return (wrapMode != WrapMode.Default ? wrapMode : clip.wrapMode) == WrapMode.Loop && length > 0f; } }
+		internal bool Loops { get { return clip.loop && length > 0f; } }
 	}
 
-	public sealed class Animation : Behaviour, IEnumerable
+	public sealed class Animation : Behaviour
 	{
 		[SerializeField] internal List<AnimationClip> m_Clips = new List<AnimationClip>();
 		[SerializeField] internal AnimationClip m_DefaultClip;
 		[SerializeField] internal bool m_PlayAutomatically = true;
-		[SerializeField] internal WrapMode m_WrapMode;
 		readonly Dictionary<string, AnimationState> m_states = new Dictionary<string, AnimationState>();
 		readonly List<string> m_queue = new List<string>();
 		static readonly List<Animation> s_active = new List<Animation>();
 
-		public AnimationClip clip { get { return m_DefaultClip; } set { m_DefaultClip = value; } }
-		public bool playAutomatically { get { return m_PlayAutomatically; } set { m_PlayAutomatically = value; } }
-		public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
-
 		public AnimationState this[string name] { get { return State(name); } }
-		public IEnumerator GetEnumerator() { foreach (AnimationClip c in m_Clips) State(c.name); return new List<AnimationState>(m_states.Values).GetEnumerator(); }
-		public int GetClipCount() { return m_Clips.Count; }
 		public AnimationClip GetClip(string name) { return m_Clips.Find(c => c.name == name); }
-		public void AddClip(AnimationClip clip, string newName)
+		void AddClip(AnimationClip clip)
 		{
-			AnimationClip c = clip;
-			if (clip.name != newName) { c = new AnimationClip { name = newName, length = clip.length, wrapMode = clip.wrapMode }; c.events = clip.events; }
-			m_Clips.RemoveAll(x => x.name == newName);
-			m_Clips.Add(c);
-			m_states.Remove(newName);
+			m_Clips.RemoveAll(x => x.name == clip.name);
+			m_Clips.Add(clip);
+			m_states.Remove(clip.name);
 		}
-		public void RemoveClip(string clipName) { m_Clips.RemoveAll(x => x.name == clipName); m_states.Remove(clipName); }
 
 		AnimationState State(string name)
 		{
 			if (m_states.TryGetValue(name, out AnimationState s)) return s;
 			AnimationClip c = GetClip(name) ?? new AnimationClip { name = name };
-			return m_states[name] = new AnimationState { clip = c, name = name, wrapMode = m_WrapMode };
+			return m_states[name] = new AnimationState { clip = c, name = name };
 		}
 
 		public bool isPlaying { get { foreach (AnimationState s in m_states.Values) if (s.enabled) return true; return false; } }
-		public bool IsPlaying(string name) { return m_states.TryGetValue(name, out AnimationState s) && s.enabled; }
 
 		public bool Play() { return m_DefaultClip != null && Play(m_DefaultClip.name); }
-		public bool Play(PlayMode mode) { return Play(); }
-		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
-		public bool Play(string animation, PlayMode mode)
+		public bool Play(string animation)
 		{
 			foreach (AnimationState other in m_states.Values) if (other.name != animation) { other.enabled = false; other.time = 0f; }
 			m_queue.Clear();
@@ -108,24 +80,13 @@ namespace UnityEngine
 			if (!s_active.Contains(this)) s_active.Add(this);
 			return true;
 		}
-		public void CrossFade(string animation) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
-		public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers); }
-		public AnimationState PlayQueued(string animation, QueueMode queue)
+		/// <summary>Plays the clip after the one playing (no fade: nothing is drawn).</summary>
+		public AnimationState CrossFadeQueued(string animation, float fadeLength)
 		{
-			if (queue == QueueMode.CompleteOthers && isPlaying) m_queue.Add(animation); else Play(animation);
+			if (isPlaying) m_queue.Add(animation); else Play(animation);
 			return State(animation);
 		}
-		public AnimationState CrossFadeQueued(string animation) { return PlayQueued(animation); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength) { return PlayQueued(animation); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { return PlayQueued(animation, queue); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode) { return PlayQueued(animation, queue); }
 		public void Stop() { foreach (AnimationState s in m_states.Values) { s.enabled = false; s.time = 0f; } m_queue.Clear(); }
-		public void Stop(string name) { if (m_states.TryGetValue(name, out AnimationState s)) { s.enabled = false; s.time = 0f; } }
-		public void Rewind() { foreach (AnimationState s in m_states.Values) s.time = 0f; }
-		public void Rewind(string name) { State(name).time = 0f; }
-		public void Sample() { }
 
 		internal override void EngineEnable() { if (m_PlayAutomatically && m_DefaultClip != null) Play(); }
 		internal override void EngineDisable() { Stop(); }
@@ -190,7 +151,6 @@ namespace UnityEngine
 			{
 				bool due = s.speed >= 0f ? e.time > s.m_cursor && e.time <= t : e.time < s.m_cursor && e.time >= t;
 				if (!due) continue;
-				e.animationState = s;
 				Deliver(e, s.clip);
 				if (m_destroyed || !s.enabled) break;
 			}
@@ -211,8 +171,6 @@ namespace UnityEngine
 						: pt == typeof(string) ? e.stringParameter
 						: pt == typeof(int) ? e.intParameter
 						: pt == typeof(float) ? e.floatParameter
-						: pt == typeof(AnimationEvent) ? e
-						: typeof(Object).IsAssignableFrom(pt) ? e.objectReferenceParameter
 						: Messages.Default(pt);
 					found = true;
 					Messages.Call(c, mi, arg);
@@ -230,7 +188,7 @@ namespace UnityEngine
 				{
 					AnimationClip c = new AnimationClip { name = p.Name };
 					if (p.Value.TryGetProperty("length", out JsonElement len)) c.length = len.GetSingle();
-					if (p.Value.TryGetProperty("loop", out JsonElement loop) && loop.ValueKind == JsonValueKind.True) c.wrapMode = WrapMode.Loop;
+					if (p.Value.TryGetProperty("loop", out JsonElement loop) && loop.ValueKind == JsonValueKind.True) c.loop = true;
 					if (p.Value.TryGetProperty("events", out JsonElement events))
 						foreach (JsonElement e in events.EnumerateArray())
 						{
@@ -242,7 +200,7 @@ namespace UnityEngine
 							if (e.TryGetProperty("float", out v)) ev.floatParameter = v.GetSingle();
 							c.AddEvent(ev);
 						}
-					AddClip(c, c.name);
+					AddClip(c);
 				}
 			if (data.TryGetProperty("default", out JsonElement def)) m_DefaultClip = GetClip(def.GetString()) ?? new AnimationClip { name = def.GetString() };
 			if (data.TryGetProperty("auto", out JsonElement auto)) m_PlayAutomatically = auto.ValueKind != JsonValueKind.False;

@@ -8,20 +8,11 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
 		public static string persistentDataPath { get { return Device.Folder("files"); } }
 		public static string temporaryCachePath { get { return Device.Folder("cache"); } }
-		public static string dataPath { get { return Resources.Directory; } }
-		public static string version { get { return "1.0"; } }
-		public static int targetFrameRate { get; set; } = 30;
 
-		public static string loadedLevelName { get { return Scenes.loaded; } }
-		public static int loadedLevel { get { return Scenes.loadedIndex; } }
 		public static void LoadLevel(string name) { Scenes.Request(name); }
-		public static void LoadLevel(int index) { Scenes.Request(Scenes.NameOf(index)); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Scenes.RequestAsync(name); }
-		public static AsyncOperation LoadLevelAsync(int index) { return Scenes.RequestAsync(Scenes.NameOf(index)); }
 
 		public static void OpenURL(string url)
 		{
@@ -37,11 +28,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5,
-		WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
-	}
+	public enum RuntimePlatform { WindowsWebPlayer = 5, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
 
 	public static class SleepTimeout
 	{

@@ -147,7 +147,6 @@ namespace UnityEngine
 				if (t == typeof(Rect)) return new Rect(f[0], f[1], f[2], f[3]);
 				return n == 3 ? Quaternion.Euler(f[0], f[1], f[2]) : new Quaternion(f[0], f[1], f[2], f[3]);
 			}
-			if (t == typeof(Color32)) return (Color32)(Color)Convert(j, typeof(Color), holder);
 			if (typeof(Object).IsAssignableFrom(t)) return Reference(j, t, holder);
 			if (t.IsArray)
 			{

@@ -1,13 +1,13 @@
 // Part of the stand-in for the Unity engine (UnityEngine): the billing stand-in, what the Java
-// side's in-app billing would answer. createIap(key) is remembered. purchaseItemImp(product)
-// answers at the next frame by SendMessage to the GameObject named "NativeManager":
+// side's in-app billing would answer. purchaseItemImp(product) answers at the next frame by
+// SendMessage to the GameObject named "NativeManager":
 //  - unpaid (always, unless a test sets Billing.AnswerPaid): OnItemPurchaseError(<error text>);
 //  - paid: OnItemPurchaseComplete(product + SEP + purchase JSON + SEP + signature), SEP being
 //    "!@#$^^!@#$" as UserData splits it. The purchase JSON starts with orderId (UserData reads the
 //    first field's value as the transaction id): {"orderId":"GPA.<id>","packageName":...,
 //    "productId":<product>,"purchaseTime":<ms>,"purchaseState":0,"purchaseToken":<token>};
 //    the signature is Base64(HMAC-SHA256(purchase JSON)) under the key GAME_BILLING_KEY (default
-//    "local-billing-key"), which the game-server stand-in checks with the same key.
+//    "local-billing-key"); the game-server stand-in checks it with Sign.
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -18,14 +18,7 @@ namespace UnityEngine
 	{
 		/// <summary>Only a test sets this: then purchases are answered paid. Host.Reset clears it.</summary>
 		public static bool AnswerPaid;
-		internal static string Key;
 		internal const string Separator = "!@#$^^!@#$";
-
-		internal static void CreateIap(string key)
-		{
-			Key = key;
-			Debug.Log("Billing: createIap");
-		}
 
 		internal static void Purchase(string product)
 		{
@@ -55,6 +48,6 @@ namespace UnityEngine
 				return Convert.ToBase64String(h.ComputeHash(Encoding.UTF8.GetBytes(data)));
 		}
 
-		internal static void Reset() { AnswerPaid = false; Key = null; }
+		internal static void Reset() { AnswerPaid = false; }
 	}
 }

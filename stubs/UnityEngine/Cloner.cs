@@ -14,7 +14,7 @@ namespace UnityEngine
 {
 	internal static class Cloner
 	{
-		public static Object Clone(Object original, Transform parent, bool keepWorld, Vector3 pos, Quaternion rot, bool setPose = false)
+		public static Object Clone(Object original)
 		{
 			if (!original) { Debug.LogError("The Object you want to instantiate is null."); return null; }
 			GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -29,17 +29,6 @@ namespace UnityEngine
 			GameObject clone = CopyTree(src, null, map, sources);
 			clone.name = src.name + "(Clone)";
 			foreach (Component s in sources) CopyFields(s, (Component)map[s], map);
-			if (parent != null)
-			{
-				clone.transform.Detach();
-				clone.transform.AttachTo(parent, -1);
-				if (keepWorld && !setPose)
-				{
-					clone.transform.position = src.transform.position;
-					clone.transform.rotation = src.transform.rotation;
-				}
-			}
-			if (setPose) { clone.transform.position = pos; clone.transform.rotation = rot; }
 			if (clone.activeInHierarchy) Lifecycle.HierarchyActivationChanged(clone, true);
 			return original is Component ? map[original] : clone;
 		}
@@ -48,7 +37,7 @@ namespace UnityEngine
 		{
 			GameObject go = new GameObject(src.name, parent, src.m_plain)
 			{
-				m_activeSelf = src.m_activeSelf, m_fillDepth = src.m_fillDepth, tag = src.tag, layer = src.layer
+				m_activeSelf = src.m_activeSelf, m_fillDepth = src.m_fillDepth
 			};
 			map[src] = go;
 			map[src.transform] = go.transform;

@@ -20,12 +20,10 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_owner;
-		internal IEnumerator m_root;
 		internal string m_name;
 		internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		internal bool m_done;
@@ -49,7 +47,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + (owner ? owner.name : "null") + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { m_owner = owner, m_root = routine, m_name = name };
+			Coroutine c = new Coroutine { m_owner = owner, m_name = name };
 			c.m_stack.Push(routine);
 			s_running.Add(c);
 			Advance(c);
@@ -112,7 +110,7 @@ namespace UnityEngine
 				if (y is IEnumerator nested) { c.m_stack.Push(nested); continue; }
 				if (y is Coroutine inner && inner.m_done) continue;
 				c.m_frame = Engine.frameCount + 1;
-				if (y is WaitForSeconds w) { c.m_until = Engine.time + w.m_Seconds; c.m_frame = Engine.frameCount + 1; }
+				if (y is WaitForSeconds w) c.m_until = Engine.time + w.m_Seconds;
 				else if (y is WaitForEndOfFrame) { c.m_endOfFrame = true; c.m_frame = Engine.inFrame && !Engine.pastEndOfFrame ? Engine.frameCount : Engine.frameCount + 1; }
 				else if (y is Coroutine co) { c.m_waitOn = co; co.m_waiter = c; c.m_frame = 0; }
 				else if (y is AsyncOperation op) c.m_waitOn = op;
@@ -140,10 +138,6 @@ namespace UnityEngine
 		{
 			foreach (Pending p in s_pending) if (p.owner == (object)owner && (method == null || p.method == method)) p.cancelled = true;
 			s_pending.RemoveAll(p => p.cancelled);
-		}
-		public static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return s_pending.Exists(p => !p.cancelled && p.owner == (object)owner && (method == null || p.method == method));
 		}
 		public static void Tick()
 		{

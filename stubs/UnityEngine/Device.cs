@@ -57,11 +57,10 @@ namespace UnityEngine
 
 	public static class PlayerPrefs
 	{
-		// one file: { "ints": {...}, "floats": {...}, "strings": {...} }
+		// one file: { "ints": {...}, "strings": {...} }
 		sealed class Store
 		{
 			public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
 			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
 		}
 		static Store s_store;
@@ -85,17 +84,14 @@ namespace UnityEngine
 			File.WriteAllText(File_, JsonSerializer.Serialize(Data));
 		}
 
-		static void Remove(string key) { Data.ints.Remove(key); Data.floats.Remove(key); Data.strings.Remove(key); }
+		static void Remove(string key) { Data.ints.Remove(key); Data.strings.Remove(key); }
 		public static void SetInt(string key, int value) { Remove(key); Data.ints[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { Remove(key); Data.floats[key] = value; Save(); }
 		public static void SetString(string key, string value) { Remove(key); Data.strings[key] = value ?? ""; Save(); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Data.ints.TryGetValue(key, out int v) ? v : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { return Data.floats.TryGetValue(key, out float v) ? v : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Data.strings.TryGetValue(key, out string v) ? v : defaultValue; }
-		public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key); }
+		public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.strings.ContainsKey(key); }
 		public static void DeleteKey(string key) { Remove(key); Save(); }
 		public static void DeleteAll() { s_store = new Store(); Save(); }
 	}

@@ -19,7 +19,7 @@ namespace UnityEngine
 			Host.GuiLines.Clear();
 			Host.GuiLines.AddRange(s_lines);
 		}
-		internal static void Item(string text)
+		static void Item(string text)
 		{
 			if (s_row == null) { s_lines.Add(text); return; }
 			if (s_row.Length > 0) s_row.Append(' ');
@@ -27,44 +27,9 @@ namespace UnityEngine
 		}
 		static void Flush() { if (s_row.Length > 0) s_lines.Add(s_row.ToString()); s_row = null; }
 
-		public static void Label(string text, params GUILayoutOption[] options) { Item(text); }
-		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { Item(text); }
-		public static void Label(Texture image, params GUILayoutOption[] options) { }
-		public static void Box(string text, params GUILayoutOption[] options) { Item(text); }
-		public static bool Button(string text, params GUILayoutOption[] options) { Item("[" + text + "]"); return false; }
-		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { Item("[" + text + "]"); return false; }
-		public static void BeginHorizontal(params GUILayoutOption[] options) { if (s_depth++ == 0) s_row = new StringBuilder(); }
-		public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { BeginHorizontal(options); }
+		public static void Label(string text) { Item(text); }
+		public static bool Button(string text) { Item("[" + text + "]"); return false; }
+		public static void BeginHorizontal() { if (s_depth++ == 0) s_row = new StringBuilder(); }
 		public static void EndHorizontal() { if (s_depth > 0 && --s_depth == 0 && s_row != null) Flush(); }
-		public static void BeginVertical(params GUILayoutOption[] options) { }
-		public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
-		public static void EndVertical() { }
-		public static void Space(float pixels) { }
-		public static void FlexibleSpace() { }
-		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
-		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
-	}
-
-	public sealed class GUILayoutOption { }
-
-	public class GUIStyle
-	{
-		public GUIStyle() { }
-		public GUIStyle(GUIStyle other) { fontSize = other.fontSize; }
-		public int fontSize { get; set; }
-	}
-
-	public static class GUI
-	{
-		public static Color color { get; set; } = Color.white;
-		public static Color backgroundColor { get; set; } = Color.white;
-		public static bool enabled { get; set; } = true;
-		public static int depth { get; set; }
-		public static void Label(Rect position, string text) { GUILayout.Item(text); }
-		public static void Label(Rect position, string text, GUIStyle style) { GUILayout.Item(text); }
-		public static void Box(Rect position, string text) { GUILayout.Item(text); }
-		public static bool Button(Rect position, string text) { GUILayout.Item("[" + text + "]"); return false; }
-		public static bool Button(Rect position, string text, GUIStyle style) { GUILayout.Item("[" + text + "]"); return false; }
-		public static void DrawTexture(Rect position, Texture image) { }
 	}
 }

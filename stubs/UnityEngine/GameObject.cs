@@ -19,10 +19,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, null, true) { }
-		public GameObject(string name, params Type[] components) : this(name, null, true)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 		internal GameObject(string name, Transform parent, bool plain)
 		{
 			this.name = name;
@@ -36,9 +32,6 @@ namespace UnityEngine
 
 		public Transform transform { get { return m_transform; } }
 		public GameObject gameObject { get { return this; } }
-		public string tag { get; set; } = "Untagged";
-		public int layer { get; set; }
-		public bool CompareTag(string t) { return tag == t; }
 
 		// ---- activation ----
 		public bool activeSelf { get { return m_activeSelf; } }
@@ -51,17 +44,10 @@ namespace UnityEngine
 			m_activeSelf = value;
 			if (before != activeInHierarchy) Lifecycle.HierarchyActivationChanged(this, !before);
 		}
-		public void SetActiveRecursively(bool value)
-		{
-			foreach (Transform c in m_transform.m_children.ToArray()) c.gameObject.SetActiveRecursively(value);
-			SetActive(value);
-		}
-		internal bool IsLive { get { return !m_transform.root.gameObject.m_template; } }
 
 		// ---- components ----
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type) { return Lifecycle.AddComponent(this, type, null); }
-		public Component AddComponent(string className) { return AddComponent(Materializer.FindType(className)); }
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component GetComponent(Type type)
@@ -69,7 +55,6 @@ namespace UnityEngine
 			Component c = FindComponent(type);
 			return c != null ? c : Materializer.Supply(this, type);
 		}
-		public Component GetComponent(string type) { Type t = Materializer.FindType(type); return t == null ? null : GetComponent(t); }
 		internal Component FindComponent(Type type)
 		{
 			foreach (Component c in m_components) if (type.IsInstanceOfType(c) && !c.m_destroyed) return c;
@@ -82,19 +67,9 @@ namespace UnityEngine
 			foreach (Component c in m_components) if (type.IsInstanceOfType(c) && !c.m_destroyed) list.Add(c);
 			return list.ToArray();
 		}
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
-		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-		public Component GetComponentInChildren(Type type, bool includeInactive)
-		{
-			Component[] all = GetComponentsInChildren(type, includeInactive);
-			return all.Length > 0 ? all[0] : Materializer.Supply(this, type);
-		}
 		public T[] GetComponentsInChildren<T>() { return Convert<T>(GetComponentsInChildren(typeof(T), false)); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Convert<T>(GetComponentsInChildren(typeof(T), includeInactive)); }
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			List<Component> list = new List<Component>();
@@ -106,24 +81,6 @@ namespace UnityEngine
 			if (!includeInactive && !go.m_activeSelf) return;
 			list.AddRange(go.GetComponents(type));
 			foreach (Transform c in go.m_transform.m_children) Collect(c.gameObject, type, includeInactive, list);
-		}
-		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-		public Component GetComponentInParent(Type type)
-		{
-			for (Transform t = m_transform; t != null; t = t.m_parent)
-			{
-				Component c = t.gameObject.FindComponent(type);
-				if (c != null) return c;
-			}
-			return Materializer.Supply(this, type);
-		}
-		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			List<T> list = new List<T>();
-			for (Transform t = m_transform; t != null; t = t.m_parent)
-				if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
-			return list.ToArray();
 		}
 		static T[] Convert<T>(Component[] cs) { T[] r = new T[cs.Length]; for (int i = 0; i < cs.Length; i++) r[i] = (T)(object)cs[i]; return r; }
 
@@ -144,19 +101,6 @@ namespace UnityEngine
 		// ---- search ----
 		/// <summary>The object at the path (absolute with a leading '/'); made, with its missing parents, when absent.</summary>
 		public static GameObject Find(string name) { return Materializer.FindPath(name, true); }
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject found = null;
-			Engine.Visit((go, active) => active && go.tag == tag && (found = go) != null);
-			return found;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
-			Engine.Visit((go, active) => { if (active && go.tag == tag) list.Add(go); return false; });
-			return list.ToArray();
-		}
 	}
 
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }

@@ -44,11 +44,11 @@ namespace UnityEngine
 		/// <summary>Steps until done() holds (checked before each step); false when maxSeconds pass first or the host stops.</summary>
 		public static bool RunUntil(Func<bool> done, float maxSeconds)
 		{
-			float end = Engine.unscaledTime + maxSeconds;
+			float end = Engine.time + maxSeconds;
 			while (true)
 			{
 				if (done()) return true;
-				if (Stopped || Engine.unscaledTime >= end - 1E-4f) return false;
+				if (Stopped || Engine.time >= end - 1E-4f) return false;
 				Engine.Step();
 			}
 		}

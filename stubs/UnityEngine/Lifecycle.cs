@@ -3,7 +3,6 @@
 // objects, enabling of behaviours and destruction (OnDisable, OnDestroy). Awake runs once, only
 // while the object is active in the hierarchy and in the scene (prefab assets stay asleep).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 

@@ -1,6 +1,6 @@
 // Part of the stand-in for the Unity engine (UnityEngine): the engine's state and its frame loop
 // over simulated time (fixed steps of 1/30 s; nothing sleeps). Order within a step: time
-// advances, due delayed destroys, scene switch of an async load, pending Starts, Update,
+// advances, destroys asked between frames, scene switch of an async load, pending Starts, Update,
 // Invokes, coroutines, animations and next-frame callbacks, LateUpdate, OnGUI, end-of-frame
 // coroutines, destroys, a LoadLevel requested during the frame.
 using System;
@@ -12,16 +12,16 @@ namespace UnityEngine
 	{
 		public const float StepSeconds = 1f / 30f;
 
-		public static float time, unscaledTime, deltaTime, timeScale = 1f, levelLoadTime;
+		public static float time, deltaTime;
 		public static int frameCount;
 		public static bool inFrame, pastEndOfFrame;
 
 		public static readonly List<Transform> roots = new List<Transform>();        // scene roots, in order
 		public static readonly List<Behaviour> behaviours = new List<Behaviour>();   // every behaviour, in order of creation
 		public static readonly List<Behaviour> pendingStart = new List<Behaviour>();
-		static readonly List<KeyValuePair<Object, float>> s_destroys = new List<KeyValuePair<Object, float>>();
+		static readonly List<Object> s_destroys = new List<Object>();
 		static List<Action> s_nextFrame = new List<Action>();
-		public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		public static readonly List<KeyCode> keysQueued = new List<KeyCode>();
 
 		/// <summary>Runs an action in the next frame (after Update), e.g. a native callback.</summary>
@@ -32,10 +32,8 @@ namespace UnityEngine
 			if (Host.Stopped) return;
 			inFrame = true; pastEndOfFrame = false;
 			frameCount++;
-			unscaledTime += StepSeconds;
-			deltaTime = StepSeconds * timeScale;
+			deltaTime = StepSeconds;
 			time += deltaTime;
-			keysUp.Clear(); keysUp.UnionWith(keysDown);
 			keysDown.Clear(); keysDown.UnionWith(keysQueued); keysQueued.Clear();
 
 			ProcessDestroys();
@@ -77,18 +75,14 @@ namespace UnityEngine
 		}
 
 		// ---- destruction ----
-		public static void ScheduleDestroy(Object obj, float t)
-		{
-			s_destroys.Add(new KeyValuePair<Object, float>(obj, time + Math.Max(0f, t)));
-		}
+		public static void ScheduleDestroy(Object obj) { s_destroys.Add(obj); }
 		static void ProcessDestroys()
 		{
 			if (s_destroys.Count == 0) return;
-			List<KeyValuePair<Object, float>> due = s_destroys.FindAll(p => p.Value <= time + 1E-5f);
-			s_destroys.RemoveAll(p => p.Value <= time + 1E-5f);
-			foreach (KeyValuePair<Object, float> p in due) if (p.Key) DestroyNow(p.Key);
+			Object[] due = s_destroys.ToArray();
+			s_destroys.Clear();
+			foreach (Object o in due) if (o) Lifecycle.Destroy(o);
 		}
-		public static void DestroyNow(Object obj) { Lifecycle.Destroy(obj); }
 
 		// ---- queries ----
 		/// <summary>Visits the scene's objects depth-first, in order, with whether each is active in the
@@ -113,17 +107,17 @@ namespace UnityEngine
 			foreach (Transform c in go.transform.m_children) Subtree(c.gameObject, list);
 			return list;
 		}
-		/// <summary>Components (or game objects) of the type in the scene; only active and enabled ones unless includeInactive.</summary>
-		public static List<Object> SceneObjectsOfType(Type type, bool includeInactive, bool firstOnly)
+		/// <summary>The first active and enabled component (or game object) of the type in the scene, or null.</summary>
+		public static Object FirstOfType(Type type)
 		{
-			List<Object> found = new List<Object>();
+			Object found = null;
 			Visit((go, active) =>
 			{
-				if (!includeInactive && !active) return false;
-				if (type == typeof(GameObject) || type == typeof(Object)) found.Add(go);
+				if (!active) return false;
+				if (type == typeof(GameObject) || type == typeof(Object)) found = go;
 				foreach (Component c in go.m_components)
-					if (type.IsInstanceOfType(c) && !c.m_destroyed && (includeInactive || !(c is Behaviour b) || b.m_Enabled)) found.Add(c);
-				return firstOnly && found.Count > 0;
+					if (found == null && type.IsInstanceOfType(c) && !c.m_destroyed && (!(c is Behaviour b) || b.m_Enabled)) found = c;
+				return found != null;
 			});
 			return found;
 		}
@@ -134,9 +128,9 @@ namespace UnityEngine
 			foreach (Transform r in roots.ToArray()) Lifecycle.Destroy(r.gameObject, true);
 			Resources.Reset();
 			roots.Clear(); behaviours.Clear(); pendingStart.Clear(); s_destroys.Clear(); s_nextFrame.Clear();
-			keysDown.Clear(); keysUp.Clear(); keysQueued.Clear();
+			keysDown.Clear(); keysQueued.Clear();
 			Coroutines.Reset(); Invokes.Reset(); Animation.ResetAll(); Scenes.Reset(); GUILayout.BeginFrame(); GUILayout.EndFrame();
-			time = unscaledTime = deltaTime = levelLoadTime = 0f; timeScale = 1f; frameCount = 0;
+			time = deltaTime = 0f; frameCount = 0;
 			inFrame = pastEndOfFrame = false;
 		}
 	}

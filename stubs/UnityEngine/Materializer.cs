@@ -12,7 +12,6 @@
 //     Cycles of types are cut by depth: an object made by such a fill counts one more than its
 //     parent, and fields are filled only on objects of depth < 3 (objects made by Find, scenes
 //     and prefab loads are depth 0). Arrays and lists stay empty unless prefab data lists them.
-// GetComponentInChildren/InParent on such an object, finding none, answer as GetComponent does.
 // GameObject.Find returns an inactive object of the path when no active one exists.
 using System;
 using System.Collections.Generic;

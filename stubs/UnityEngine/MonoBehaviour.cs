@@ -11,17 +11,12 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName) { return Coroutines.StartByName(this, methodName, Messages.None); }
 		public Coroutine StartCoroutine(string methodName, object value) { return Coroutines.StartByName(this, methodName, value); }
 		public void StopCoroutine(string methodName) { Coroutines.Stop(this, c => c.m_name == methodName); }
-		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, c => c.m_root == routine); }
-		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, c => c == routine); }
 		public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
 
 		public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.Add(this, methodName, time, repeatRate); }
 		public void CancelInvoke() { Invokes.Cancel(this, null); }
 		public void CancelInvoke(string methodName) { Invokes.Cancel(this, methodName); }
-		public bool IsInvoking() { return Invokes.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return Invokes.IsInvoking(this, methodName); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -2,7 +2,6 @@
 // Unity's rule that a destroyed object compares equal to null, and the static helpers
 // (Instantiate, Destroy, DontDestroyOnLoad, FindObjectOfType).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -14,7 +13,6 @@ namespace UnityEngine
 		string m_name = "";
 
 		public virtual string name { get { return m_name; } set { m_name = value ?? ""; } }
-		public int GetInstanceID() { return m_id; }
 		public override int GetHashCode() { return m_id; }
 		public override bool Equals(object other) { return other is Object o ? this == o : other == null && !Alive(this); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -30,28 +28,13 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 
 		// ---- cloning ----
-		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false, default, default); }
-		public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, false, default, default); }
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Cloner.Clone(original, parent, instantiateInWorldSpace, default, default); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, true, position, rotation, true); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Cloner.Clone(original, parent, true, position, rotation, true); }
+		public static Object Instantiate(Object original) { return Cloner.Clone(original); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
 
 		// ---- destruction ----
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t)
-		{
-			if (!Alive(obj)) return;
-			Engine.ScheduleDestroy(obj, t);
-		}
-		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { if (Alive(obj)) Engine.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
+		/// <summary>Destroyed at the end of the frame (at the next frame when called between frames).</summary>
+		public static void Destroy(Object obj) { if (Alive(obj)) Engine.ScheduleDestroy(obj); }
+		public static void DestroyObject(Object obj) { Destroy(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -60,14 +43,7 @@ namespace UnityEngine
 		}
 
 		// ---- search (scene objects only) ----
-		public static Object FindObjectOfType(Type type) { return FindObjectOfType(type, false); }
-		public static Object FindObjectOfType(Type type, bool includeInactive)
-		{
-			List<Object> found = Engine.SceneObjectsOfType(type, includeInactive, true);
-			return found.Count > 0 ? found[0] : null;
-		}
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object[] FindObjectsOfType(Type type) { return Engine.SceneObjectsOfType(type, false, false).ToArray(); }
-		public static T[] FindObjectsOfType<T>() where T : Object { return Engine.SceneObjectsOfType(typeof(T), false, false).ConvertAll(o => (T)o).ToArray(); }
+		/// <summary>The first active and enabled one of the type in the scene, or null.</summary>
+		public static Object FindObjectOfType(Type type) { return Engine.FirstOfType(type); }
 	}
 }

@@ -1,12 +1,11 @@
 // Part of the stand-in for the Unity engine (UnityEngine): Resources.Load. The Resources folder
-// is GAME_RESOURCES_DIR, else the "Resources" folder beside the game assembly (the build copies
-// src/Resources there). A path names `<dir>/<path>.<any extension>`.
+// is the "Resources" folder beside the game assembly (the build copies src/Resources there). A path names `<dir>/<path>.<any extension>`.
 //  - "Prefabs/<Name>" (or any path asked as a GameObject / component type): a prefab template, an
 //    engine-made object named <Name> with its prefab data (AssetData.cs), not in the scene (its
 //    scripts sleep); Instantiate clones it into the scene.
 //  - a path with a file: a TextAsset of that file (asked as TextAsset, or untyped unless the file
 //    is an image or a sound).
-//  - a text path with no file: null. Textures, sprites, materials and sounds are blank
+//  - a text path with no file: null. Textures, materials and sounds are blank
 //    placeholders (a 2x2 Texture2D, an AudioClip of length 0); an untyped path with no file is a
 //    sound when it names one (sound/bgm/sfx/audio in the path), else a texture.
 // The same path gives the same object each time (until Host.Reset).
@@ -27,8 +26,6 @@ namespace UnityEngine
 			get
 			{
 				if (s_dir != null) return s_dir;
-				string env = Environment.GetEnvironmentVariable("GAME_RESOURCES_DIR");
-				if (!string.IsNullOrEmpty(env)) return s_dir = env;
 				string baseDir = AppContext.BaseDirectory;
 				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 					if (a.GetName().Name == "Game" && !string.IsNullOrEmpty(a.Location)) baseDir = Path.GetDirectoryName(a.Location);
@@ -58,7 +55,6 @@ namespace UnityEngine
 		}
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type type)
 		{
 			if (string.IsNullOrEmpty(path)) return null;
@@ -68,7 +64,6 @@ namespace UnityEngine
 			if (o != null) s_loaded[key] = o;
 			return o;
 		}
-		public static AsyncOperation UnloadUnusedAssets() { return AsyncOperation.Done(); }
 
 		static Object Make(string path, Type type)
 		{
@@ -86,8 +81,7 @@ namespace UnityEngine
 				return new TextAsset(File.ReadAllBytes(file)) { name = name };
 			if (type == typeof(TextAsset)) return null;
 			if (type == typeof(AudioClip) || type == typeof(Object) && (sound || file == null && IsSound(path))) return new AudioClip { name = name };
-			if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(2, 2) { name = name }, new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
-			if (type == typeof(Material)) return new Material((Shader)null) { name = name };
+			if (type == typeof(Material)) return new Material { name = name };
 			if (type == typeof(Object) || typeof(Texture).IsAssignableFrom(type))
 			{
 				Texture2D tex = new Texture2D(2, 2) { name = name };

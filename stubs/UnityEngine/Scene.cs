@@ -19,9 +19,6 @@ namespace UnityEngine
 		public bool isDone { get { return m_done; } }
 		public float progress { get { return m_progress; } }
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
-
-		internal static AsyncOperation Done() { return new AsyncOperation { m_progress = 1f, m_done = true }; }
 	}
 
 	internal static class Scenes
@@ -31,16 +28,10 @@ namespace UnityEngine
 		static readonly List<AsyncOperation> s_loading = new List<AsyncOperation>();
 		static string s_pending;
 
-		public static string loaded = "";
-		public static int loadedIndex = -1;
-		static readonly List<string> s_order = new List<string>();
-
 		public static void Register(string scene, string rootName, Type rootClass, (string path, Type type)[] objects)
 		{
 			s_registered[scene] = new Registration { rootName = rootName, rootClass = rootClass, objects = objects ?? new (string, Type)[0] };
-			if (!s_order.Contains(scene)) s_order.Add(scene);
 		}
-		public static string NameOf(int index) { return index >= 0 && index < s_order.Count ? s_order[index] : "#" + index; }
 
 		public static void Request(string scene)
 		{
@@ -89,9 +80,6 @@ namespace UnityEngine
 				return;
 			}
 			foreach (Transform r in Engine.roots.ToArray()) if (!r.gameObject.m_keepOnLoad) Lifecycle.Destroy(r.gameObject);
-			loaded = scene;
-			loadedIndex = s_order.IndexOf(scene);
-			Engine.levelLoadTime = Engine.time;
 			GameObject root = Materializer.FindPath("/" + reg.rootName, true);
 			List<GameObject> objects = new List<GameObject>();
 			foreach ((string path, Type type) in reg.objects)
@@ -105,8 +93,6 @@ namespace UnityEngine
 		{
 			s_loading.Clear();
 			s_pending = null;
-			loaded = "";
-			loadedIndex = -1;
 		}
 	}
 }

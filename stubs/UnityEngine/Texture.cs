@@ -1,4 +1,4 @@
-// Part of the stand-in for the Unity engine (UnityEngine): textures, sprites and text assets.
+// Part of the stand-in for the Unity engine (UnityEngine): textures and text assets.
 // Nothing is drawn: a texture keeps its size (read from a PNG/JPEG header by LoadImage) and
 // EncodeToPNG writes a transparent PNG of that size.
 using System;
@@ -17,12 +17,8 @@ namespace UnityEngine
 
 	public sealed class Texture2D : Texture
 	{
-		public TextureFormat format { get; private set; } = TextureFormat.ARGB32;
-		public bool mipmap { get; private set; }
-
 		public Texture2D(int width, int height) { m_width = width; m_height = height; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { this.format = format; this.mipmap = mipmap; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height, format, mipmap) { }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height) { }
 
 		/// <summary>Takes the size from a PNG or JPEG header; false (and 8x8) when the bytes are no image.</summary>
 		public bool LoadImage(byte[] data)
@@ -31,30 +27,15 @@ namespace UnityEngine
 			m_width = m_height = 8;
 			return false;
 		}
-		public bool LoadImage(byte[] data, bool markNonReadable) { return LoadImage(data); }
 		public byte[] EncodeToPNG() { return Images.BlankPng(m_width, m_height); }
-		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 	}
 
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14, ETC_RGB4 = 34 }
-
-	public sealed class Sprite : Object
-	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture?.name ?? "" }; }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return Create(texture, rect, pivot); }
-	}
+	public enum TextureFormat { ARGB32 = 5 }
 
 	public class TextAsset : Object
 	{
 		readonly byte[] m_bytes;
-		public TextAsset() { m_bytes = new byte[0]; }
 		internal TextAsset(byte[] bytes) { m_bytes = bytes; }
-		public byte[] bytes { get { return m_bytes; } }
 		public string text
 		{
 			get

@@ -3,7 +3,6 @@
 // during it; 10 s timeout). error is null on success, else the connection failure or the HTTP
 // status line (status >= 400, the body still in text/bytes).
 using System;
-using System.Collections.Generic;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
@@ -21,14 +20,11 @@ namespace UnityEngine
 		public string url { get; }
 		public string error { get; }
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 		public byte[] bytes { get { return m_bytes; } }
 		public string text { get { string s = Encoding.UTF8.GetString(m_bytes); return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s; } }
-		public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 
-		public WWW(string url) : this(url, null, null) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		public WWW(string url) : this(url, null) { }
+		public WWW(string url, byte[] postData)
 		{
 			this.url = url;
 			try
@@ -41,14 +37,9 @@ namespace UnityEngine
 				}
 				// The device's simulated clock, so that a local stand-in server can keep its time in step.
 				req.Headers.TryAddWithoutValidation("X-Device-Time", Time.realtimeSinceStartup.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
-				if (headers != null)
-					foreach (KeyValuePair<string, string> h in headers)
-						if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value) && req.Content != null) req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
 				using (HttpResponseMessage res = s_http.Send(req))
 				{
 					m_bytes = res.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
-					foreach (KeyValuePair<string, IEnumerable<string>> h in res.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					foreach (KeyValuePair<string, IEnumerable<string>> h in res.Content.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
 					if ((int)res.StatusCode >= 400) error = (int)res.StatusCode + " " + res.ReasonPhrase;
 				}
 			}
@@ -70,6 +61,5 @@ namespace UnityEngine
 		public void Dispose() { }
 
 		public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
-		public static string EscapeURL(string s, Encoding e) { return System.Net.WebUtility.UrlEncode(s); }
 	}
 }

@@ -266,20 +266,6 @@ namespace Game.Tests
 			using( GameSession game = new GameSession() )
 			{
 				game.StartToMain();
-				List<string> log = new List<string>();
-				Action<string> onLog = log.Add;
-				Host.Logged += onLog;
-				try
-				{
-					new GameObject( "Test" ).AddComponent<Test>();
-					game.Wait( 0.1f );
-					Assert.Contains( "#MgrBroadcast 1400m, lines: 0", log );
-				}
-				finally
-				{
-					Host.Logged -= onLog;
-				}
-
 				bool finished = false;
 				List<BroadcastData> lines = new List<BroadcastData> { new BroadcastData { fileName = "a", waitTime = 1f }, new BroadcastData { fileName = "b", waitTime = 2f } };
 				MgrBroadcast.instance.InitData( RacingDistance.DISTANCE1400, lines, () => finished = true );

@@ -30,6 +30,7 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable( "GAME_DATA_DIR", DataDir );
 			GameScenes.Register();
 			Host.Reset();
+			UnityEngine.Random.InitState( 0 );   // the same draws in every run, whatever ran before
 			Host.LoadScene( scene );
 		}
 
@@ -59,6 +60,15 @@ namespace Game.Tests
 		public string StartPopup() => System.Array.Find( new[] { "RootMain/FrameModalNotice", "RootMain/FrameModalAttendWeek", "RootMain/FrameModalAttendMonth" }, p => Host.Find( p ) != null && Host.Find( p ).activeSelf );
 
 		public void Wait( float seconds ) => Host.Run( seconds );
+
+		/// <summary>Moves the server's clock to noon of today plus days, so that starts a few seconds
+		/// apart fall on one day whatever the hour the test runs.</summary>
+		public void AtNoon( int days = 0 )
+		{
+			Func<long> clock = Server.Clock;
+			long shift = new DateTimeOffset( DateTime.Today.AddDays( days ).AddHours( 12 ) ).ToUnixTimeSeconds() - clock();
+			Server.Clock = () => clock() + shift;
+		}
 
 		/// <summary>What a tap on a button does: the handler on the object at the path, then a frame.</summary>
 		public object Tap( string path, string method, params object[] args )

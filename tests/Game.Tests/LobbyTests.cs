@@ -68,7 +68,7 @@ namespace Game.Tests
 				EnterRoom( game, 0 );
 				Assert.False( RootData.instance.isLobbyRoom );
 				Assert.True( On( COMMON + "/button_games" ) );
-				// The menu bar can be closed again in the game room (button_open was left hidden by the lobby).
+				// In the game room the open button that the lobby hides is back, and it closes the menu bar.
 				Assert.True( On( COMMON + "/button_open" ) );
 				game.Tap( "RootMain", "OnClickOpen" );
 				game.Wait( 0.5f );

@@ -30,15 +30,6 @@ namespace Game.Tests
 
 		static bool Checked( string popup, int day ) => On( popup + "/contents/items/item_" + day + "/sprite_check" );
 
-		/// <summary>Moves the server's clock to noon of today plus days, so that starts a few seconds
-		/// apart fall on one day.</summary>
-		static void AtNoon( GameSession game, int days = 0 )
-		{
-			Func<long> clock = game.Server.Clock;
-			long shift = new DateTimeOffset( DateTime.Today.AddDays( days ).AddHours( 12 ) ).ToUnixTimeSeconds() - clock();
-			game.Server.Clock = () => clock() + shift;
-		}
-
 		/// <summary>A tap on a row's button; the server answers and the reward alert opens.</summary>
 		static void TapRow( GameSession game, Action tap ) { tap(); game.Wait( 1f ); }
 
@@ -113,7 +104,7 @@ namespace Game.Tests
 		{
 			using( GameSession first = new GameSession() )
 			{
-				AtNoon( first );
+				first.AtNoon();
 				first.StartToMain();
 				UserData.instance.AddDailyMissionCount( 2, 1 );
 				UserData.instance.AddDailyMissionCount( 5, 1 );
@@ -174,7 +165,7 @@ namespace Game.Tests
 		{
 			using( GameSession first = new GameSession() )
 			{
-				AtNoon( first );
+				first.AtNoon();
 				first.StartToMain();
 				int mails = first.User.Mails.Count;
 
@@ -188,7 +179,7 @@ namespace Game.Tests
 					Assert.Equal( mails, again.User.Mails.Count );
 				}
 
-				AtNoon( first, 1 );
+				first.AtNoon( 1 );
 				using( GameSession tomorrow = new GameSession( dataDir: first.DataDir, server: first.Server ) )
 				{
 					tomorrow.StartToMain( keepStartPopups: true );

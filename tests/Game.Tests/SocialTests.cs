@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using GameServer;
@@ -23,6 +22,8 @@ namespace Game.Tests
 		static GameSession Lobby( string facebook = null, GameSession server = null, string dataDir = null )
 		{
 			GameSession game = new GameSession( dataDir: dataDir, server: server?.Server );
+			if( server == null )
+				game.AtNoon();   // a next start on the same server stays on the same day
 			if( facebook != null )
 				File.WriteAllText( Path.Combine( game.DataDir, "facebook.json" ), facebook );
 			game.StartToMain();

@@ -13,7 +13,7 @@ using UnityEngine;
 
 namespace Facebook
 {
-	public enum HttpMethod { GET, POST, DELETE }
+	public enum HttpMethod { GET }
 }
 
 namespace Facebook.MiniJSON

@@ -14,7 +14,7 @@ namespace FyberLitJson
 namespace FyberPlugin
 {
 	public enum AdFormat { REWARDED_VIDEO }
-	public enum AdStatus { OK, Error }
+	public enum AdStatus { OK }
 
 	public class Fyber
 	{

@@ -148,12 +148,5 @@ namespace Holoville.HOTween
 			foreach (Sequence s in s_sequences.ToArray())
 				if (s.Step(dt)) s_sequences.Remove(s);
 		}
-
-		// Destroyed with everything else (a host reset): the tweens go too.
-		void OnDestroy()
-		{
-			Running.Clear();
-			s_sequences.Clear();
-		}
 	}
 }

@@ -1,12 +1,9 @@
-// Stand-in for NGUI (UIGrid): lays its active children out in cells, row after row (or column
-// after column), maxPerLine to a line (0: one line).
+// Stand-in for NGUI (UIGrid): lays its active children out in cells, row after row, maxPerLine
+// to a row (0: one row).
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	public int maxPerLine;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
@@ -20,7 +17,7 @@ public class UIGrid : MonoBehaviour
 		Reposition();
 	}
 
-	public void Reposition()
+	void Reposition()
 	{
 		int index = 0;
 		for (int i = 0; i < transform.childCount; i++)
@@ -29,10 +26,7 @@ public class UIGrid : MonoBehaviour
 			if (!child.gameObject.activeSelf) continue;
 			int line = maxPerLine > 0 ? index / maxPerLine : 0;
 			int cell = maxPerLine > 0 ? index % maxPerLine : index;
-			Vector3 pos = arrangement == Arrangement.Horizontal
-				? new Vector3(cell * cellWidth, -line * cellHeight, child.localPosition.z)
-				: new Vector3(line * cellWidth, -cell * cellHeight, child.localPosition.z);
-			child.localPosition = pos;
+			child.localPosition = new Vector3(cell * cellWidth, -line * cellHeight, child.localPosition.z);
 			index++;
 		}
 	}

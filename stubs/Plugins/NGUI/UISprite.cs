@@ -1,6 +1,5 @@
 // Stand-in for NGUI (UISprite): a widget showing one sprite of an atlas, named by spriteName. No
 // atlas is loaded, so the sprite keeps the size it is given.
-using UnityEngine;
 
 public class UISprite : UIWidget
 {

@@ -13,7 +13,7 @@ using UnityEngine;
 
 public static class Sway
 {
-	static string s_userId = "", s_iamUser = "", s_language = "";
+	static string s_userId = "", s_language = "";
 
 	static string DataFile(string name)
 	{
@@ -24,7 +24,7 @@ public static class Sway
 	}
 
 	public static void setUserID(string id) { s_userId = id; }
-	public static void setIAM(string id) { s_iamUser = id; }
+	public static void setIAM(string id) { }
 	public static void setGameLanguage(string language) { s_language = language; }
 	public static string getPushRegistrationId() { return "push-" + SystemInfo.deviceUniqueIdentifier; }
 
@@ -36,7 +36,7 @@ public static class Sway
 		File.AppendAllText(DataFile("sway_events.log"), JsonMapper.ToJson(line) + "\n");
 	}
 
-	// All campaigns of the file (one local user, set by setIAM), without those disabled by disableAction.
+	// All campaigns of the file (there is one local user), without those disabled by disableAction.
 	public static string checkIAM()
 	{
 		string path = DataFile("sway_iam.json");
