@@ -78,7 +78,7 @@ public class FrameSubSlot : FrameBase
 		// The reel tables and symbols follow the current class.
 		m_slotMachine.ShowInit();
 
-		SlotMachine.m_bet_index = 0;
+		SlotMachine.m_bet_index = PlayerPrefs.GetInt(UserData.LOCAL_SLOT_BET_INDEX, 0);
 		UpdateBet();
 
 		Collect();
@@ -135,6 +135,12 @@ public class FrameSubSlot : FrameBase
 		// 슬롯 게임에 참여하세요 (daily uid 3)
 		UserData.instance.AddDailyMissionCount(3);
 
+		int iUid = PlayerPrefs.GetInt("slotUid") + 1;
+		PlayerPrefs.SetInt("slotUid", iUid);
+		SwayEventLogManager.instance.slot_bet(iUid.ToString(), (int)stake);
+		GameLogManager.instance.log("slot_play_count", 1);
+		GameLogManager.instance.log("slot_use_gold", stake);
+
 		OnState(SlotState.SLOT_PLAYING, null);
 		m_slotMachine.DoSpin();
 	}
@@ -147,6 +153,7 @@ public class FrameSubSlot : FrameBase
 		if (m_state == SlotState.SLOT_READY || m_state == SlotState.SLOT_WIN)
 		{
 			SlotMachine.m_bet_index = (SlotMachine.m_bet_index + 1) % UserData.instance.MyClassTableData.slotBet.Length;
+			PlayerPrefs.SetInt(UserData.LOCAL_SLOT_BET_INDEX, SlotMachine.m_bet_index);
 			UpdateBet();
 			BaseSingleton<MgrSound>.Instance.PlaySound(CommonSound.SLOT_BET_CHANGE, SoundLayer.Game, SoundTag.Slot);
 		}
@@ -161,7 +168,7 @@ public class FrameSubSlot : FrameBase
 		{
 			SlotMachine.m_bet_line = (SlotMachine.m_bet_line % SlotMachine.BET_MAX_LINE) + 1;
 			UpdateBet();
-			BaseSingleton<MgrSound>.Instance.PlaySound(CommonSound.SLOT_BET_CHANGE, SoundLayer.Game, SoundTag.Slot);
+			BaseSingleton<MgrSound>.Instance.PlaySound(CommonSound.SLOT_LINE_CHANGE, SoundLayer.Game, SoundTag.Slot);
 		}
 	}
 
@@ -176,6 +183,8 @@ public class FrameSubSlot : FrameBase
 			StartCoroutine(m_highLow.Show());
 			m_highLow.SetPayoutButtonState(SlotState.HIGHLOW_READY);
 			OnState(SlotState.HIGHLOW_READY, null);
+			BaseSingleton<MgrSound>.Instance.PlaySound(CommonSound.SLOT_DOUBLE_START, SoundLayer.Game, SoundTag.Slot);
+			GameLogManager.instance.log("slot_double", 1);
 		}
 	}
 
@@ -239,6 +248,12 @@ public class FrameSubSlot : FrameBase
 		yield return new WaitForSeconds(0.4f);
 
 		// A payout simulation (SlotMachine.ASSURANCE) reports no result.
+		if (result != null)
+		{
+			SwayEventLogManager.instance.slot_result(PlayerPrefs.GetInt("slotUid").ToString(), (int)(SlotMachine.m_bet_money * SlotMachine.m_bet_line), (int)result.reward);
+			GameLogManager.instance.log(result.reward > 0 ? "slot_win" : "slot_fail", 1);
+		}
+
 		if (result == null || result.reward <= 0)
 		{
 			OnState(SlotState.SLOT_READY, null);
@@ -282,6 +297,7 @@ public class FrameSubSlot : FrameBase
 
 			// 슬롯 게임의 더블 찬스에서 승리하세요 (daily uid 5)
 			UserData.instance.AddDailyMissionCount(5);
+			GameLogManager.instance.log("slot_double_win", 1);
 
 			m_highLow.SetPayoutButtonState(SlotState.HIGHLOW_WIN);
 			OnState(SlotState.HIGHLOW_WIN, null);
@@ -289,6 +305,7 @@ public class FrameSubSlot : FrameBase
 		else if (resultType == 1)
 		{
 			m_winPaid = 0;
+			GameLogManager.instance.log("slot_double_fail", 1);
 			Collect();
 		}
 		else
@@ -306,6 +323,11 @@ public class FrameSubSlot : FrameBase
 	{
 		if (m_winPaid > 0)
 		{
+			GameLogManager.instance.log("slot_get_gold", m_winPaid);
+			if (m_state == SlotState.HIGHLOW_WIN)
+			{
+				GameLogManager.instance.log("slot_double_check_out", 1);
+			}
 			UserData.instance.SetMoney(m_winPaid);
 			m_winPaid = 0;
 			m_Root.Notify(NOTIFICATION_TYPE.UpdateUserInfo);

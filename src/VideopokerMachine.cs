@@ -299,6 +299,11 @@ public class VideopokerMachine
 		else
 			winPaid = 0;
 
+		if (guess < CARD_TYPE_COUNT)
+		{
+			GameLogManager.instance.log(winPaid > 0 ? "video_poker_double_four_win" : "video_poker_double_four_fail");
+		}
+
 		for (int i = DOUBLE_CARD_COUNT - 1; i > 0; --i)
 		{
 			doubleCardIndexArray[i] = doubleCardIndexArray[i - 1];

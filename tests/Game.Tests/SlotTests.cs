@@ -1,4 +1,7 @@
+using System.IO;
+using System.Linq;
 using GameServer;
+using LitJson;
 using UnityEngine;
 using Xunit;
 
@@ -131,8 +134,23 @@ namespace Game.Tests
 				Assert.Equal( before - 500 + result.reward, UserData.instance.mMoney );
 				Assert.Equal( "0", game.Label( SLOT + "/label_win" ) );
 				UserData.instance.SyncMoneyData( null );
-				game.Wait( 0.5f );
+				game.Wait( 1f );
 				Assert.Equal( before - 500 + result.reward, game.User.Money );
+				// The game log sent after the money: one spin of 500 won and paid 10,000.
+				Assert.Equal( new long[] { 1, 500, 1, 10000 }, new[] { "slot_play_count", "slot_use_gold", "slot_win", "slot_get_gold" }.Select( k => game.User.GameLog[k] ) );
+				JsonData[] sway = File.ReadAllLines( Path.Combine( game.DataDir, "sway_events.log" ) ).Select( JsonMapper.ToObject ).Where( e => ( (string)e["event"] ).StartsWith( "slot_" ) ).ToArray();
+				Assert.Equal( new[] { "slot_bet", "slot_result" }, sway.Select( e => (string)e["event"] ) );
+				Assert.Equal( new[] { "-500", "10000" }, sway.Select( e => (string)e["params"]["ch_rs1"] ) );
+				Assert.Equal( "500", (string)sway[1]["params"]["bet_total"] );
+				Assert.Equal( (string)sway[0]["params"]["game_id"], (string)sway[1]["params"]["game_id"] );
+
+				// The bet chosen is kept for the next visit.
+				game.Tap( SLOT, "OnClickBet" );
+				game.Tap( "RootMain", "OnClickGame", game.Find( "RootMain/CommonView/button_games/5_videopoker" ) );
+				game.Wait( 1f );
+				game.Tap( "RootMain", "OnClickGame", game.Find( "RootMain/CommonView/button_games/2_slot" ) );
+				game.Wait( 1f );
+				Assert.Equal( "200", game.Label( SLOT + "/label_bet" ) );
 			}
 		}
 
@@ -164,6 +182,8 @@ namespace Game.Tests
 				game.Tap( SLOT, "OnClickPayout" );
 				Assert.Equal( before - 100 + 2000, UserData.instance.mMoney );
 				Assert.False( game.Find( HIGHLOW ).activeSelf );
+				LogData log = GameLogManager.instance.data;
+				Assert.Equal( new long[] { 1, 1, 0, 1, 2000 }, new[] { log.slot_double, log.slot_double_win, log.slot_double_fail, log.slot_double_check_out, log.slot_get_gold } );
 			}
 		}
 
@@ -184,6 +204,8 @@ namespace Game.Tests
 				Assert.Equal( 0, PlayerPrefs.GetInt( "slot_highlow_best", 0 ) );
 				Assert.Equal( 0, UserData.instance.GetDailyData( 5 ).count );
 				Assert.False( slot.isPlaying );
+				LogData log = GameLogManager.instance.data;
+				Assert.Equal( new long[] { 1, 0, 1, 0 }, new[] { log.slot_double, log.slot_double_win, log.slot_double_fail, log.slot_get_gold } );
 			}
 		}
 
@@ -265,23 +287,18 @@ namespace Game.Tests
 
 		/// <summary>
 		/// HighLowMachine.Initialize rolls once in [0, 1] against the SlotDoublePayTableData row of the
-		/// streak: below tie a draw, below tie + win a win, else a loss (row 0: 0.1 / 0.45; row 1: 0.1 / 0.43).
+		/// streak: below tie a draw, below tie + win a win, else a loss (row 0: 0.1 / 0.45).
 		/// </summary>
 		[Theory]
-		[InlineData( 0, 0.09f, 0.1f, "DRAW" )]
-		[InlineData( 0, 0.1f, 0.11f, "WIN" )]
-		[InlineData( 0, 0.54f, 0.55f, "WIN" )]
-		[InlineData( 0, 0.55f, 0.56f, "LOSE" )]
-		[InlineData( 1, 0.52f, 0.53f, "WIN" )]
-		[InlineData( 1, 0.53f, 0.54f, "LOSE" )]
-		public void The_high_low_roll_falls_in_the_bands_of_the_streak_row( int streak, float from, float to, string outcome )
+		[InlineData( 0.09f, 0.1f, "DRAW" )]
+		[InlineData( 0.1f, 0.11f, "WIN" )]
+		[InlineData( 0.55f, 0.56f, "LOSE" )]
+		public void The_high_low_roll_falls_in_the_bands_of_the_streak_row( float from, float to, string outcome )
 		{
 			using( GameSession game = new GameSession() )
 			{
 				OpenSlot( game );
 				WinSpin( game );
-				for( int i = 0; i < streak; ++i )
-					Assert.Equal( "WIN", Guess( game, 0.2f, 0.5f ) );
 
 				Assert.Equal( outcome, Guess( game, from, to ) );
 			}

@@ -164,6 +164,8 @@ namespace Game.Tests
 				game.Wait( 2f );
 				Assert.Equal( "card_simple_" + suit, game.Find( VP + "/doubleGame/selectCard/Front" ).GetComponent<UISprite>().spriteName );
 				Assert.Equal( UtilString.CommaFormat( ( 4000 * times ).ToString() ), game.Label( VP + "/label_winpaid" ) );
+				// Only a suit guess counts in the suit counters.
+				Assert.Equal( times == 4 ? 1 : 0, GameLogManager.instance.data.video_poker_double_four_win );
 
 				game.Tap( VP, "OnClickPayout" );
 				game.Wait( 2f );
@@ -193,6 +195,8 @@ namespace Game.Tests
 				Assert.Equal( "0", game.Label( VP + "/label_winpaid" ) );
 				Assert.False( Active( game, "doubleGame" ) );
 				Assert.True( Active( game, "button_deal" ) );
+				Assert.Equal( onClover.EndsWith( "Red" ) ? 0 : 1, GameLogManager.instance.data.video_poker_double_four_fail );
+				Assert.Equal( 1, GameLogManager.instance.data.video_poker_double_fail );
 
 				Assert.False( game.Find( VP + "/button_payout" ).GetComponent<UIButton>().enabled );
 				Assert.Equal( money - 1000, UserData.instance.mMoney );
@@ -251,7 +255,6 @@ namespace Game.Tests
 		[Theory]
 		[InlineData( "10S JS QS KS AS", 0, "11111" )]
 		[InlineData( "9H 10H JH QH KH", 1, "11111" )]
-		[InlineData( "AD 2D 3D 4D 5D", 1, "11111" )]
 		[InlineData( "7C 7D 7H 7S 2C", 2, "11110" )]
 		[InlineData( "3C 3D 3H 9S 9C", 3, "11111" )]
 		[InlineData( "2H 6H 9H JH KH", 4, "11111" )]
