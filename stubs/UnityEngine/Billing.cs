@@ -6,8 +6,9 @@
 //    "!@#$^^!@#$" as UserData splits it. The purchase JSON starts with orderId (UserData reads the
 //    first field's value as the transaction id): {"orderId":"GPA.<id>","packageName":...,
 //    "productId":<product>,"purchaseTime":<ms>,"purchaseState":0,"purchaseToken":<token>};
-//    the signature is Base64(HMAC-SHA256(purchase JSON)) under the key GAME_BILLING_KEY (default
-//    "local-billing-key"); the game-server stand-in checks it with Sign.
+//    the signature is Base64(HMAC-SHA256(purchase JSON)) under a secret key made for this process
+//    (no setting, no default); a game-server stand-in in the same process checks it with Verify,
+//    one in another process (bash start.sh) refuses every purchase.
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -19,6 +20,7 @@ namespace UnityEngine
 		/// <summary>Only a test sets this: then purchases are answered paid. Host.Reset clears it.</summary>
 		public static bool AnswerPaid;
 		internal const string Separator = "!@#$^^!@#$";
+		static readonly byte[] s_secret = RandomNumberGenerator.GetBytes(32);
 
 		internal static void Purchase(string product)
 		{
@@ -39,14 +41,14 @@ namespace UnityEngine
 			});
 		}
 
-		/// <summary>Base64 HMAC-SHA256 of the data under GAME_BILLING_KEY.</summary>
-		public static string Sign(string data)
+		/// <summary>Base64 HMAC-SHA256 of the data under this process's secret.</summary>
+		static string Sign(string data)
 		{
-			string key = Environment.GetEnvironmentVariable("GAME_BILLING_KEY");
-			if (string.IsNullOrEmpty(key)) key = "local-billing-key";
-			using (HMACSHA256 h = new HMACSHA256(Encoding.UTF8.GetBytes(key)))
-				return Convert.ToBase64String(h.ComputeHash(Encoding.UTF8.GetBytes(data)));
+			return Convert.ToBase64String(HMACSHA256.HashData(s_secret, Encoding.UTF8.GetBytes(data)));
 		}
+
+		/// <summary>Whether the signature is the one this billing stand-in gave for the data.</summary>
+		public static bool Verify(string data, string signature) { return Sign(data) == signature; }
 
 		internal static void Reset() { AnswerPaid = false; }
 	}

@@ -124,35 +124,4 @@ namespace UnityEngine
 
 		public static void Reset() { s_running.Clear(); }
 	}
-
-	internal static class Invokes
-	{
-		sealed class Pending { public MonoBehaviour owner; public string method; public float at, repeat; public bool cancelled; }
-		static readonly List<Pending> s_pending = new List<Pending>();
-
-		public static void Add(MonoBehaviour owner, string method, float delay, float repeat)
-		{
-			s_pending.Add(new Pending { owner = owner, method = method, at = Engine.time + Math.Max(0f, delay), repeat = repeat });
-		}
-		public static void Cancel(MonoBehaviour owner, string method)
-		{
-			foreach (Pending p in s_pending) if (p.owner == (object)owner && (method == null || p.method == method)) p.cancelled = true;
-			s_pending.RemoveAll(p => p.cancelled);
-		}
-		public static void Tick()
-		{
-			foreach (Pending p in s_pending.ToArray())
-			{
-				if (p.cancelled) continue;
-				if (!p.owner) { p.cancelled = true; continue; }
-				if (p.at > Engine.time + 1E-5f) continue;
-				if (p.repeat > 0f) p.at += p.repeat; else p.cancelled = true;
-				MethodInfo mi = Messages.Pick(p.owner.GetType(), p.method, Messages.None);
-				if (mi == null) { Debug.LogError("Trying to Invoke method: " + p.owner.GetType().Name + "." + p.method + " couldn't be called."); continue; }
-				if (p.owner.gameObject.activeInHierarchy || p.repeat <= 0f) Messages.Call(p.owner, mi, Messages.None);
-			}
-			s_pending.RemoveAll(p => p.cancelled);
-		}
-		public static void Reset() { s_pending.Clear(); }
-	}
 }

@@ -1,7 +1,7 @@
 // Part of the stand-in for the Unity engine (UnityEngine): the engine's state and its frame loop
 // over simulated time (fixed steps of 1/30 s; nothing sleeps). Order within a step: time
 // advances, destroys asked between frames, scene switch of an async load, pending Starts, Update,
-// Invokes, coroutines, animations and next-frame callbacks, LateUpdate, OnGUI, end-of-frame
+// coroutines, animations and next-frame callbacks, LateUpdate, OnGUI, end-of-frame
 // coroutines, destroys, a LoadLevel requested during the frame.
 using System;
 using System.Collections.Generic;
@@ -40,7 +40,6 @@ namespace UnityEngine
 			Scenes.Tick();
 			RunStarts();
 			foreach (Behaviour b in behaviours.ToArray()) if (b.m_live && b.m_started) Lifecycle.Message(b, Lifecycle.Msg.Update);
-			Invokes.Tick();
 			Coroutines.Tick(false);
 			Animation.TickAll();
 			List<Action> actions = s_nextFrame; s_nextFrame = new List<Action>();
@@ -129,7 +128,7 @@ namespace UnityEngine
 			Resources.Reset();
 			roots.Clear(); behaviours.Clear(); pendingStart.Clear(); s_destroys.Clear(); s_nextFrame.Clear();
 			keysDown.Clear(); keysQueued.Clear();
-			Coroutines.Reset(); Invokes.Reset(); Animation.ResetAll(); Scenes.Reset(); GUILayout.BeginFrame(); GUILayout.EndFrame();
+			Coroutines.Reset(); Animation.ResetAll(); Scenes.Reset(); GUILayout.BeginFrame(); GUILayout.EndFrame();
 			time = deltaTime = 0f; frameCount = 0;
 			inFrame = pastEndOfFrame = false;
 		}

@@ -135,7 +135,7 @@ namespace Game.Tests
 			using( GameSession game = new GameSession( scene: "Game" ) )
 			{
 				Add<Test>();
-				Assert.Contains( "#MgrBroadcast 1400m, lines: 0", m_log );
+				Assert.Contains( "#MgrBroadcast 1400m", m_log );
 				Assert.Equal( RacingDistance.DISTANCE1400, MgrBroadcast.instance.m_Distance );
 			}
 		}

@@ -62,17 +62,9 @@ public sealed class FB
 	public static bool IsLoggedIn { get { return IsInitialized && s_runner.user != null; } }
 	public static string UserId { get { return IsLoggedIn ? (string)s_runner.user["id"] : ""; } }
 
-	static string DataFile(string name)
-	{
-		string dir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-		dir = string.IsNullOrEmpty(dir) ? "game-data" : dir;
-		Directory.CreateDirectory(dir);
-		return Path.Combine(dir, name);
-	}
-
 	static JsonData Settings()
 	{
-		string path = DataFile("facebook.json");
+		string path = StandInData.FilePath("facebook.json");
 		return File.Exists(path) ? JsonMapper.ToObject(File.ReadAllText(path))
 			: JsonMapper.ToObject("{\"id\":\"100000000000001\",\"name\":\"Local Player\"}");
 	}
@@ -85,7 +77,7 @@ public sealed class FB
 			if (!run.initialized)
 			{
 				run.initialized = true;
-				if (File.Exists(DataFile("facebook_session"))) run.user = Settings();
+				if (File.Exists(StandInData.FilePath("facebook_session"))) run.user = Settings();
 			}
 			if (OnInitComplete != null) OnInitComplete();
 		});
@@ -102,7 +94,7 @@ public sealed class FB
 				return;
 			}
 			run.user = user;
-			File.WriteAllText(DataFile("facebook_session"), UserId);
+			File.WriteAllText(StandInData.FilePath("facebook_session"), UserId);
 			var text = new JsonData();
 			text["is_logged_in"] = true;
 			text["user_id"] = UserId;

@@ -15,14 +15,6 @@ public static class Sway
 {
 	static string s_userId = "", s_language = "";
 
-	static string DataFile(string name)
-	{
-		string dir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-		dir = string.IsNullOrEmpty(dir) ? "game-data" : dir;
-		Directory.CreateDirectory(dir);
-		return Path.Combine(dir, name);
-	}
-
 	public static void setUserID(string id) { s_userId = id; }
 	public static void setIAM(string id) { }
 	public static void setGameLanguage(string language) { s_language = language; }
@@ -33,15 +25,15 @@ public static class Sway
 		var line = new Dictionary<string, object> {
 			{ "event", name }, { "params", parameters }, { "time", DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
 			{ "user", s_userId }, { "language", s_language } };
-		File.AppendAllText(DataFile("sway_events.log"), JsonMapper.ToJson(line) + "\n");
+		File.AppendAllText(StandInData.FilePath("sway_events.log"), JsonMapper.ToJson(line) + "\n");
 	}
 
 	// All campaigns of the file (there is one local user), without those disabled by disableAction.
 	public static string checkIAM()
 	{
-		string path = DataFile("sway_iam.json");
+		string path = StandInData.FilePath("sway_iam.json");
 		if (!File.Exists(path)) return "[]";
-		string disabledPath = DataFile("sway_disabled.txt");
+		string disabledPath = StandInData.FilePath("sway_disabled.txt");
 		var disabled = File.Exists(disabledPath) ? File.ReadAllLines(disabledPath) : new string[0];
 		JsonData all = JsonMapper.ToObject(File.ReadAllText(path)), answer = new JsonData();
 		answer.SetJsonType(JsonType.Array);
@@ -52,6 +44,6 @@ public static class Sway
 
 	public static void disableAction(string serial)
 	{
-		File.AppendAllText(DataFile("sway_disabled.txt"), serial + "\n");
+		File.AppendAllText(StandInData.FilePath("sway_disabled.txt"), serial + "\n");
 	}
 }
