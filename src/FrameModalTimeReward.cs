@@ -32,6 +32,7 @@ public class FrameModalTimeReward : FrameBase
 		base.OnEnter ();
 		BaseSingleton<MgrSound>.Instance.PlaySound(CommonSound.COMMON_LEVEL_UP);
 		gameObject.SetActive(true);
+		isCollect = false;
 		
 		StartCoroutine("autoClose");
 	}

@@ -19,7 +19,8 @@ namespace TimeReward
         UISprite sprite_mega_bonus;
         int coinRewardTableTime;
         int megaRewardTableTime;
-        double serverDefaultTime;
+        double coinDefaultTime;
+        double megaDefaultTime;
 
         void Awake()
         {
@@ -47,8 +48,8 @@ namespace TimeReward
                         break;
                 }
             }
-            // Base time for both countdowns until setDefaultServerTime replaces it after a claim.
-            serverDefaultTime = RootData.instance.ServerTime;
+            // Base time of each countdown until its own claim replaces it.
+            coinDefaultTime = megaDefaultTime = RootData.instance.ServerTime;
         }
 
         // Use this for initialization
@@ -109,10 +110,6 @@ namespace TimeReward
             }
         }
 
-        public void setDefaultServerTime(double time)
-        {
-            serverDefaultTime = time;
-        }
         public void OnClickCoinBonus()
         {
             Debug.Log("OnClickCoinBonus");
@@ -135,7 +132,7 @@ namespace TimeReward
                 System.Action<double> actionDelegate = (double serverTime) => {
                     RootData.instance.m_RootView.showTimeReward(tableData.reward[UserData.instance.classIndex]);
                     RootData.instance.m_RootView.ShowLoading(false, false);
-                    setDefaultServerTime(serverTime);
+                    coinDefaultTime = serverTime;
                 };
                 // The loading view is shown before the request and hidden only in the callback, so
                 // it stays on screen if the callback is never called.
@@ -158,7 +155,7 @@ namespace TimeReward
                 System.Action actionDelegate = () => {
                     RootData.instance.m_RootView.showTimeReward(tableData.reward[UserData.instance.classIndex]);
                     RootData.instance.m_RootView.ShowLoading(false, false);
-                    setDefaultServerTime(RootData.instance.ServerTime);
+                    megaDefaultTime = RootData.instance.ServerTime;
                 };
                 RootData.instance.m_RootView.ShowLoading(true, false);
                 UserData.instance.SendReciveMegaReward(actionDelegate);
@@ -169,12 +166,12 @@ namespace TimeReward
         {
             // Remaining time is base + user recharge offset − current server time. Example: base
             // 1000 + 600 − now 1300 leaves 300 s, shown as 05:00.
-            double tempTime = serverDefaultTime + UserData.instance.coinRewardTime - RootData.instance.ServerTime;
+            double tempTime = coinDefaultTime + UserData.instance.coinRewardTime - RootData.instance.ServerTime;
             return tempTime;
         }
         double getRemainMegaTime()
         {
-            double tempTime = serverDefaultTime + UserData.instance.megaRewardTime - RootData.instance.ServerTime;
+            double tempTime = megaDefaultTime + UserData.instance.megaRewardTime - RootData.instance.ServerTime;
             return tempTime;
         }
 

@@ -25,9 +25,9 @@ namespace Game.Tests
 			DataDir = dataDir ?? Path.Combine( Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString( "N" ) );
 			Directory.CreateDirectory( Path.Combine( DataDir, "cache" ) );
 			File.WriteAllText( Path.Combine( DataDir, "cache", "tutorial" ), "" );
+			Environment.SetEnvironmentVariable( "GAME_DATA_DIR", DataDir );
 			Server = server ?? GameServerHost.Start( 0, settings );
 			Environment.SetEnvironmentVariable( "GAME_SERVER_URL", Server.BaseUrl );
-			Environment.SetEnvironmentVariable( "GAME_DATA_DIR", DataDir );
 			GameScenes.Register();
 			Host.Reset();
 			UnityEngine.Random.InitState( 0 );   // the same draws in every run, whatever ran before
@@ -79,6 +79,14 @@ namespace Game.Tests
 		}
 
 		public GameObject Find( string path ) => Host.Find( path );
+
+		/// <summary>Whether the object at the path exists and is shown.</summary>
+		public static bool On( string path ) { GameObject go = Host.Find( path ); return go != null && go.activeInHierarchy; }
+
+		public static bool On( Transform row, string child ) => row.Find( child ).gameObject.activeInHierarchy;
+
+		/// <summary>A tap on a button of Main's menu bar (1_mail, 2_daily, 3_shop, ...).</summary>
+		public void Menu( string menu ) { Tap( "RootMain", "OnClickMenu", Find( "RootMain/CommonView/button_menus/" + menu ) ); Wait( 0.5f ); }
 
 		public string Label( string path ) => Host.Find( path ).GetComponent<UILabel>().text;
 

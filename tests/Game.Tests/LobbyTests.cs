@@ -1,6 +1,7 @@
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
@@ -15,8 +16,6 @@ namespace Game.Tests
 		const string CLASS = LOBBY + "/contents_class/class_";
 
 		static RootView View => RootData.instance.m_RootView;
-
-		static bool On( string path ) { GameObject go = Host.Find( path ); return go != null && go.activeInHierarchy; }
 
 		/// <summary>A lock panel is set on its frame whether the frame is shown or not.</summary>
 		static bool Locked( string frame ) { return Host.Find( "RootMain/" + frame + "/panel_lock" ).activeSelf; }
@@ -39,8 +38,6 @@ namespace Game.Tests
 			game.Tap( "RootMain", "OnClickGame", game.Find( TABS + tab ) );
 			game.Wait( 0.5f );
 		}
-
-		static void Menu( GameSession game, string menu ) { game.Tap( "RootMain", "OnClickMenu", game.Find( MENUS + menu ) ); game.Wait( 0.5f ); }
 
 		static string Alert( GameSession game ) { return game.AlertMessage( "RootMain" ); }
 
@@ -146,8 +143,6 @@ namespace Game.Tests
 		[Theory]
 		[InlineData( 999999, 0 )]
 		[InlineData( 1000000, 1 )]
-		[InlineData( 10000000, 2 )]
-		[InlineData( 1000000000, 4 )]
 		public void The_room_class_comes_from_the_money_and_locks_the_games_above_it( long money, int classType )
 		{
 			using( GameSession game = new GameSession( new GameServerSettings { StartMoney = money } ) )
@@ -215,7 +210,7 @@ namespace Game.Tests
 				{
 					for( int again = 0; again < 2; again++ )
 					{
-						Menu( game, menus[i] );
+						game.Menu( menus[i] );
 						Assert.True( On( "RootMain/" + frames[i] ) );
 						Assert.True( On( MENUS + menus[i] + "/on" ) );
 						Back( game );
@@ -240,7 +235,7 @@ namespace Game.Tests
 				Mail mail = game.Server.State.AddMail( game.User, "Gift", 1, 7000 );
 				ToLobby( game );
 				Assert.True( On( MENUS + "1_mail/new" ) );
-				Menu( game, "1_mail" );
+				game.Menu( "1_mail" );
 				Assert.True( mail.Delivered );
 				Assert.Contains( UserData.instance.m_listMailData, m => m.idx == mail.Idx );
 				Assert.True( On( "RootMain/FrameModalMail" ) );

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
@@ -15,12 +16,6 @@ namespace Game.Tests
 		const string MONTH = "RootMain/FrameModalAttendMonth";
 		const string OPTION = "RootMain/FrameModalOption";
 		const string HELP = "RootMain/FrameModalHelp";
-
-		static bool On( string path ) { GameObject go = Host.Find( path ); return go != null && go.activeInHierarchy; }
-
-		static bool On( Transform row, string child ) => row.Find( child ).gameObject.activeInHierarchy;
-
-		static void Menu( GameSession game, string menu ) { game.Tap( "RootMain", "OnClickMenu", game.Find( MENUS + menu ) ); game.Wait( 0.5f ); }
 
 		static void Close( GameSession game, string frame ) { game.Tap( frame, "OnClickClose" ); game.Wait( 0.5f ); }
 
@@ -40,7 +35,7 @@ namespace Game.Tests
 			{
 				game.StartToMain();
 				Assert.True( On( MENUS + "1_mail/new" ) );
-				Menu( game, "1_mail" );
+				game.Menu( "1_mail" );
 				Assert.False( On( MENUS + "1_mail/new" ) );
 				Transform rows = Rows( "FrameModalMail" );
 				int count = game.User.Mails.Count;   // the welcome mails and today's attendance
@@ -78,7 +73,7 @@ namespace Game.Tests
 				game.Wait( 0.5f );
 				Assert.True( On( MENUS + "2_daily/new" ) );
 
-				Menu( game, "2_daily" );
+				game.Menu( "2_daily" );
 				DailyListItem slotPlays = Daily( 3 );
 				Assert.Equal( 0, slotPlays.transform.GetSiblingIndex() );
 				Assert.True( On( slotPlays.transform, "button_reward" ) );
@@ -109,7 +104,7 @@ namespace Game.Tests
 				UserData.instance.AddDailyMissionCount( 2, 1 );
 				UserData.instance.AddDailyMissionCount( 5, 1 );
 				UserData.instance.AddDailyMissionCount( 4, 2 );   // 2 of 3
-				Menu( first, "2_daily" );
+				first.Menu( "2_daily" );
 				Assert.Equal( new[] { 0, 1 }, new[] { Daily( 2 ), Daily( 5 ) }.Select( r => r.transform.GetSiblingIndex() ).OrderBy( i => i ) );
 				DailyListItem unfinished = Daily( 4 );
 				Assert.Equal( DailyState.NORMAL, unfinished.GetState() );
@@ -122,7 +117,7 @@ namespace Game.Tests
 				using( GameSession second = new GameSession( dataDir: first.DataDir, server: first.Server ) )
 				{
 					second.StartToMain();
-					Menu( second, "2_daily" );
+					second.Menu( "2_daily" );
 					Assert.Equal( DailyState.COMPLETED, Daily( 2 ).GetState() );
 					Assert.Equal( Rows( "FrameModalDaily" ).childCount - 1, Daily( 2 ).transform.GetSiblingIndex() );
 					Assert.Equal( 0, Daily( 5 ).transform.GetSiblingIndex() );
@@ -253,6 +248,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void A_coin_claim_leaves_the_mega_countdown_running_and_the_second_bonus_popup_collects_itself()
+		{
+			using( GameSession game = new GameSession() )
+			{
+				game.StartToMain();
+				game.Tap( BONUS, "OnClickMegaBonus" );
+				game.Wait( 1f );
+				game.Tap( "RootMain/FrameModalTimeReward", "OnClickCollect" );
+				game.Wait( 1800f );
+
+				long money = UserData.instance.mMoney;
+				game.Tap( BONUS, "OnClickCoinBonus" );
+				game.Wait( 11f );   // not collected by hand: it collects itself after 10 s
+				Assert.False( On( "RootMain/FrameModalTimeReward" ) );
+				Assert.Equal( money + MgrTable.GetList<TimeRewardTableData>()[0].reward[UserData.instance.classIndex], UserData.instance.mMoney );
+				Assert.Matches( "^03:29:4\\d$", game.Label( BONUS + "/mega_bonus_button/time_Label" ) );
+			}
+		}
+
+		[Fact]
 		public void The_notices_show_one_by_one_after_the_start_and_then_the_start_popups_go_on()
 		{
 			using( GameSession game = new GameSession() )
@@ -302,7 +317,7 @@ namespace Game.Tests
 			using( GameSession game = new GameSession() )
 			{
 				game.StartToMain();
-				Menu( game, "4_option" );
+				game.Menu( "4_option" );
 				Assert.Equal( RootData.instance.GetVersion() + RootData.instance.GetLocaleInfo(), game.Label( OPTION + "/label_version" ) );
 				UIToggle bgm = Host.Find( OPTION + "/Toggle_BGM" ).GetComponent<UIToggle>();
 				Assert.True( bgm.value );
@@ -325,13 +340,13 @@ namespace Game.Tests
 				// In the lobby the choice is stored, and the popup shows it again.
 				game.Tap( "RootMain", "OnClickHome" );
 				game.Wait( 1f );
-				Menu( game, "4_option" );
+				game.Menu( "4_option" );
 				Assert.False( bgm.value );
 				game.Tap( OPTION + "/Toggle_BGM", "OnClick" );
 				game.Tap( OPTION, "OnClickBGM" );
 				Assert.Equal( 1, PlayerPrefs.GetInt( LOG_KEY.BgmOtion ) );
 				Close( game, OPTION );
-				Menu( game, "4_option" );
+				game.Menu( "4_option" );
 				Assert.True( bgm.value );
 			}
 		}
@@ -347,7 +362,7 @@ namespace Game.Tests
 				Close( game, HELP );
 				Assert.False( On( HELP ) );
 
-				Menu( game, "4_option" );
+				game.Menu( "4_option" );
 				game.Tap( OPTION, "OnClickHelp" );
 				Assert.False( On( OPTION ) );
 				Assert.True( On( HELP ) );
