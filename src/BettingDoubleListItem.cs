@@ -8,7 +8,7 @@ using System.Security.Cryptography;
 /// Row for one two-horse pair: shows live odds that can flicker, the stake already placed, and
 /// places new bets through the betting popup.
 /// </summary>
-public class BettingDoubleListItem : MonoBehaviour
+public class BettingDoubleListItem : MonoBehaviour, IBetRateRow
 {
     private UILabel LabelBetRate;
     private UILabel LabelBetMoney;
@@ -267,7 +267,7 @@ public class BettingDoubleListItem : MonoBehaviour
         if ((rData.result.ranks[0] == m_number1 && rData.result.ranks[1] == m_number2) ||
             (rData.result.ranks[0] == m_number2 && rData.result.ranks[1] == m_number1))
         {
-            long rMoney = (long)(rData.result.double_ * betMoney);
+            long rMoney = (long)Math.Round(rData.result.double_ * betMoney);
             UserData.instance.AddRaceReward(rData.endDate, rMoney);
         }
         UpdateMoneyLabel();

@@ -54,12 +54,7 @@ public class BettingDoubleView : MonoBehaviour
 				++m_itemCount;
 			}
 		}
-		for(int i = m_itemCount; i < m_listItem.Count; ++i)
-		{
-			m_listItem[i].gameObject.SetActive(false);
-		}
-
-		m_listBetRate.Clear();
+		BetRateRows.HideFrom(m_listItem, m_itemCount, m_listBetRate);
 		m_grid.repositionNow = true;
 	}
 
@@ -68,20 +63,7 @@ public class BettingDoubleView : MonoBehaviour
 	/// </summary>
 	public void RefreshBetRate(double passTime)
 	{
-		double passRate = passTime / GameDefine.BETTING_WAIT_TIME;
-		for(int i = 0; i < m_itemCount; ++i)
-		{
-			float rate = m_listItem[i].UpdateBetRate(passRate);
-			if(i == m_listBetRate.Count)
-			{
-				m_listBetRate.Add(rate);
-			}
-
-			// A rate that moved since the last refresh blinks: 1 went down, 2 went up.
-			float lastRate = m_listBetRate[i];
-			m_listItem[i].SetBetRateStatus(rate < lastRate ? 1 : (rate > lastRate ? 2 : 0), rate != lastRate);
-			m_listBetRate[i] = rate;
-		}
+		BetRateRows.Refresh(m_listItem, m_itemCount, m_listBetRate, passTime);
 	}
 
 	/// <summary>

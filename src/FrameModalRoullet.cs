@@ -130,6 +130,7 @@ public class FrameModalRoullet : FrameBase {
 		
 		gameObject.SetActive (false);
 		
+		RootData.instance.m_RootView.Notify (NOTIFICATION_TYPE.UpdateUserInfo);
 		RootData.instance.m_RootView.Notify (NOTIFICATION_TYPE.EffectClassUp);
 	}
 

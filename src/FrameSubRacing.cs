@@ -121,7 +121,7 @@ public class FrameSubRacing : FrameBase
 					// adding to it.
 					if(kv.Value.number[0][0] == raceData.result.ranks[0])
 					{
-						m_singleReward = (int)(kv.Value.money * raceData.result.single_);
+						m_singleReward = (long)System.Math.Round(kv.Value.money * raceData.result.single_);
 					}
 				}
 				else if(kv.Value.type == (int)BettingType.TICKETTYPE_DOUBLE)
@@ -130,7 +130,7 @@ public class FrameSubRacing : FrameBase
 					if(kv.Value.number[0][0] == raceData.result.ranks[0] && kv.Value.number[0][1] == raceData.result.ranks[1]
 					|| kv.Value.number[0][0] == raceData.result.ranks[1] && kv.Value.number[0][1] == raceData.result.ranks[0])
 					{
-						m_doubleReward = (int)(kv.Value.money * raceData.result.double_);
+						m_doubleReward = (long)System.Math.Round(kv.Value.money * raceData.result.double_);
 					}
 				}
 				else if(kv.Value.type == (int)BettingType.TICKETTYPE_TRIPLE)
@@ -152,7 +152,7 @@ public class FrameSubRacing : FrameBase
 							_rate = 999.9;
 						}
 
-						m_trioReward = (int)(kv.Value.money * _rate);
+						m_trioReward = (long)System.Math.Round(kv.Value.money * _rate);
 					}
 				}
 			}

@@ -251,7 +251,8 @@ public class RootMain : RootView {
 	}
 
 	/// <summary>
-	/// The current scene is set after the base call, so it reflects the room just shown.
+	/// The current scene reflects the room just shown. The game room's is set before the base call,
+	/// so a room readied at once (the first entry, without a fade) already shows its side buttons.
 	/// </summary>
 	protected override void ShowLobbyRoom (bool isFade=false) {
 		base.ShowLobbyRoom (isFade);
@@ -259,7 +260,7 @@ public class RootMain : RootView {
 	}
 
 	protected override void ShowGameRoom (bool isFade=false, int gameType=0) {
-		base.ShowGameRoom (isFade, gameType);
 		RootData.instance.m_currentScene = Scene.GAME;
+		base.ShowGameRoom (isFade, gameType);
 	}
 }

@@ -4,7 +4,7 @@ using System;
 using System.Xml.Serialization;
 using LitJson;
 
-public class BettingSingleListItem : MonoBehaviour
+public class BettingSingleListItem : MonoBehaviour, IBetRateRow
 {
 	/*
 	 * Attribute Type
@@ -376,7 +376,7 @@ public class BettingSingleListItem : MonoBehaviour
 		if (RootData.instance.m_CurrentRaceData.result.ranks[0] == this.m_number) {  //------1등 맞췄을때
 			// Payout is the race's single odds times this stake only, not the row's accumulated
 			// money, so each added stake is rewarded on its own.
-			long reward = (long)(c_raceData.result.single_ * bet_money);//----이기면 보상.. 보상=> [배당]*베팅금
+			long reward = (long)Math.Round(c_raceData.result.single_ * bet_money);//----이기면 보상.. 보상=> [배당]*베팅금
 			UserData.instance.AddRaceReward(c_raceData.endDate,reward);  //---합계를 넣어서 보상방식을 한번에 처리
 		}
 		
@@ -469,7 +469,7 @@ public class BettingSingleListItem : MonoBehaviour
 	}
 }
 
-public class BettingTrioListItem : MonoBehaviour
+public class BettingTrioListItem : MonoBehaviour, IBetRateRow
 {
 	/*
 	 * Attribute Type
@@ -757,22 +757,22 @@ public class BettingTrioListItem : MonoBehaviour
 		// permutations pay the same triple odds times this stake.
 		if (c_raceData.result.ranks[0] == m_number1 && c_raceData.result.ranks[1] == m_number2 && c_raceData.result.ranks[2] == m_number3)	//123순서 맞을때
 		{	
-			long reward = (long)(c_raceData.result.triple_ * bet_money);//----이기면 보상.. 보상=> [배당]*베팅금
+			long reward = (long)Math.Round(c_raceData.result.triple_ * bet_money);//----이기면 보상.. 보상=> [배당]*베팅금
 			UserData.instance.AddRaceReward(c_raceData.endDate,reward);  //---합계를 넣어서 보상방식을 한번에 처리
 		} else if (c_raceData.result.ranks[0] == m_number1 && c_raceData.result.ranks[1] == m_number3 && c_raceData.result.ranks[2] == m_number2){
-			long reward = (long)(c_raceData.result.triple_ * bet_money);//----이기면 보상.. 보상=> [배당]*베팅금
+			long reward = (long)Math.Round(c_raceData.result.triple_ * bet_money);//----이기면 보상.. 보상=> [배당]*베팅금
 			UserData.instance.AddRaceReward(c_raceData.endDate,reward);  //---합계를 넣어서 보상방식을 한번에 처리
 		} else if (c_raceData.result.ranks[0] == m_number2 && c_raceData.result.ranks[1] == m_number3 && c_raceData.result.ranks[2] == m_number1){
-			long reward = (long)(c_raceData.result.triple_ * bet_money);//----이기면 보상.. 보상=> [배당]*베팅금
+			long reward = (long)Math.Round(c_raceData.result.triple_ * bet_money);//----이기면 보상.. 보상=> [배당]*베팅금
 			UserData.instance.AddRaceReward(c_raceData.endDate,reward);  //---합계를 넣어서 보상방식을 한번에 처리
 		} else if (c_raceData.result.ranks[0] == m_number2 && c_raceData.result.ranks[1] == m_number1 && c_raceData.result.ranks[2] == m_number3){
-			long reward = (long)(c_raceData.result.triple_ * bet_money);//----이기면 보상.. 보상=> [배당]*베팅금
+			long reward = (long)Math.Round(c_raceData.result.triple_ * bet_money);//----이기면 보상.. 보상=> [배당]*베팅금
 			UserData.instance.AddRaceReward(c_raceData.endDate,reward);  //---합계를 넣어서 보상방식을 한번에 처리
 		} else if (c_raceData.result.ranks[0] == m_number3 && c_raceData.result.ranks[1] == m_number1 && c_raceData.result.ranks[2] == m_number2){
-			long reward = (long)(c_raceData.result.triple_ * bet_money);//----이기면 보상.. 보상=> [배당]*베팅금
+			long reward = (long)Math.Round(c_raceData.result.triple_ * bet_money);//----이기면 보상.. 보상=> [배당]*베팅금
 			UserData.instance.AddRaceReward(c_raceData.endDate,reward);  //---합계를 넣어서 보상방식을 한번에 처리
 		} else if (c_raceData.result.ranks[0] == m_number3 && c_raceData.result.ranks[1] == m_number2 && c_raceData.result.ranks[2] == m_number1){
-			long reward = (long)(c_raceData.result.triple_ * bet_money);//----이기면 보상.. 보상=> [배당]*베팅금
+			long reward = (long)Math.Round(c_raceData.result.triple_ * bet_money);//----이기면 보상.. 보상=> [배당]*베팅금
 			UserData.instance.AddRaceReward(c_raceData.endDate,reward);  //---합계를 넣어서 보상방식을 한번에 처리
 		}
 		

@@ -31,7 +31,7 @@ public class UserData : MonoBehaviour
     public int megaRewardTime;
     public int coinRewardTime;
 
-    public Dictionary<string, int> m_raceRewardMoney = new Dictionary<string, int>();
+    public Dictionary<string, long> m_raceRewardMoney = new Dictionary<string, long>();
 
     public static string	LOCAL_GUEST_ID 			= "gt_id";
 	public static string	LOCAL_FB_ID 			= "fb_id";
@@ -251,11 +251,11 @@ public class UserData : MonoBehaviour
 	{  
 		if(m_raceRewardMoney.ContainsKey(endTime.ToString()))
 		{
-			m_raceRewardMoney[endTime.ToString()] += (int)reward;
+			m_raceRewardMoney[endTime.ToString()] += reward;
 		}
 		else
 		{
-			m_raceRewardMoney.Add(endTime.ToString(), (int)reward);
+			m_raceRewardMoney.Add(endTime.ToString(), reward);
 		}
 		
 		if(RootData.instance.m_currentScene == Scene.LOBBY || RootData.instance.m_currentScene == Scene.GAME)
@@ -281,7 +281,7 @@ public class UserData : MonoBehaviour
 		{
 			List<string> tempRemoveKeys = new List<string>();
 			
-			foreach(KeyValuePair<string, int> data in m_raceRewardMoney)
+			foreach(KeyValuePair<string, long> data in m_raceRewardMoney)
 			{
 				if(endTime >= double.Parse(data.Key))
 				{
@@ -308,14 +308,14 @@ public class UserData : MonoBehaviour
 		
 		if(endTime <= 0)
 		{
-			foreach(KeyValuePair<string, int> data in m_raceRewardMoney)
+			foreach(KeyValuePair<string, long> data in m_raceRewardMoney)
 			{
 				money += data.Value;
 			}
 		}
 		else
 		{
-			foreach(KeyValuePair<string, int> data in m_raceRewardMoney)
+			foreach(KeyValuePair<string, long> data in m_raceRewardMoney)
 			{
 				if(endTime >= double.Parse(data.Key))
 				{
@@ -391,11 +391,11 @@ public class UserData : MonoBehaviour
 		string race_re_m_string = EncryptedPlayerPrefs.GetString(LOCAL_RACE_REWARD_MONEY, string.Empty);
 		if(string.IsNullOrEmpty(race_re_m_string))
 		{
-			m_raceRewardMoney = new Dictionary<string, int>();
+			m_raceRewardMoney = new Dictionary<string, long>();
 		}
 		else
 		{
-			m_raceRewardMoney = JsonMapper.ToObject<Dictionary<string, int>>(race_re_m_string);
+			m_raceRewardMoney = JsonMapper.ToObject<Dictionary<string, long>>(race_re_m_string);
 		}
 
 		string fri_uid_string = EncryptedPlayerPrefs.GetString(LOCAL_FRIENDS_UID, string.Empty);

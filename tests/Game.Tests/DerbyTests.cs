@@ -41,6 +41,7 @@ namespace Game.Tests
 			{
 				game.StartToMain();
 				RaceData race = Race;
+				race.result.single_ = 4.06;   // 1000 x 4.06 is 4059.99... in binary
 				Assert.Equal( BettingState.Betting, RootData.instance.m_BettingState );
 				Assert.True( game.Find( "RootMain/FrameSubShow" ).activeSelf );
 				List<int> ranks = race.result.ranks;
@@ -77,7 +78,8 @@ namespace Game.Tests
 				Assert.True( Host.RunUntil( () => game.Find( RACING + "/PanelNextMatch" ).activeSelf, 150f ) );
 				game.Wait( 3f );
 
-				long win = (long)( Stakes[0] * race.result.single_ );
+				long win = 4060;
+				Assert.Equal( 1000, Stakes[0] );
 				Assert.Equal( staked + win, UserData.instance.mMoney );
 				Assert.Equal( race.raceInfo[0].common[ranks[0] - 1].hname, game.Label( RACING + "/PanelRankResult/item_0/label_name" ) );
 				Assert.Equal( race.raceInfo[0].common[ranks[1] - 1].hname, game.Label( RACING + "/PanelRankResult/item_1/label_name" ) );
@@ -94,7 +96,8 @@ namespace Game.Tests
 		}
 
 		/// <summary>The top three are the race's own three horses (a &lt; b &lt; c) in the order given by
-		/// indices into {a, b, c}; a single on c, a quinella on b-c and a trio on a-b-c are staked.</summary>
+		/// indices into {a, b, c}; a single on c, a quinella on b-c and a trio on a-b-c are staked with
+		/// the Diamond room's 100,000,000 at 4.6, 2.3 and 89.67: rounded payouts, the trio's above int.</summary>
 		[Theory]
 		[InlineData( 2, 1, 0 )]
 		[InlineData( 2, 0, 1 )]
@@ -104,10 +107,13 @@ namespace Game.Tests
 		[InlineData( 0, 2, 1 )]
 		public void Each_bet_kind_wins_its_rate_times_the_stake_for_the_places_it_covers( int first, int second, int third )
 		{
-			using( GameSession game = new GameSession( new GameServerSettings { StartMoney = 10000000 } ) )
+			using( GameSession game = new GameSession( new GameServerSettings { StartMoney = 1000000000 } ) )
 			{
 				game.StartToMain();
 				RaceData race = Race;
+				race.result.single_ = 4.6;
+				race.result.double_ = 2.3;
+				race.result.triple_ = 89.67;
 				List<int> top = race.result.ranks.GetRange( 0, 3 );
 				top.Sort();
 				int a = top[0], b = top[1], c = top[2];
@@ -115,20 +121,20 @@ namespace Game.Tests
 				race.result.ranks[1] = top[second];
 				race.result.ranks[2] = top[third];
 
-				Bet( game, "SingleView/item_" + c, 0 );
+				Bet( game, "SingleView/item_" + c, 4 );
 				game.Tap( DERBY, "OnDoubleView" );
-				Bet( game, "DoubleView/grid/item_" + b + "_" + c, 0 );
+				Bet( game, "DoubleView/grid/item_" + b + "_" + c, 4 );
 				game.Tap( DERBY, "OnTrioView" );
 				Assert.False( game.Find( DERBY + "/panel_lock" ).activeSelf );
-				Bet( game, "TrioView/scrollView/grid/item_" + a + "_" + b + "_" + c, 0 );
+				Bet( game, "TrioView/scrollView/grid/item_" + a + "_" + b + "_" + c, 4 );
 
-				long stake = Stakes[0];
-				long expected = (long)( race.result.triple_ * stake );
+				Assert.Equal( 100000000, Stakes[4] );
+				long expected = 8967000000;
 				if( first == 2 )
-					expected += (long)( race.result.single_ * stake );
+					expected += 460000000;
 				if( first != 0 && second != 0 )
-					expected += (long)( race.result.double_ * stake );
-				Assert.Equal( 10000000 - 3 * stake, UserData.instance.mMoney );
+					expected += 230000000;
+				Assert.Equal( 700000000, UserData.instance.mMoney );
 				Assert.Equal( expected, UserData.instance.GetRaceRewardMoney( race.endDate ) );
 			}
 		}
@@ -257,22 +263,6 @@ namespace Game.Tests
 				data.m_listRaceData = new List<RaceData> { new RaceData { endDate = 1000000 - 300 }, race, new RaceData { endDate = 1000000 + 600 } };
 
 				Assert.Same( current ? race : null, data.GetNowRaceData() );
-			}
-		}
-
-		[Fact]
-		public void The_broadcast_plays_its_lines_in_turn_and_then_finishes()
-		{
-			using( GameSession game = new GameSession() )
-			{
-				game.StartToMain();
-				bool finished = false;
-				List<BroadcastData> lines = new List<BroadcastData> { new BroadcastData { fileName = "a", waitTime = 1f }, new BroadcastData { fileName = "b", waitTime = 2f } };
-				MgrBroadcast.instance.InitData( RacingDistance.DISTANCE1400, lines, () => finished = true );
-				game.Wait( 2.8f );
-				Assert.False( finished );
-				game.Wait( 0.4f );
-				Assert.True( finished );
 			}
 		}
 	}

@@ -115,6 +115,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void The_back_key_after_a_spin_closes_the_roulette_with_the_top_bar_at_the_new_money()
+		{
+			using( GameSession game = new GameSession( new GameServerSettings { StartCash = 0 } ) )
+			{
+				Open( game );
+				Rig( game, "CouponRoulletData", 6 );
+				game.Tap( FRAME, "OnClickCouponSpin" );
+				game.Wait( 7f );
+				long money = UserData.instance.mMoney;
+				Assert.True( game.Find( FRAME + "/AnimationManager/button_collect" ).activeSelf );
+
+				Host.PressKey( KeyCode.Escape );
+				game.Wait( 1f );
+				Assert.False( game.Find( FRAME ).activeSelf );
+				Assert.Equal( "0", game.Label( "RootMain/CommonView/label_ticket" ) );
+				Assert.Equal( UtilString.CommaFormat( money.ToString() ), game.Label( "RootMain/CommonView/label_gold" ) );
+			}
+		}
+
+		[Fact]
 		public void A_cash_spin_without_cash_offers_the_shop_and_spins_nothing()
 		{
 			using( GameSession game = new GameSession( new GameServerSettings { StartCash = 0 } ) )

@@ -244,6 +244,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void The_first_game_room_shows_the_help_the_Facebook_alarm_and_the_ad_stacked_at_the_side()
+		{
+			using( GameSession game = new GameSession() )
+			{
+				game.StartToMain();
+				string[] side = { "RootMain/CommonView/Help", "RootMain/CommonView/FacebookLoginAlarm", AD };
+				for( int i = 0; i < side.Length; ++i )
+				{
+					Assert.True( game.Find( side[i] ).activeSelf, side[i] );
+					Assert.Equal( new Vector3( -870, -180 * i, 0 ), game.Find( side[i] ).transform.localPosition );
+				}
+			}
+		}
+
+		[Fact]
 		public void The_rewarded_ad_gives_the_class_tickets_and_counts_down_to_the_next()
 		{
 			using( GameSession game = Lobby() )
