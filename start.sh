@@ -6,7 +6,7 @@ set -euo pipefail
 cd "$(dirname "$0")"
 export GAME_DATA_DIR="${GAME_DATA_DIR:-$PWD/game-data}"
 port="${GAME_SERVER_PORT:-8787}"
-export GAME_SERVER_URL="http://127.0.0.1:$port/vegas/"
+export GAME_SERVER_URL="${GAME_SERVER_URL:-http://127.0.0.1:$port/vegas/}"
 dotnet build Game.sln -v q -nologo > /dev/null
 mkdir -p "$GAME_DATA_DIR/cache"
 touch "$GAME_DATA_DIR/cache/tutorial"

@@ -3,7 +3,7 @@ using System;
 
 /// <summary>
 /// Build and debug switches. The purchase checks stay in force: BUILD is LIVE and IGNORE_BILLING is
-/// false. The game server's address is the setting GAME_SERVER_URL, else this machine.
+/// false. The game server's address is the setting GAME_SERVER_URL (unset or empty: this machine).
 /// </summary>
 public class GameDebug
 {
@@ -31,6 +31,6 @@ public class GameDebug
 
     public static string SERVER_URL
     {
-        get { return Environment.GetEnvironmentVariable( "GAME_SERVER_URL" ) ?? "http://127.0.0.1:8787/vegas/"; }
+        get { string url = Environment.GetEnvironmentVariable( "GAME_SERVER_URL" ); return string.IsNullOrEmpty( url ) ? "http://127.0.0.1:8787/vegas/" : url; }
     }
 }

@@ -64,8 +64,8 @@ namespace GameServer
 			return null;
 		}
 
-		/// <summary>User key of the guest or Facebook id. The server keeps no disk, so an id it has not
-		/// seen (a restart) gets a fresh user, as the kept account would have been found.</summary>
+		/// <summary>User key of the guest or Facebook id. An id that the state file does not hold (a
+		/// data folder from before it was kept) gets a fresh user.</summary>
 		[Protocol("connect.php", 5)]
 		static JsonData UserKey(Call call)
 		{

@@ -40,6 +40,7 @@ namespace GameServer
 		public int StartCash = 10;
 		public int StartTicket = 10;
 		public string ResourcesDir;                            // null: the Resources folder beside the game assembly
+		public string DataDir;                                 // where the users' state is kept; null: GAME_DATA_DIR at start
 		public bool Log;                                       // one console line a request
 	}
 
@@ -130,6 +131,7 @@ namespace GameServer
 		public Func<long> Clock;
 		double m_deviceTime = -1, m_deviceAnchor;
 		long m_realAnchor;
+		bool m_stopped;
 
 		long DeviceClock()
 		{
@@ -171,6 +173,7 @@ namespace GameServer
 		{
 			Clock = DeviceClock;
 			Settings = settings ?? new GameServerSettings();
+			Settings.DataDir ??= Environment.GetEnvironmentVariable("GAME_DATA_DIR");
 			Tables = new GameTables(Settings.ResourcesDir);
 			State = new ServerState(this);
 		}
@@ -194,6 +197,7 @@ namespace GameServer
 
 		public void Stop()
 		{
+			lock (m_lock) m_stopped = true;   // no state file is written afterwards
 			try { m_listener.Stop(); m_listener.Close(); } catch (ObjectDisposedException) { }
 		}
 
@@ -293,6 +297,7 @@ namespace GameServer
 					SetError(envelope, e);
 				}
 				envelope["serverTime"] = (int)call.Now;
+				if (!m_stopped) State.Save();
 				if (Settings.Log) Console.WriteLine("#GameServer " + php + " " + type + " -> " + (string)envelope["code"]);
 				return envelope.ToJson();
 			}

@@ -1,6 +1,7 @@
 // Stand-in for the game's server: the console program.
 //   GameServer [port] [--appVer X.Y] [--appSeason N] [--resources DIR]
-// port defaults to 8787 (the client's default GAME_SERVER_URL http://127.0.0.1:8787/vegas/).
+// port defaults to 8787 (the client's default GAME_SERVER_URL http://127.0.0.1:8787/vegas/). The users'
+// state is kept in GAME_DATA_DIR (server_state.json) when that is set.
 using System;
 using System.Threading;
 

@@ -35,7 +35,7 @@ namespace GameServer
 
 		/// <summary>The races of the client's dummy race file, re-timed into an endless cycle: race n of
 		/// the cycle ends at RaceAnchor + n * spacing (the file's spacing) and is file race n mod count,
-		/// idx n + 1. The answer starts at the next race to end; when its betting window
+		/// idx n (numbered from 0, as in the file). The answer starts at the next race to end; when its betting window
 		/// (GameDefine.BETTING_WAIT_TIME before its endDate) is not open yet, the cycle is moved so that
 		/// it opens now.</summary>
 		[Protocol("roby.php", 5)]
@@ -60,7 +60,7 @@ namespace GameServer
 			for (long k = n; k < n + count; k++)
 			{
 				JsonData race = JsonMapper.ToObject(file[(int)(k % count)].ToJson());
-				race["idx"] = (int)(k + 1);
+				race["idx"] = (int)k;
 				race["endDate"] = (int)(state.RaceAnchor + k * spacing);
 				races.Add(race);
 			}

@@ -1,6 +1,7 @@
 // Stand-in for the game's server: shop.php (gold for cash, store purchases, the package list).
 // A store purchase is granted only for purchase data signed as the engine's billing stand-in signs it
-// (UnityEngine.Billing.Sign, under the key GAME_BILLING_KEY) and naming the product bought ("productId").
+// (UnityEngine.Billing.Verify: under the billing stand-in's secret of this process) and naming the
+// product bought ("productId"); a server in another process than the game refuses every purchase.
 using System.Collections.Generic;
 using LitJson;
 
@@ -47,7 +48,7 @@ namespace GameServer
 		/// <summary>Whether the purchase data is signed as the billing stand-in signs it and names the product.</summary>
 		static bool Verify(string signedData, string signature, string product)
 		{
-			return UnityEngine.Billing.Sign(signedData) == signature && Call.Str(JsonMapper.ToObject(signedData), "productId") == product;
+			return UnityEngine.Billing.Verify(signedData, signature) && Call.Str(JsonMapper.ToObject(signedData), "productId") == product;
 		}
 
 		/// <summary>Store purchase: refused (418) unless data.signed_data with data.signature verifies.

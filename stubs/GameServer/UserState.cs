@@ -1,8 +1,11 @@
-// Stand-in for the game's server: the per-user state it keeps in memory (no database), and the
-// user list with its lookups. Money moves by the client's money syncs (roby.php 2); gold rewards are
+// Stand-in for the game's server: the per-user state, kept in memory and in the data folder
+// (<DataDir>/server_state.json, written after each request, read at start), and the user list with
+// its lookups. Money moves by the client's money syncs (roby.php 2); gold rewards are
 // answered for the client to add and sync, cash and tickets are kept here and answered as totals.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
 using LitJson;
 
 namespace GameServer
@@ -88,8 +91,13 @@ namespace GameServer
 
 	public sealed class ServerState
 	{
+		/// <summary>What the state file holds.</summary>
+		sealed class Saved { public List<User> Users; public long NextMailIdx, RaceAnchor; }
+		static readonly JsonSerializerOptions s_json = new JsonSerializerOptions { IncludeFields = true };
+
 		readonly GameServerHost m_host;
 		readonly Random m_random = new Random();
+		readonly string m_file;
 		long m_nextMailIdx = 1;
 
 		public readonly List<User> Users = new List<User>();
@@ -99,6 +107,15 @@ namespace GameServer
 		public ServerState(GameServerHost host)
 		{
 			m_host = host;
+			m_file = string.IsNullOrEmpty(host.Settings.DataDir) ? null : Path.Combine(host.Settings.DataDir, "server_state.json");
+			if (m_file != null && File.Exists(m_file))
+			{
+				Saved saved = JsonSerializer.Deserialize<Saved>(File.ReadAllText(m_file), s_json);
+				Users.AddRange(saved.Users);
+				m_nextMailIdx = saved.NextMailIdx;
+				RaceAnchor = saved.RaceAnchor;
+				return;
+			}
 			foreach (JsonData row in host.Tables.RankPlayers())
 			{
 				var other = new User { FacebookId = Call.Str(row, "fb_id"), Nickname = Call.Str(row, "fb_name") };
@@ -108,6 +125,14 @@ namespace GameServer
 				other.Exp = Call.Dbl(row, "exp");
 				Users.Add(other);
 			}
+		}
+
+		/// <summary>Writes the state file (when there is a data folder).</summary>
+		public void Save()
+		{
+			if (m_file == null) return;
+			Directory.CreateDirectory(Path.GetDirectoryName(m_file));
+			File.WriteAllText(m_file, JsonSerializer.Serialize(new Saved { Users = Users, NextMailIdx = m_nextMailIdx, RaceAnchor = RaceAnchor }, s_json));
 		}
 
 		public static DateTime Day(long unix) { return DateTimeOffset.FromUnixTimeSeconds(unix).LocalDateTime.Date; }
@@ -129,7 +154,8 @@ namespace GameServer
 			return user;
 		}
 
-		/// <summary>A new user with the starting money, cash and tickets, and the welcome mails.</summary>
+		/// <summary>A new user with the starting money, cash and tickets, the highest room class that
+		/// money reaches (ClassTableData.limit), and the welcome mails.</summary>
 		public User CreateUser(string guestId, string fbId)
 		{
 			GameServerSettings s = m_host.Settings;
@@ -142,6 +168,8 @@ namespace GameServer
 				Cash = s.StartCash,
 				Ticket = s.StartTicket,
 			};
+			foreach (Dictionary<string, string> row in m_host.Tables.Rows("ClassTableData"))
+				if (user.Money >= GameTables.Long(row, "limit")) user.RoomClass = Math.Max(user.RoomClass, GameTables.Int(row, "uid"));
 			Users.Add(user);
 			AddMail(user, "Welcome! Here is some gold to start with.", 1, 100000);
 			AddMail(user, "Welcome gift: roulette tickets.", 2, 5);

@@ -153,6 +153,30 @@ namespace Game.Tests
 			}
 		}
 
+		[Theory]
+		[InlineData( "local-billing-key" )]
+		[InlineData( "a key of the user's own" )]
+		public void A_purchase_answer_signed_with_another_key_than_the_billing_secret_is_refused( string key )
+		{
+			using( Game game = new Game() )
+			{
+				GameSession s = game.Session;
+				game.OpenShop();
+				s.Tap( Shop, "OnClickCash" );
+				s.Tap( CashRow, "OnClickBuy" );
+				s.Wait( 2f );
+				s.Tap( "RootMain/FrameModalAlert", "OnConfirm" );
+
+				const string purchase = "{\"orderId\":\"GPA.1\",\"productId\":\"cash_10\",\"purchaseState\":0}";
+				string signature = Convert.ToBase64String( System.Security.Cryptography.HMACSHA256.HashData( System.Text.Encoding.UTF8.GetBytes( key ), System.Text.Encoding.UTF8.GetBytes( purchase ) ) );
+				s.Tap( "NativeManager", "OnItemPurchaseComplete", "cash_10!@#$^^!@#$" + purchase + "!@#$^^!@#$" + signature );
+				s.Wait( 2f );
+				Assert.Equal( StringTable.ALERT_SHOP_PURCHASE_VERIFY_EORR, s.AlertMessage( "RootMain" ) );
+				Assert.Equal( 10, s.User.Cash );
+				Assert.Empty( s.User.Purchases );
+			}
+		}
+
 		[Fact]
 		public void A_package_bought_in_a_paid_test_is_granted_and_a_one_time_offer_then_locks()
 		{

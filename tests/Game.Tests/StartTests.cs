@@ -76,22 +76,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void A_second_start_on_the_device_logs_in_as_the_same_guest_with_the_kept_money()
+		public void A_second_start_with_the_same_data_folder_continues_the_player_that_the_server_kept()
 		{
 			using( GameSession first = new GameSession() )
 			{
+				first.AtNoon();
 				first.StartToMain();
+				first.Tap( "RootMain", "OnClickMenu", first.Find( "RootMain/CommonView/button_menus/1_mail" ) );
+				first.Wait( 0.5f );
+				first.Find( "RootMain/FrameModalMail/scrollView/grid" ).transform.GetChild( 0 ).GetComponent<MailListItem>().OnClickAccept();   // the welcome gold
+				first.Wait( 1f );
 				string guest = first.User.GuestId;
-				first.User.Money = 4321000;
+				long money = first.User.Money;
+				Assert.Equal( first.Server.Settings.StartMoney + 100000, money );
+				int mails = first.User.Mails.Count;
+				first.Server.Stop();
 
-				using( GameSession second = new GameSession( dataDir: first.DataDir, server: first.Server ) )
+				using( GameSession second = new GameSession( dataDir: first.DataDir ) )
 				{
+					second.AtNoon();
 					second.StartToMain();
 					Assert.Single( second.Guests );
 					Assert.Equal( guest, UserData.instance.GuestId );
+					Assert.Equal( mails, second.User.Mails.Count );
 					second.Wait( 3f );
-					Assert.Equal( 4321000, UserData.instance.mMoney );
-					Assert.Equal( "4,321,000", second.Label( "RootMain/CommonView/label_gold" ) );
+					Assert.Equal( money, UserData.instance.mMoney );
+					Assert.Equal( UtilString.CommaFormat( money.ToString() ), second.Label( "RootMain/CommonView/label_gold" ) );
 				}
 			}
 		}
