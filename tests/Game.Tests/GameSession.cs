@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -87,6 +88,10 @@ namespace Game.Tests
 
 		/// <summary>A tap on a button of Main's menu bar (1_mail, 2_daily, 3_shop, ...).</summary>
 		public void Menu( string menu ) { Tap( "RootMain", "OnClickMenu", Find( "RootMain/CommonView/button_menus/" + menu ) ); Wait( 0.5f ); }
+
+		/// <summary>The analytics events of that name the game sent (the Sway stand-in's log), in order.</summary>
+		public LitJson.JsonData[] Events( string name )
+			=> File.ReadAllLines( Path.Combine( DataDir, "sway_events.log" ) ).Select( LitJson.JsonMapper.ToObject ).Where( e => (string)e["event"] == name ).ToArray();
 
 		public string Label( string path ) => Host.Find( path ).GetComponent<UILabel>().text;
 

@@ -75,9 +75,9 @@ namespace Game.Tests
 				Assert.EndsWith( UtilString.CommaFormat( gold.ToString() ), game.Label( FRAME + "/AnimationManager/label_win_reward" ) );
 				Assert.Equal( 1, UserData.instance.GetDailyData( (int)DailyMissionType.CASH_GACHA ).count );
 				Assert.True( spin.enabled );
-				string logged = File.ReadLines( Path.Combine( game.DataDir, "sway_events.log" ) ).Last( l => l.Contains( "\"event\":\"spin\"" ) );
-				Assert.Contains( "\"ch_cash1\":\"-1\"", logged );
-				Assert.DoesNotContain( "ch_rs2", logged );
+				LitJson.JsonData logged = game.Events( "spin" ).Last()["params"];
+				Assert.Equal( "-1", (string)logged["ch_cash1"] );
+				Assert.False( logged.Keys.Contains( "ch_rs2" ) );
 
 				game.Tap( FRAME, "CloseRewardPopup" );
 				Assert.False( game.Find( FRAME + "/AnimationManager" ).activeSelf );

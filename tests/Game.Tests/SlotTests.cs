@@ -138,8 +138,7 @@ namespace Game.Tests
 				Assert.Equal( before - 500 + result.reward, game.User.Money );
 				// The game log sent after the money: one spin of 500 won and paid 10,000.
 				Assert.Equal( new long[] { 1, 500, 1, 10000 }, new[] { "slot_play_count", "slot_use_gold", "slot_win", "slot_get_gold" }.Select( k => game.User.GameLog[k] ) );
-				JsonData[] sway = File.ReadAllLines( Path.Combine( game.DataDir, "sway_events.log" ) ).Select( JsonMapper.ToObject ).Where( e => ( (string)e["event"] ).StartsWith( "slot_" ) ).ToArray();
-				Assert.Equal( new[] { "slot_bet", "slot_result" }, sway.Select( e => (string)e["event"] ) );
+				JsonData[] sway = { game.Events( "slot_bet" ).Single(), game.Events( "slot_result" ).Single() };
 				Assert.Equal( new[] { "-500", "10000" }, sway.Select( e => (string)e["params"]["ch_rs1"] ) );
 				Assert.Equal( "500", (string)sway[1]["params"]["bet_total"] );
 				Assert.Equal( (string)sway[0]["params"]["game_id"], (string)sway[1]["params"]["game_id"] );

@@ -51,9 +51,6 @@ namespace Game.Tests
 
 		static string RowLabel( Component row, string label ) => row.transform.FindChild( label ).GetComponent<UILabel>().text;
 
-		static JsonData[] Events( GameSession game, string name )
-			=> File.ReadAllLines( Path.Combine( game.DataDir, "sway_events.log" ) ).Select( JsonMapper.ToObject ).Where( e => (string)e["event"] == name ).ToArray();
-
 		[Fact]
 		public void Facebook_login_links_the_guest_with_the_link_tickets_and_shows_the_ranks()
 		{
@@ -71,7 +68,7 @@ namespace Game.Tests
 				Assert.True( game.Find( RANK + "/tab_0/on" ).activeSelf );
 				Assert.Equal( new[] { "Alice", "Bora", "Chen", "Dana", "Eli", "Local Player" }, Rows<RankListItem>( 0 ).Select( r => RowLabel( r, "label_name" ) ) );
 				Assert.False( RootData.instance.m_RootView.IsLoadingActive() );
-				Assert.Equal( "facebook", (string)Events( game, "reg_new_user" ).Single()["params"]["platform"] );
+				Assert.Equal( "facebook", (string)game.Events( "reg_new_user" ).Single()["params"]["platform"] );
 			}
 		}
 
@@ -112,7 +109,7 @@ namespace Game.Tests
 					Assert.Equal( 20, UserData.instance.m_ticket );
 					Assert.Equal( 20, account.Ticket );
 					Assert.False( second.Find( EFFECT ).activeSelf );
-					Assert.Equal( "facebook", (string)Events( second, "reg_returning_user" ).Single()["params"]["platform"] );
+					Assert.Equal( "facebook", (string)second.Events( "reg_returning_user" ).Single()["params"]["platform"] );
 				}
 			}
 		}
@@ -131,7 +128,7 @@ namespace Game.Tests
 				Assert.False( FB.IsLoggedIn );
 				Assert.Equal( "", game.User.FacebookId );
 				Assert.True( game.Find( LOBBY + "/FacebookLoginButton" ).activeSelf );
-				Assert.Single( Events( game, "reg_platform" ) );
+				Assert.Single( game.Events( "reg_platform" ) );
 			}
 		}
 
@@ -274,7 +271,7 @@ namespace Game.Tests
 				Assert.Equal( "+1", game.Label( EFFECT + "/label_reward" ) );
 				Assert.Equal( 1, UserData.instance.GetDailyData( (int)DailyMissionType.WATCH_AD ).count );
 				Assert.Equal( 1, GameLogManager.instance.data.view_ad_fyber );
-				Assert.Equal( "1", (string)Events( game, "ad_view" ).Single()["params"]["ch_rs2"] );
+				Assert.Equal( "1", (string)game.Events( "ad_view" ).Single()["params"]["ch_rs2"] );
 				Assert.False( game.Find( AD + "/contents/label_reward" ).activeSelf );
 				Assert.Equal( "19:5", game.Label( AD + "/contents/label_time" ).Substring( 0, 4 ) );
 
@@ -298,10 +295,10 @@ namespace Game.Tests
 		{
 			using( GameSession game = Lobby() )
 			{
-				JsonData start = Events( game, "app_start" ).Single()["params"];
+				JsonData start = game.Events( "app_start" ).Single()["params"];
 				Assert.Equal( "1", (string)start["first"] );
 				Assert.Equal( "1", (string)start["postback"] );
-				JsonData login = Events( game, "login" ).Single()["params"];
+				JsonData login = game.Events( "login" ).Single()["params"];
 				Assert.Equal( game.User.GuestId, (string)login["user_platform_id"] );
 				Assert.Equal( "100000", (string)login["rs1"] );
 				// The start's game log had nothing to count.

@@ -234,7 +234,7 @@ namespace Game.Tests
 				Assert.Equal( 900, UserData.instance.mMoney );
 				Assert.Equal( VideopokerState.POKER_READY, Machine.state );
 				Assert.Equal( "Click DEAL to start.", game.Label( VP + "/label_descript" ) );
-				Assert.Contains( "\"game\":\"videopoker\",\"bet_coin\":\"1000\"", File.ReadAllText( Path.Combine( game.DataDir, "sway_events.log" ) ) );
+				Assert.Contains( game.Events( "coin_lack" ), e => (string)e["params"]["game"] == "videopoker" && (string)e["params"]["bet_coin"] == "1000" );
 			}
 		}
 
