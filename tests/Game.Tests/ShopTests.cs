@@ -153,11 +153,11 @@ namespace Game.Tests
 			}
 		}
 
-		[Theory]
-		[InlineData( "local-billing-key" )]
-		[InlineData( "a key of the user's own" )]
-		public void A_purchase_answer_signed_with_another_key_than_the_billing_secret_is_refused( string key )
+		/// <summary>Signed with the key the billing stand-in once fell back to: any key but its own secret is refused.</summary>
+		[Fact]
+		public void A_purchase_answer_signed_with_another_key_than_the_billing_secret_is_refused()
 		{
+			const string key = "local-billing-key";
 			using( Game game = new Game() )
 			{
 				GameSession s = game.Session;

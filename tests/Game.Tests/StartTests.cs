@@ -82,8 +82,7 @@ namespace Game.Tests
 			{
 				first.AtNoon();
 				first.StartToMain();
-				first.Tap( "RootMain", "OnClickMenu", first.Find( "RootMain/CommonView/button_menus/1_mail" ) );
-				first.Wait( 0.5f );
+				first.Menu( "1_mail" );
 				first.Find( "RootMain/FrameModalMail/scrollView/grid" ).transform.GetChild( 0 ).GetComponent<MailListItem>().OnClickAccept();   // the welcome gold
 				first.Wait( 1f );
 				string guest = first.User.GuestId;
