@@ -3,6 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Security.Cryptography;
+using System.Globalization;
 
 /// <summary>
 /// Row for one two-horse pair: shows live odds that can flicker, the stake already placed, and
@@ -96,20 +97,18 @@ public class BettingDoubleListItem : MonoBehaviour, IBetRateRow
         // 0.37 gives 7.4001, index 7 blending toward index 8.
         float pos = m_bettingRateData.rateArray.Length * 0.1f;
 
-        // The small offset keeps values like 7.0 from printing as 6.9999. The digits after the
-        // point are then parsed as a number, so "7.4001" yields 4001, not 0.4001, and Lerp clamps
-        // that to 1. With no decimal point strSplit[1] does not exist and this throws.
-        string tempString = (pos * passRate * 10 + 0.0001f).ToString();
-        string[] strSplit = tempString.Split(".".ToCharArray());
+        // The small offset keeps values like 7.0 from landing on 6.9999. The whole part is the
+        // index and the fraction the blend, so 7.4001 blends 0.4001 of the way to index 8.
+        double tempValue = pos * passRate * 10 + 0.0001f;
 
-        int tempIndex0 = int.Parse(strSplit[0]);
+        int tempIndex0 = (int)tempValue;
         // Index is clamped to the last entry, where both ends of the blend use the same value.
         tempIndex0 = (m_bettingRateData.rateArray.Length - 1) <= tempIndex0 ? m_bettingRateData.rateArray.Length - 1 : tempIndex0;
         int tempIndex1 = (m_bettingRateData.rateArray.Length - 1) <= tempIndex0 ? tempIndex0 : tempIndex0 + 1;
 
-        float nowValue = float.Parse(m_bettingRateData.rateArray[tempIndex0]);
-        float nextValue = float.Parse(m_bettingRateData.rateArray[tempIndex1]);
-        float controllValue = float.Parse(strSplit[1]);
+        float nowValue = float.Parse(m_bettingRateData.rateArray[tempIndex0], CultureInfo.InvariantCulture);
+        float nextValue = float.Parse(m_bettingRateData.rateArray[tempIndex1], CultureInfo.InvariantCulture);
+        float controllValue = (float)(tempValue - (int)tempValue);
 
         float rateControllValue = Mathf.Lerp(nowValue, nextValue, controllValue);
 
@@ -160,6 +159,7 @@ public class BettingDoubleListItem : MonoBehaviour, IBetRateRow
         {
             isShowBetRate = true;
             LabelBetRate.gameObject.SetActive(true);
+            SpriteBetRate.gameObject.SetActive(true);
             nextFlickTime = Time.time + 1f;
         }
 

@@ -19,8 +19,8 @@ public class FrameMainLobbyRoom : FrameBase
     public List<RecycleScrollView> RankScrollView = new List<RecycleScrollView>();
 
     /// <summary>
-    /// Starts at -2 so the first SetRankType call, with 0 or -1, never matches and always builds
-    /// the view.
+    /// Set to -2 on each entry so its SetRankType call, with 0 or -1, never matches and always
+    /// builds the view.
     /// </summary>
     private int m_currentScrollType = -2;
 
@@ -54,6 +54,7 @@ public class FrameMainLobbyRoom : FrameBase
 
         // Tab 0 when logged in to Facebook, otherwise -1, which hides the tabs and shows the login
         // button.
+        m_currentScrollType = -2;
         SetRankType((FB.IsLoggedIn) ? 0 : -1);
         SetRankMe(0);
         UpdateClassView(RootData.instance.m_currentClassType);
@@ -281,6 +282,7 @@ public class FrameMainLobbyRoom : FrameBase
     {
         if (m_currentScrollType == type)
             return;
+        m_currentScrollType = type;
 
         foreach (GameObject button in RankButton) {
             button.transform.FindChild("on").gameObject.SetActive(false);

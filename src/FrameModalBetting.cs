@@ -56,8 +56,8 @@ public class FrameModalBetting : FrameBase
 
     private IEnumerator close()
     {
-        // The cancel callback runs on every close, so OnClickBetting must null it first or a
-        // placed bet would also be reported as cancelled.
+        // The cancel callback runs on a close without a bet; OnClickBetting nulls it once a bet is
+        // placed.
         if (m_callbackCancel != null)
         {
             m_callbackCancel();
@@ -235,8 +235,9 @@ public class FrameModalBetting : FrameBase
 
         GameLogManager.instance.log("horse_use_gold", betGold);
 
-        // Cleared so a second click cannot report the bet twice; m_callbackCancel stays set and
-        // still runs when the popup closes.
+        // Cleared so a second click cannot report the bet twice, and the close does not report it
+        // as cancelled.
         m_callbackComplete = null;
+        m_callbackCancel = null;
     }
 }

@@ -142,6 +142,7 @@ public class FrameModalIAMPopup : FrameBase
         {
             Application.OpenURL(destination);
             callback_1();
+            SwayEventLogManager.instance.iam_act(serial, serial_grp);
         }
         else
         {

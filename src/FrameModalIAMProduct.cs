@@ -126,6 +126,7 @@ public class FrameModalIAMProduct : FrameBase
 
 
         // Uses the first notify entry whose action is "popup"; later popup entries are ignored.
+        notifyData = null;
         for (int i = 0; i < data["notify"].Count; i++)
         {
             if (data["notify"][i]["action"].Equals("popup"))
@@ -135,20 +136,20 @@ public class FrameModalIAMProduct : FrameBase
             }
         }
 
+        serial = (string)actionData["msg_serial"];
+        serial_grp = (string)actionData["msg_serial_grp"];
+
         // Without a popup entry, the frame records the session and detaches itself without showing
-        // anything.
+        // anything, and the next message follows.
         if (notifyData != null)
         {
             callback_1 = _callback_1;
             callback_2 = _callback_2;
             callback_3 = _callback_3;
 
-            serial = (string)actionData["msg_serial"];
-            serial_grp = (string)actionData["msg_serial_grp"];
-
             liveSeconds = (int)actionData["live_seconds"];
-            // The price string is parsed with the current culture.
-            price = float.Parse((string)actionData["price"]);
+            // The price string has a decimal point, whatever the device's culture.
+            price = float.Parse((string)actionData["price"], System.Globalization.CultureInfo.InvariantCulture);
             sku_id = (string)actionData["sku_id"];
             rebuyable = (int)actionData["rebuyable"];
             imageUrl = (string)notifyData["image_url"];
@@ -218,6 +219,7 @@ public class FrameModalIAMProduct : FrameBase
         {
             BaseSingleton<IAMData>.Instance.saveSessionTime(serial, (int)RootData.instance.ServerTime);
             m_Root.DetachFrame(m_Name);
+            _callback_2();
         }
 
     }

@@ -165,8 +165,8 @@ public class FrameSubDerby : FrameBase
 	}
 
 	/// <summary>
-	/// Only the visible view is refreshed. A tab switch calls this again with m_nextRefreshTime, so
-	/// the newly shown view gets odds right away.
+	/// Only the visible view is refreshed. A tab switch calls this again with the time of the last
+	/// refresh, so the newly shown view gets the same odds right away and the schedule stays.
 	/// </summary>
 	void RefreshBetRate(double passTime)
 	{
@@ -207,8 +207,7 @@ public class FrameSubDerby : FrameBase
 		m_doubleView.gameObject.SetActive(false);
 		m_trioView.gameObject.SetActive(false);
 
-		// Passing m_nextRefreshTime also pushes the schedule forward one more interval.
-		RefreshBetRate(m_nextRefreshTime);
+		RefreshBetRate(m_nextRefreshTime - GameDefine.BETTING_RATE_REFRESH_TIME);
 
 		BaseSingleton<MgrSound>.Instance.PlaySound(CommonSound.COMMON_CLICK_1, SoundLayer.Game, SoundTag.Derby);
 
@@ -229,7 +228,7 @@ public class FrameSubDerby : FrameBase
 		m_doubleView.gameObject.SetActive(true);
 		m_trioView.gameObject.SetActive(false);
 
-		RefreshBetRate(m_nextRefreshTime);	
+		RefreshBetRate(m_nextRefreshTime - GameDefine.BETTING_RATE_REFRESH_TIME);	
 
 		BaseSingleton<MgrSound>.Instance.PlaySound(CommonSound.COMMON_CLICK_1, SoundLayer.Game, SoundTag.Derby);
 
@@ -249,7 +248,7 @@ public class FrameSubDerby : FrameBase
 		m_doubleView.gameObject.SetActive(false);
 		m_trioView.gameObject.SetActive(true);
 
-		RefreshBetRate(m_nextRefreshTime);
+		RefreshBetRate(m_nextRefreshTime - GameDefine.BETTING_RATE_REFRESH_TIME);
 
 		BaseSingleton<MgrSound>.Instance.PlaySound(CommonSound.COMMON_CLICK_1, SoundLayer.Game, SoundTag.Derby);
 

@@ -46,7 +46,7 @@ public class FrameSubRacing : FrameBase
         if (isFlicker_1 && Time.time > nextFlickTime_1)
         {
             m_sprite_reward1.SetActive(!m_sprite_reward1.activeSelf);
-            nextFlickTime_1 = Time.time * 0.3f;
+            nextFlickTime_1 = Time.time + 0.3f;
         }
 	}
 
@@ -147,7 +147,7 @@ public class FrameSubRacing : FrameBase
 						double _rate = raceData.result.triple_;
 						// The trio rate is capped at 999.9 before the payout is multiplied. For
 						// example, 100 staked at a rate of 1500 pays 99990.
-						if(_rate > 1000d)
+						if(_rate > 999.9d)
 						{
 							_rate = 999.9;
 						}

@@ -111,18 +111,18 @@ public class FrameSubVideopoker : FrameBase
 			boardBetFlicker.SetActive(flag);
 			nextFlickTime = Time.time + (float)((!flag) ? 500 : 700) / 1000f;
 		}
-		// Keyboard shortcuts for testing run in every build: Space logs the hand, S forces READY,
-		// Keypad0 deals or forces a fixed hand.
-		if (Input.GetKeyDown(KeyCode.Space))
+		// Keyboard shortcuts for testing, on only with the cheat keys (GameDebug.CHEET_KEY): Space
+		// logs the hand, S forces READY, Keypad0 deals or forces a fixed hand.
+		if (GameDebug.CHEET_KEY && Input.GetKeyDown(KeyCode.Space))
 		{
 			Debug.Log(machine.getInfoCardStateTable());
 			Debug.Log(machine.checkPay().name);
 		}
-		if (Input.GetKeyDown(KeyCode.S))
+		if (GameDebug.CHEET_KEY && Input.GetKeyDown(KeyCode.S))
 		{
 			machine.setState(VideopokerState.POKER_READY);
 		}
-		if (Input.GetKeyDown(KeyCode.Keypad0))
+		if (GameDebug.CHEET_KEY && Input.GetKeyDown(KeyCode.Keypad0))
 		{
 			if (machine.state == VideopokerState.POKER_READY)
 			{
@@ -373,8 +373,9 @@ public class FrameSubVideopoker : FrameBase
 			sprite_win_word.gameObject.SetActive(value: true);
 			label_win_reward.gameObject.SetActive(value: false);
 			// Waits for the win label's count-up time before showing the final amount.
-			yield return new WaitForSeconds(label_win_reward.GetDestTime());
+			yield return new WaitForSeconds(label_winpaid.GetDestTime());
 			label_win_reward.label.text = "$" + UtilString.CommaFormat(reward.ToString());
+			label_win_reward.gameObject.SetActive(value: true);
 			yield return new WaitForSeconds(1f);
 			animationManager.gameObject.SetActive(value: false);
 			GameLogManager.instance.log("video_poker_win");
@@ -520,7 +521,7 @@ public class FrameSubVideopoker : FrameBase
 
 	public void OnClickBet()
 	{
-		if (machine.state == VideopokerState.POKER_READY || machine.state == VideopokerState.POKER_LOSE)
+		if (machine.state == VideopokerState.POKER_READY || machine.state == VideopokerState.POKER_LOSE || machine.state == VideopokerState.DOUBLE_LOSE)
 		{
 			// Bet level wraps back to 0 after BET_MAX_COUNT-1.
 			int currentBetIndex = (machine.currentBetIndex + 1) % VideopokerMachine.BET_MAX_COUNT;

@@ -206,10 +206,15 @@ public class IAMData : BaseSingleton<IAMData>
 
     /// <summary>
     /// Inserts before the first element of strictly lower priority. Equal priorities therefore go
-    /// after existing ones, which keeps the list stable in descending order.
+    /// after existing ones, which keeps the list stable in descending order. An action already
+    /// queued (a product named by several notify entries) is queued once.
     /// </summary>
     private void addAvailablePopupData( JsonData data )
     {
+        if( availablePopupList.Contains( data ) )
+        {
+            return;
+        }
         for( int i = 0 ; i < availablePopupList.Count ; i++ )
         {
             JsonData element = availablePopupList[i];

@@ -76,8 +76,9 @@ public class InviteListItem : RecycleListItem {
     /// A request counts as sent only with no error and no "cancelled": true in the response JSON.
     /// </summary>
     void appRequestCallback(FBResult result) {
-        JsonData json = JsonMapper.ToObject(result.Text);
-        bool is_cancel = json.Keys.Contains("cancelled") && json["cancelled"].Equals(true);
+        // The response is read only without an error; an empty one counts as not sent.
+        JsonData json = string.IsNullOrEmpty(result.Error) && !string.IsNullOrEmpty(result.Text) ? JsonMapper.ToObject(result.Text) : null;
+        bool is_cancel = json == null || json.Keys.Contains("cancelled") && json["cancelled"].Equals(true);
         Debug.Log("appRequestCallback result text: " + result.Text);
         Debug.Log("appRequestCallback result error: " + result.Error);
         

@@ -73,15 +73,15 @@ public class MailListItem : MonoBehaviour {
 
             if(m_data.reward == 0)
             {
-                SwayEventLogManager.instance.gift("daily", m_data.count, 0, 0);
+                SwayEventLogManager.instance.gift("mail", m_data.count, 0, 0);
             }
             else if(m_data.reward == 1)
             {
-                SwayEventLogManager.instance.gift("daily", 0, m_data.count, 0);
+                SwayEventLogManager.instance.gift("mail", 0, m_data.count, 0);
             }
             else if(m_data.reward == 2)
             {
-                SwayEventLogManager.instance.gift("daily", 0, 0, m_data.count);
+                SwayEventLogManager.instance.gift("mail", 0, 0, m_data.count);
             }
         };
 

@@ -29,7 +29,7 @@ public class RacingCamera : MonoBehaviour {
 					this.transform.LookAt(m_TargetHorse.m_Target.position + m_TargetHorse.transform.up * 1.5f);
 					// Storing the snapped positions gives the Run-state easing a start point,
 					// avoiding a jump on the first race frame.
-					m_OldTargetPos = m_TargetHorse.m_Target.position;
+					m_OldTargetPos = m_TargetHorse.m_Target.position + m_TargetHorse.transform.up * 1.5f;
 					m_OldCameraPos = this.transform.position;
 				}
 			}

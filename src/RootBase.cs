@@ -104,7 +104,7 @@ public class RootBase : MonoBehaviour
         // Uses the FrameBase type check shown here, not System.Object.GetType.
         if( frame.GetType() == FRAME_TYPE.Main )
         {
-            if( m_ActiveMainFrame != null )
+            if( m_ActiveMainFrame != null && m_ActiveMainFrame != frame )
             {
                 m_ActiveMainFrame.OnLeave();
             }
@@ -155,7 +155,7 @@ public class RootBase : MonoBehaviour
     {
         FrameBase frame = null;
         m_listFrame.TryGetValue( frameName, out frame );
-        if( frame != null && frame.GetType() == FRAME_TYPE.Modal )
+        if( frame != null && frame.GetType() == FRAME_TYPE.Modal && frame.IsActive() )
         {
             // Counted before OnLeave, so <= 1 means this is the last open modal, and the Popup
             // sound layer goes off.

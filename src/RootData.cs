@@ -251,7 +251,7 @@ public class RootData : MonoBehaviour
 
 	public void LoadRaceDatas( Action complete )
 	{
-		// Same as above. GetNowRaceData would throw on a null list during this window.
+		// Same as above. GetNowRaceData finds no race during this window.
 		m_listRaceData = null;
         Action<JsonData> action = delegate(JsonData data ) 
 		{
@@ -403,8 +403,8 @@ public class RootData : MonoBehaviour
     public RaceData GetNowRaceData()
     {
         RaceData returnData = null;
-        // Throws if LoadRaceDatas has cleared the list and its callback has not yet refilled it.
-        for (int i = 0; i < m_listRaceData.Count; i++)
+        // No race while LoadRaceDatas has cleared the list and its callback has not yet refilled it.
+        for (int i = 0; m_listRaceData != null && i < m_listRaceData.Count; i++)
         {
             RaceData data = m_listRaceData[i];
 
@@ -662,6 +662,7 @@ public class RootData : MonoBehaviour
     public void SaveFileStream(string fileName)
     {
         FileStream fs = new FileStream(GetCacheFilePath() + fileName, FileMode.Create, FileAccess.Write);
+        fs.Close();
     }
 
     public bool hasFileStream(string fileName)

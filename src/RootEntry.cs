@@ -118,7 +118,7 @@ public class RootEntry : RootBase {
 		float sliderValue = (totalProcess - m_listProcess.Count - 1) / (totalProcess - 1) * 0.8f + loadingRate;
 		
 		SliderLoading.value = sliderValue;
-		LabelRate.text = (sliderValue * 100).ToString("##") + "%";
+		LabelRate.text = (sliderValue * 100).ToString("0") + "%";
 
 	}
 

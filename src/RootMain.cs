@@ -75,10 +75,10 @@ public class RootMain : RootView {
 			BaseSingleton<IAMData>.Instance.shopPackageDataList.Clear();
 			for(int i=0; i<BaseSingleton<IAMData>.Instance.m_json.Count; i++) {
 
-				ShopPackageData shopData = new ShopPackageData();
 				LitJson.JsonData products = BaseSingleton<IAMData>.Instance.m_json[i]["actions"];
 				for(int j=0; j<products.Count; j++) {
 					if(((string)products[j]["action"]).Equals("product")) {
+						ShopPackageData shopData = new ShopPackageData();
 						shopData.uid = (string)products[j]["sku_id"];
 						shopData.cashAmount = 10;
 						shopData.dollorAmount = 10000;
@@ -235,7 +235,7 @@ public class RootMain : RootView {
 
 		// The session time is the gap between the last focus regain and focus loss, measured in
 		// unscaled real time.
-		BaseSingleton<IAMData>.Instance.checkSessionTime(resumeTime - pauseTime);
+		BaseSingleton<IAMData>.Instance.checkSessionTime(pauseTime - resumeTime);
 	}
 
 	private void OnApplicationOnResume(bool flag) {

@@ -545,9 +545,9 @@ public class RootView : RootBase
 		
 		if(UserData.instance.mCash > 0 && UserData.instance.m_ticket > 0)
 		{
-			// Started by name so that StopCoroutine with the same string can stop it. Calling this
-			// again while both balances are still above zero starts another copy alongside the
-			// first.
+			// Started by name so that StopCoroutine with the same string can stop it. A copy still
+			// running from an earlier call is stopped first.
+			StopCoroutine("SwitchRoulletBtn");
 			StartCoroutine("SwitchRoulletBtn");
 			animation.Play();
 		}

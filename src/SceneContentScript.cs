@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using System.Xml.Serialization;
 using LitJson;
 
@@ -188,26 +189,21 @@ public class BettingSingleListItem : MonoBehaviour, IBetRateRow
 		}
 
 		// Walks the rate table by passRate: whole part of rateArray.Length * passRate picks the
-		// entry, fractional digits become the blend factor. Example: 10 entries, passRate 0.45
-		// gives "4.5001", so entries 4 and 5 blended by 5001.
+		// entry, the fraction becomes the blend factor. Example: 10 entries, passRate 0.45
+		// gives 4.5001, so entries 4 and 5 blended by 0.5001.
 		float df = m_bettingRateData.rateArray.Length * 0.1f;
-		// The 0.0001 nudge keeps a whole result such as 4 from printing without a '.', which would
-		// leave arrString with one element and make arrString[1] throw.
-		string cal = (df * passRate*10 + 0.0001).ToString();
-		char[] day = ".".ToCharArray(); 
-		string[] arrString = cal.Split(day); 
+		// The 0.0001 nudge keeps a whole result such as 4 from landing on 3.9999.
+		double cal = df * passRate*10 + 0.0001;
 		
-		int a = int.Parse(arrString[0]);
+		int a = (int)cal;
 		// Clamps to the last entry so passRate of 1 or more cannot index past the table; when
 		// clamped, b equals a and the rate stays on the final entry.
 		a = m_bettingRateData.rateArray.Length - 1 <= a ? m_bettingRateData.rateArray.Length - 1 : a;
 		int b = m_bettingRateData.rateArray.Length - 1 <= a ? a : a + 1;
 		
-		float obj = float.Parse(m_bettingRateData.rateArray[a]);
-		float target = float.Parse(m_bettingRateData.rateArray[b]);
-		// The digits after the point are parsed as a whole number, not a fraction: "4.5001" yields
-		// a ratio of 5001, and Mathf.Lerp clamps anything above 1 to the target entry.
-		float ratio = float.Parse(arrString[1]);
+		float obj = float.Parse(m_bettingRateData.rateArray[a], CultureInfo.InvariantCulture);
+		float target = float.Parse(m_bettingRateData.rateArray[b], CultureInfo.InvariantCulture);
+		float ratio = (float)(cal - (int)cal);
 		float rate = Mathf.Lerp(obj, target, ratio);
 
 		m_currentBetRate = m_betRate * rate;
@@ -586,17 +582,15 @@ public class BettingTrioListItem : MonoBehaviour, IBetRateRow
 		}
 		
 		float df = m_bettingRateData.rateArray.Length * 0.1f;
-		string cal = (df * passRate*10 + 0.0001).ToString();
-		char[] day = ".".ToCharArray(); 
-		string[] arrString = cal.Split(day); 
+		double cal = df * passRate*10 + 0.0001;
 		
-		int a = int.Parse(arrString[0]);
+		int a = (int)cal;
 		a = m_bettingRateData.rateArray.Length - 1 <= a ? m_bettingRateData.rateArray.Length - 1 : a;
 		int b = m_bettingRateData.rateArray.Length - 1 <= a ? a : a + 1;
 		
-		float obj = float.Parse(m_bettingRateData.rateArray[a]);
-		float target = float.Parse(m_bettingRateData.rateArray[b]);
-		float ratio = float.Parse(arrString[1]);
+		float obj = float.Parse(m_bettingRateData.rateArray[a], CultureInfo.InvariantCulture);
+		float target = float.Parse(m_bettingRateData.rateArray[b], CultureInfo.InvariantCulture);
+		float ratio = (float)(cal - (int)cal);
 		float rate = Mathf.Lerp(obj, target, ratio);
 
 		// While a race is playing, the table curve is ignored and the rate stays at the opening
@@ -651,8 +645,7 @@ public class BettingTrioListItem : MonoBehaviour, IBetRateRow
 			isShowBetRate = true;
 			
 			LabelBetRate.gameObject.SetActive(true);
-			// Only the label is made visible here; if a blink left the rate sprite hidden, it
-			// stays hidden until the next toggle.
+			SpriteBetRate.gameObject.SetActive(true);
 			nextFlickTime = UnityEngine.Time.time + 1;
 		}
 		

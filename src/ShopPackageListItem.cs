@@ -122,7 +122,7 @@ public class ShopPackageListItem : MonoBehaviour
         // seconds.
         liveSeconds = (int) m_availableActionData["live_seconds"];
         // The price arrives as a string and float.Parse throws on a missing or non-numeric value.
-        price = float.Parse((string)m_availableActionData["price"]);
+        price = float.Parse((string)m_availableActionData["price"], System.Globalization.CultureInfo.InvariantCulture);
         sku_id = (string) m_availableActionData["sku_id"];
         rebuyable = (int) m_availableActionData["rebuyable"];
 

@@ -443,7 +443,6 @@ public class SlotMachine : MonoBehaviour
 
             if (ASSURANCE)
             {
-                m_slotResultData.payTableDataList.Add(type2);
                 resultCombination[type2.index]++;
                 this.resultReturnPay += type2.pay;
             }

@@ -249,12 +249,16 @@ public class StringTable
             }
         }
 
-        // A row with fewer columns, for example an empty trailing line, makes the col index throw.
-        // A name that matches no field returns null from GetField, and SetValue then throws.
+        // A row with fewer columns, for example an empty trailing line, and a name that matches no
+        // field are skipped.
         for (int i = 1; i < line.Length; ++i)
         {
             string[] col = line [i].Split ("\t"[0]);
-            FieldInfo info = classObject.GetType().GetField(col[infoCol]);
+            FieldInfo info = col.Length > Math.Max(infoCol, langCol) ? classObject.GetType().GetField(col[infoCol]) : null;
+            if (info == null)
+            {
+                continue;
+            }
             // Each text passes through LineAlignmentFormat before it is stored, so table texts
             // differ from the built-in ones in that way.
             string str = UtilString.LineAlignmentFormat(col[langCol]);

@@ -248,9 +248,8 @@ public class SwayEventLogManager : MonoBehaviour {
     public void iap(int cash , int dollor , int coupon , float price , string skuId , string transId , string shopType , string iam_message_uid,string iam_message_group_uid , int first){
         ResourceChangedAttrs(cash , dollor , coupon);
 
-        // price is converted with float.ToString, so the text follows the current culture's number
-        // format.
-        swayParameters.Add("revenue" , price.ToString());
+        // price is written with a decimal point, whatever the device's culture.
+        swayParameters.Add("revenue" , price.ToString(System.Globalization.CultureInfo.InvariantCulture));
         swayParameters.Add("product" , skuId);
         swayParameters.Add("trans_id" , transId);
         swayParameters.Add("attempt_from" , shopType);

@@ -61,25 +61,24 @@ public class UsageCounter : MonoBehaviour
     {
         if (objectName.Equals(LOG_KEY.racing))
         {
-            // The value is saved before it is incremented, so PlayerPrefs lags one use behind the
-            // dictionary. Example: the first call stores 0 and memory becomes 1. No
-            // PlayerPrefs.Save is called here.
-            PlayerPrefs.SetInt(LOG_KEY.racing, m_DicUsageCount[LOG_KEY.racing]);
+            // The incremented value is saved. Example: the first call stores 1 and memory becomes
+            // 1. No PlayerPrefs.Save is called here.
+            PlayerPrefs.SetInt(LOG_KEY.racing, m_DicUsageCount[LOG_KEY.racing]+1);
             m_DicUsageCount[LOG_KEY.racing] = m_DicUsageCount[LOG_KEY.racing]+1;
         }
         else if(objectName.Equals(LOG_KEY.slot))
         {
-            PlayerPrefs.SetInt(LOG_KEY.slot, m_DicUsageCount[LOG_KEY.slot]);
+            PlayerPrefs.SetInt(LOG_KEY.slot, m_DicUsageCount[LOG_KEY.slot]+1);
             m_DicUsageCount[LOG_KEY.slot] = m_DicUsageCount[LOG_KEY.slot]+1;
         }
         else if(objectName.Equals(LOG_KEY.baccaract))
         {
-            PlayerPrefs.SetInt(LOG_KEY.baccaract, m_DicUsageCount[LOG_KEY.baccaract]);
+            PlayerPrefs.SetInt(LOG_KEY.baccaract, m_DicUsageCount[LOG_KEY.baccaract]+1);
             m_DicUsageCount[LOG_KEY.baccaract] = m_DicUsageCount[LOG_KEY.baccaract]+1;
         }
         else if(objectName.Equals(LOG_KEY.bingo))
         {
-            PlayerPrefs.SetInt(LOG_KEY.bingo, m_DicUsageCount[LOG_KEY.bingo]);
+            PlayerPrefs.SetInt(LOG_KEY.bingo, m_DicUsageCount[LOG_KEY.bingo]+1);
             m_DicUsageCount[LOG_KEY.bingo] = m_DicUsageCount[LOG_KEY.bingo]+1;
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -178,6 +179,52 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>A row's odds follow its rate curve (11 entries over the betting window): half way
+		/// between two entries they lie half way between their odds, and at the window's end they are
+		/// the race's own rate, on a device that writes decimals with a comma too.</summary>
+		[Fact]
+		public void The_odds_blend_the_rate_curve_between_its_entries_on_any_device_culture()
+		{
+			using( GameSession game = new GameSession( new GameServerSettings { StartMoney = 1000000000 } ) )
+			{
+				game.StartToMain();
+				RaceData race = Race;
+				var rows = new (IBetRateRow row, double rate)[] {
+					( game.Find( DERBY + "/SingleView/item_1" ).GetComponent<BettingSingleListItem>(), race.dividend.single_["1"] ),
+					( game.Find( DERBY + "/DoubleView/grid/item_1_2" ).GetComponent<BettingDoubleListItem>(), race.dividend.double_["1"]["2"] ),
+					( game.Find( DERBY + "/TrioView/scrollView/grid/item_1_2_3" ).GetComponent<BettingTrioListItem>(), race.dividend.triple_["1"]["2"]["3"] ) };
+				GameSession.WithCommaDecimals( () =>
+				{
+					foreach( var (row, rate) in rows )
+					{
+						Assert.Equal( rate, row.UpdateBetRate( 1 ), rate * 1e-3 );
+						for( int k = 0; k < 10; k++ )
+							Assert.Equal( ( row.UpdateBetRate( k / 11.0 ) + row.UpdateBetRate( ( k + 1 ) / 11.0 ) ) / 2, row.UpdateBetRate( ( k + 0.5 ) / 11.0 ), rate * 1e-3 );
+					}
+				} );
+			}
+		}
+
+		[Fact]
+		public void Switching_the_bet_tabs_keeps_the_odds_of_the_last_refresh()
+		{
+			using( GameSession game = new GameSession( new GameServerSettings { StartMoney = 10000000 } ) )
+			{
+				game.StartToMain();
+				// Just past a refresh (every 10 seconds of the window), so that none falls in the taps below.
+				Assert.True( Host.RunUntil( () => (int)( GameDefine.BETTING_WAIT_TIME - ( Race.endDate - RootData.instance.ServerTime ) ) % 10 == 2, 15f ) );
+				Func<string[]> odds = () => game.Find( DERBY + "/SingleView" ).GetComponentsInChildren<BettingSingleListItem>()
+					.Select( r => r.transform.FindChild( "label_bet_rate" ).GetComponent<UILabel>().text ).ToArray();
+				string[] shown = odds();
+				for( int i = 0; i < 2; i++ )
+				{
+					game.Tap( DERBY, "OnDoubleView" );
+					game.Tap( DERBY, "OnSingleView" );
+				}
+				Assert.Equal( shown, odds() );
+			}
+		}
+
 		[Fact]
 		public void A_quinella_keeps_its_rate_off_the_trio_of_the_same_horses_on_the_board()
 		{
@@ -263,6 +310,8 @@ namespace Game.Tests
 				data.m_listRaceData = new List<RaceData> { new RaceData { endDate = 1000000 - 300 }, race, new RaceData { endDate = 1000000 + 600 } };
 
 				Assert.Same( current ? race : null, data.GetNowRaceData() );
+				data.m_listRaceData = null;   // a new list on its way from the server
+				Assert.Null( data.GetNowRaceData() );
 			}
 		}
 	}

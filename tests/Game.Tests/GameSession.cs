@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using GameServer;
@@ -100,6 +101,17 @@ namespace Game.Tests
 		{
 			GameObject alert = Host.Find( root + "/FrameModalAlert" );
 			return alert != null && alert.activeSelf ? Label( root + "/FrameModalAlert/contents/label_message" ) : null;
+		}
+
+		/// <summary>Runs the action on a device whose culture writes decimals with a comma, as many do.</summary>
+		public static void WithCommaDecimals( Action action )
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+			comma.NumberFormat.NumberDecimalSeparator = ",";
+			comma.NumberFormat.NumberGroupSeparator = ".";
+			CultureInfo.CurrentCulture = comma;
+			try { action(); }
+			finally { CultureInfo.CurrentCulture = culture; }
 		}
 
 		public void Dispose()

@@ -236,7 +236,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void UsageCounter_loads_the_stored_usage_counts()
+		public void UsageCounter_loads_the_stored_usage_counts_and_stores_each_use()
 		{
 			using( GameSession game = new GameSession( scene: "Game" ) )
 			{
@@ -246,6 +246,8 @@ namespace Game.Tests
 				UsageCounter.LogUsageCount();
 				Assert.Equal( new[] { "racing Used count : 0", "slot Used count : 7", "baccaract Used count : 0", "bingo Used count : 2" },
 					m_log.Where( l => l.StartsWith( "UsedObject : " ) ).Select( l => l.Substring( "UsedObject : ".Length ) ) );
+				UsageCounter.CountUse( LOG_KEY.slot );
+				Assert.Equal( 8, PlayerPrefs.GetInt( LOG_KEY.slot ) );
 			}
 		}
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -144,9 +145,13 @@ namespace Game.Tests
 				s.Tap( "RootMain/FrameModalAlert", "OnConfirm" );
 
 				Billing.AnswerPaid = true;
-				s.Tap( CashRow, "OnClickBuy" );
-				s.Wait( 2f );
+				GameSession.WithCommaDecimals( () =>
+				{
+					s.Tap( CashRow, "OnClickBuy" );
+					s.Wait( 2f );
+				} );
 				Assert.Equal( StringTable.ALERT_SHOP_PURCHASE_SUCCESS, s.AlertMessage( "RootMain" ) );
+				Assert.Equal( "0.99", (string)s.Events( "iap" ).Single()["params"]["revenue"] );
 				Assert.Equal( 20, s.User.Cash );
 				Assert.Equal( 20, UserData.instance.mCash );
 				Assert.Equal( 1, UserData.instance.GetDailyData( (int)DailyMissionType.HORSE_SHOP_TAP_2_TIMES ).count );
@@ -184,7 +189,7 @@ namespace Game.Tests
 			{
 				GameSession s = game.Session;
 				long gold = s.User.Money;
-				game.OpenShop();
+				GameSession.WithCommaDecimals( game.OpenShop );   // the rows read their prices on such a device too
 				Assert.True( s.Find( Shop + "/scrollViewPackage" ).activeSelf );
 				Assert.Equal( "Starter", s.Label( PackageRow + "/label_description" ) );
 				Assert.Equal( "1 / 1", s.Label( PackageRow + "/rebuyable/label" ) );
@@ -195,8 +200,12 @@ namespace Game.Tests
 				Assert.False( s.Find( PackageRow + "/info" ).activeSelf );
 
 				Billing.AnswerPaid = true;
-				s.Tap( PackageRow, "OnClickBuy" );
-				s.Wait( 3f );
+				GameSession.WithCommaDecimals( () =>
+				{
+					s.Tap( PackageRow, "OnClickBuy" );
+					s.Wait( 3f );
+				} );
+				Assert.Equal( "0.99", (string)s.Events( "iap" ).Single()["params"]["revenue"] );
 
 				Assert.Equal( StringTable.ALERT_SHOP_PURCHASE_SUCCESS, s.AlertMessage( "RootMain" ) );
 				Assert.Equal( new[] { "package_starter" }, s.User.Purchases );
@@ -257,6 +266,20 @@ namespace Game.Tests
 				Assert.False( s.Find( Alarm ).activeSelf );
 				Assert.True( s.Find( Shop + "/scrollViewPackage" ).activeSelf );
 				Assert.False( s.Find( Shop + "/scrollViewGold" ).activeSelf );
+			}
+		}
+
+		[Fact]
+		public void A_package_offer_without_a_popup_notice_stays_away_for_the_session_and_the_next_message_shows()
+		{
+			using( Game game = new Game( Package( "\"shop\"" ).Replace( "\"action\":\"popup\"", "\"action\":\"alarm\"" ), AlarmCampaign( "next", 1 ) ) )
+			{
+				game.OpenShop();
+				Assert.False( game.Session.Find( "RootMain/FrameModalIAMProduct" ).activeSelf );
+				Assert.Equal( new[] { "next" }, game.Alarms() );
+				game.CloseShop();
+				game.OpenShop();
+				Assert.Empty( game.Alarms() );
 			}
 		}
 

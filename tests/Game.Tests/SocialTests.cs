@@ -205,6 +205,13 @@ namespace Game.Tests
 				Assert.Equal( mails + 1, friend.Mails.Count );
 				Assert.Equal( 1, UserData.instance.GetDailyData( 15 ).count );
 
+				// The SDK's answer without a response is a request not sent.
+				Rows<RankListItem>( 1 )[2].SendMessage( "appRequestCallback", new FBResult( "", null ) );
+				game.Wait( 0.5f );
+				Assert.Equal( StringTable.ALERT_SEND_TICKET_FAILED, game.AlertMessage( "RootMain" ) );
+				Assert.False( RootData.instance.m_RootView.IsLoadingActive() );
+				game.Tap( "RootMain/FrameModalAlert", "OnConfirm" );
+
 				// The next start's friend ranks keep the button off from the server's answer.
 				using( GameSession next = Lobby( server: game, dataDir: game.DataDir ) )
 				{
@@ -237,6 +244,12 @@ namespace Game.Tests
 				Assert.False( rows[0].transform.FindChild( "button_invite" ).gameObject.activeSelf );
 				Assert.True( rows[1].transform.FindChild( "button_invite" ).gameObject.activeSelf );
 				Assert.False( UserData.instance.CanInvite( "Frank" ) );
+
+				rows[1].SendMessage( "appRequestCallback", new FBResult( null, "Request failed" ) );
+				game.Wait( 0.5f );
+				Assert.Equal( StringTable.ALERT_SEND_INVITE_FAILED, game.AlertMessage( "RootMain" ) );
+				Assert.False( RootData.instance.m_RootView.IsLoadingActive() );
+				Assert.Equal( 21, game.User.Ticket );
 			}
 		}
 

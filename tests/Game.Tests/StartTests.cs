@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -25,6 +27,27 @@ namespace Game.Tests
 				Host.PressKey( KeyCode.Escape );
 				game.Wait( 1f );
 				Assert.Equal( StringTable.ALERT_BACK_LOBBY_ESC, game.AlertMessage( "RootMain" ) );
+			}
+		}
+
+		/// <summary>A row naming no text of the game, and the empty line after a last newline, are
+		/// passed over; the rows after them still load.</summary>
+		[Fact]
+		public void The_string_table_passes_over_a_row_of_an_unknown_name_and_an_empty_last_line()
+		{
+			string table = Path.Combine( AppContext.BaseDirectory, "Resources", "Tables", "StringTableTest.txt" );
+			string retry = StringTable.ALERT_RETRY, quit = StringTable.ALERT_GAME_QUIT;
+			File.WriteAllText( table, "var\tko\ten\nALERT_RETRY\t-\tAgain?\nNO_SUCH_TEXT\t-\tx\nALERT_GAME_QUIT\t-\tQuit?\n" );
+			try
+			{
+				StringTable.Setting( "var", "en", "Tables/StringTableTest" );
+				Assert.Equal( new[] { "Again?", "Quit?" }, new[] { StringTable.ALERT_RETRY, StringTable.ALERT_GAME_QUIT } );
+			}
+			finally
+			{
+				File.Delete( table );
+				StringTable.ALERT_RETRY = retry;
+				StringTable.ALERT_GAME_QUIT = quit;
 			}
 		}
 

@@ -25,12 +25,20 @@ namespace Game.Tests
 		static VideopokerMachine Machine => (VideopokerMachine)typeof( FrameSubVideopoker )
 			.GetField( "machine", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( Host.Find( VP ).GetComponent<FrameSubVideopoker>() );
 
-		/// <summary>Deals, then the code's own Keypad0 key puts A 10 J Q K of mixed suits in the hand and draws: a straight (pay 4).</summary>
+		/// <summary>Deals, then puts A 10 J Q K of mixed suits in the hand, holds them all and draws: a straight (pay 4).</summary>
 		static void DealStraight( GameSession game )
 		{
 			game.Tap( VP, "OnClickDeal" );
 			game.Wait( 2f );
-			Host.PressKey( KeyCode.Keypad0 );
+			DrawStraight( game );
+		}
+
+		static void DrawStraight( GameSession game )
+		{
+			SetHand( Machine, "AC", "10D", "JH", "QS", "KC" );
+			for( int i = 0; i < VideopokerMachine.PLAYER_CARD_COUNT; i++ )
+				Machine.playerHoldStateArray[i] = 1;
+			game.Tap( VP, "OnClickDraw" );
 			game.Wait( 3f );
 			Assert.Equal( "Straight win!!!", game.Label( VP + "/label_descript" ) );
 		}
@@ -53,9 +61,7 @@ namespace Game.Tests
 				Assert.Equal( exp + 6, UserData.instance.mExp );
 				Assert.Equal( "Click cards to hold and then click DRAW.", game.Label( VP + "/label_descript" ) );
 
-				Host.PressKey( KeyCode.Keypad0 );
-				game.Wait( 3f );
-				Assert.Equal( "Straight win!!!", game.Label( VP + "/label_descript" ) );
+				DrawStraight( game );
 				Assert.True( Active( game, "board/label_name_5" ) );
 				Assert.False( Active( game, "board/label_name_8" ) );
 				Assert.Equal( "8,000", game.Label( VP + "/label_winpaid" ) );   // pay 4 x 2 coins x 1,000
@@ -200,9 +206,11 @@ namespace Game.Tests
 
 				Assert.False( game.Find( VP + "/button_payout" ).GetComponent<UIButton>().enabled );
 				Assert.Equal( money - 1000, UserData.instance.mMoney );
+				game.Tap( VP, "OnClickBet" );
+				Assert.Equal( "2,000", game.Label( VP + "/label_bet_amount" ) );
 				game.Tap( VP, "OnClickDeal" );
 				game.Wait( 2f );
-				Assert.Equal( money - 2000, UserData.instance.mMoney );
+				Assert.Equal( money - 3000, UserData.instance.mMoney );
 				// The last hand's win name and lit pay cell are off in the new hand.
 				Assert.False( Active( game, "board/label_name_5" ) );
 				Assert.True( Active( game, "board/label_bet_0_5" ) );
@@ -217,6 +225,11 @@ namespace Game.Tests
 			{
 				long money = UserData.instance.mMoney;
 				DealStraight( game );
+				// The test shortcut S (READY, which pays the win) is off without the cheat keys.
+				Host.PressKey( KeyCode.S );
+				game.Wait( 1f );
+				Assert.Equal( VideopokerState.POKER_WIN, Machine.state );
+				Assert.Equal( money - 1000, UserData.instance.mMoney );
 				game.Tap( "RootMain", "OnClickGame", game.Find( "RootMain/CommonView/button_games/2_slot" ) );
 				game.Wait( 2f );
 				Assert.Equal( money - 1000 + 4000, UserData.instance.mMoney );
