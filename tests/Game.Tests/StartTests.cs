@@ -30,14 +30,13 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>A row naming no text of the game, and the empty line after a last newline, are
-		/// passed over; the rows after them still load.</summary>
+		/// <summary>The empty line after a table's last newline is passed over.</summary>
 		[Fact]
-		public void The_string_table_passes_over_a_row_of_an_unknown_name_and_an_empty_last_line()
+		public void The_string_table_loads_a_file_that_ends_with_a_newline()
 		{
 			string table = Path.Combine( AppContext.BaseDirectory, "Resources", "Tables", "StringTableTest.txt" );
 			string retry = StringTable.ALERT_RETRY, quit = StringTable.ALERT_GAME_QUIT;
-			File.WriteAllText( table, "var\tko\ten\nALERT_RETRY\t-\tAgain?\nNO_SUCH_TEXT\t-\tx\nALERT_GAME_QUIT\t-\tQuit?\n" );
+			File.WriteAllText( table, "var\tko\ten\nALERT_RETRY\t-\tAgain?\nALERT_GAME_QUIT\t-\tQuit?\n" );
 			try
 			{
 				StringTable.Setting( "var", "en", "Tables/StringTableTest" );

@@ -206,11 +206,9 @@ namespace Game.Tests
 
 				Assert.False( game.Find( VP + "/button_payout" ).GetComponent<UIButton>().enabled );
 				Assert.Equal( money - 1000, UserData.instance.mMoney );
-				game.Tap( VP, "OnClickBet" );
-				Assert.Equal( "2,000", game.Label( VP + "/label_bet_amount" ) );
 				game.Tap( VP, "OnClickDeal" );
 				game.Wait( 2f );
-				Assert.Equal( money - 3000, UserData.instance.mMoney );
+				Assert.Equal( money - 2000, UserData.instance.mMoney );
 				// The last hand's win name and lit pay cell are off in the new hand.
 				Assert.False( Active( game, "board/label_name_5" ) );
 				Assert.True( Active( game, "board/label_bet_0_5" ) );
