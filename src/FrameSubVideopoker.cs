@@ -94,10 +94,10 @@ public class FrameSubVideopoker : FrameBase
 			cardItems[i].SetOriginScale(cardItems[i].transform.localScale);
 		}
 		betSelected = new GameObject[VideopokerMachine.BET_MAX_COUNT];
-		for (int i2 = 0; i2 < VideopokerMachine.BET_MAX_COUNT; i2++)
+		for (int i = 0; i < VideopokerMachine.BET_MAX_COUNT; i++)
 		{
-			betSelected[i2] = this.transform.FindChild("board/sprite_select_" + i2).gameObject;
-			betSelected[i2].SetActive(value: false);
+			betSelected[i] = this.transform.FindChild("board/sprite_select_" + i).gameObject;
+			betSelected[i].SetActive(value: false);
 		}
 	}
 
@@ -107,9 +107,9 @@ public class FrameSubVideopoker : FrameBase
 		// POKER_READY clears boardBetFlicker.
 		if (boardBetFlicker != null && Time.time > nextFlickTime)
 		{
-			bool flag = !boardBetFlicker.activeSelf;
-			boardBetFlicker.SetActive(flag);
-			nextFlickTime = Time.time + (float)((!flag) ? 500 : 700) / 1000f;
+			bool show = !boardBetFlicker.activeSelf;
+			boardBetFlicker.SetActive(show);
+			nextFlickTime = Time.time + (show ? 700 : 500) / 1000f;
 		}
 		// Keyboard shortcuts for testing, on only with the cheat keys (GameDebug.CHEET_KEY): Space
 		// logs the hand, S forces READY, Keypad0 deals or forces a fixed hand.
@@ -148,13 +148,12 @@ public class FrameSubVideopoker : FrameBase
 				{
 					for (int l = 0; l < VideopokerMachine.CARD_NUMBER_COUNT; l++)
 					{
-						int num = machine.playerCardStateTable[k, l];
-						if (num >= 0)
+						int slot = machine.playerCardStateTable[k, l];
+						if (slot >= 0)
 						{
 							// Ranks are stored zero based in the table, but CARD_SETTING.getIndex
 							// takes them one based, hence l + 1.
-							int index = CARD_SETTING.getIndex(k, l + 1);
-							machine.playerCardIndexArray[num] = index;
+							machine.playerCardIndexArray[slot] = CARD_SETTING.getIndex(k, l + 1);
 						}
 					}
 				}
@@ -194,8 +193,8 @@ public class FrameSubVideopoker : FrameBase
 				// Pay table cell value is pay × bet level × base bet; for pay 5, level index 2 and
 				// base 100 it shows 5 × 3 × 100 = 1,500. Cast to long first so the product does
 				// not overflow int.
-				long num = (long)item.pay * (i + 1) * UserData.instance.MyClassTableData.videopokerBet[0];
-				this.transform.FindChild("board/label_bet_" + i + "_" + uid).GetComponent<UILabel>().text = UtilString.CommaFormat(num.ToString());
+				long cellValue = (long)item.pay * (i + 1) * UserData.instance.MyClassTableData.videopokerBet[0];
+				this.transform.FindChild("board/label_bet_" + i + "_" + uid).GetComponent<UILabel>().text = UtilString.CommaFormat(cellValue.ToString());
 			}
 		}
 		updateBet();
@@ -281,8 +280,7 @@ public class FrameSubVideopoker : FrameBase
 				m_Root.Notify(NOTIFICATION_TYPE.UpdateUserInfo);
 				for (int k = 0; k < VideopokerMachine.PLAYER_CARD_COUNT; k++)
 				{
-					int number = machine.playerCardIndexArray[k];
-					cardItems[k].setNumber(number);
+					cardItems[k].setNumber(machine.playerCardIndexArray[k]);
 					cardItems[k].transform.FindChild("hold").gameObject.SetActive(value: false);
 				}
 				// Cards open 0.3 s apart, the first at once.
@@ -308,8 +306,7 @@ public class FrameSubVideopoker : FrameBase
 				{
 					cardItems[m].SetState(Card.CardState.Flip);
 				}
-				int number = machine.playerCardIndexArray[m];
-				cardItems[m].setNumber(number);
+				cardItems[m].setNumber(machine.playerCardIndexArray[m]);
 				cardItems[m].transform.FindChild("hold").gameObject.SetActive(value: false);
 			}
 			int openCount = 0;
@@ -336,7 +333,7 @@ public class FrameSubVideopoker : FrameBase
 		{
 			// Waits until the draw animation has finished: 0.3 s per replaced card plus 0.1 s.
 			// With 2 held cards that is 3 × 0.3 + 0.1 = 1.0 s.
-			yield return new WaitForSeconds((float)(VideopokerMachine.PLAYER_CARD_COUNT - machine.getPlayerHoldStateCount()) * 0.3f + 0.1f);
+			yield return new WaitForSeconds((VideopokerMachine.PLAYER_CARD_COUNT - machine.getPlayerHoldStateCount()) * 0.3f + 0.1f);
 			for (int m = 0; m < VideopokerMachine.PLAYER_CARD_COUNT; m++)
 			{
 				// Cards with cardWinStateArray 1 form the winning hand and stay bright; the rest
@@ -346,8 +343,7 @@ public class FrameSubVideopoker : FrameBase
 					cardItems[m].transform.FindChild("Front").GetComponent<UISprite>().color = new Color(1f, 1f, 1f);
 					continue;
 				}
-				TweenScale tweenScale = TweenScale.Begin(cardItems[m].gameObject, 0.5f, new Vector3(1.2f, 1.2f, 1.2f));
-				tweenScale.method = UITweener.Method.Linear;
+				TweenScale.Begin(cardItems[m].gameObject, 0.5f, new Vector3(1.2f, 1.2f, 1.2f)).method = UITweener.Method.Linear;
 				cardItems[m].transform.FindChild("Front").GetComponent<UISprite>().color = new Color(0.4f, 0.4f, 0.4f);
 			}
 			// Cell name must match the one built in OnEnter, board/label_bet_{level}_{pay uid}.
@@ -383,7 +379,7 @@ public class FrameSubVideopoker : FrameBase
 		}
 		case VideopokerState.POKER_LOSE:
 		{
-			yield return new WaitForSeconds((float)(VideopokerMachine.PLAYER_CARD_COUNT - machine.getPlayerHoldStateCount()) * 0.3f + 0.1f);
+			yield return new WaitForSeconds((VideopokerMachine.PLAYER_CARD_COUNT - machine.getPlayerHoldStateCount()) * 0.3f + 0.1f);
 			for (int m = 0; m < VideopokerMachine.PLAYER_CARD_COUNT; m++)
 			{
 				cardItems[m].transform.FindChild("Front").GetComponent<UISprite>().color = new Color(0.4f, 0.4f, 0.4f);
@@ -407,12 +403,11 @@ public class FrameSubVideopoker : FrameBase
 		case VideopokerState.DOUBLE_CHECK:
 		{
 			BaseSingleton<MgrSound>.Instance.PlaySound(CommonSound.BACCARAT_CARD_OPEN_SLOW, SoundLayer.None, SoundTag.None, bLoop: false, 1f);
-			Card card2 = doubleGame.FindChild("selectCard").GetComponent<Card>();
-			card2.gameObject.SetActive(value: true);
-			card2.setSimpleType(machine.doubleCheckType);
-			TweenPosition tweenPosition = TweenPosition.Begin(card2.gameObject, 0.5f, new Vector3(-409f, 0f, 0f));
-			tweenPosition.method = UITweener.Method.EaseInOut;
-			card2.SetState(Card.CardState.Opening);
+			Card selectCard = doubleGame.FindChild("selectCard").GetComponent<Card>();
+			selectCard.gameObject.SetActive(value: true);
+			selectCard.setSimpleType(machine.doubleCheckType);
+			TweenPosition.Begin(selectCard.gameObject, 0.5f, new Vector3(-409f, 0f, 0f)).method = UITweener.Method.EaseInOut;
+			selectCard.SetState(Card.CardState.Opening);
 			break;
 		}
 		case VideopokerState.DOUBLE_WIN:
@@ -449,50 +444,50 @@ public class FrameSubVideopoker : FrameBase
 
 	private void setButtonState()
 	{
-		// flag enables the suit and colour buttons only while a guess is awaited; flag2 shows them
+		// canGuess enables the suit and colour buttons only while a guess is awaited; showGuess shows them
 		// while the double-up panel is open and undecided.
-		bool flag = machine.state == VideopokerState.DOUBLE_READY;
-		bool flag2 = doubleGame.gameObject.activeSelf && machine.state != VideopokerState.DOUBLE_LOSE && machine.state != VideopokerState.DOUBLE_WIN;
-		button_black.enabled = flag;
-		button_black.state = ((!flag) ? UIButtonColor.State.Disabled : UIButtonColor.State.Normal);
-		button_black.gameObject.SetActive(flag2);
-		button_red.enabled = flag;
-		button_red.state = ((!flag) ? UIButtonColor.State.Disabled : UIButtonColor.State.Normal);
-		button_red.gameObject.SetActive(flag2);
-		button_clover.enabled = flag;
-		button_clover.state = ((!flag) ? UIButtonColor.State.Disabled : UIButtonColor.State.Normal);
-		button_clover.gameObject.SetActive(flag2);
-		button_diamond.enabled = flag;
-		button_diamond.state = ((!flag) ? UIButtonColor.State.Disabled : UIButtonColor.State.Normal);
-		button_diamond.gameObject.SetActive(flag2);
-		button_spade.enabled = flag;
-		button_spade.state = ((!flag) ? UIButtonColor.State.Disabled : UIButtonColor.State.Normal);
-		button_spade.gameObject.SetActive(flag2);
-		button_heart.enabled = flag;
-		button_heart.state = ((!flag) ? UIButtonColor.State.Disabled : UIButtonColor.State.Normal);
-		button_heart.gameObject.SetActive(flag2);
-		bool flag3 = machine.state == VideopokerState.POKER_WIN || machine.state == VideopokerState.DOUBLE_WIN;
+		bool canGuess = machine.state == VideopokerState.DOUBLE_READY;
+		bool showGuess = doubleGame.gameObject.activeSelf && machine.state != VideopokerState.DOUBLE_LOSE && machine.state != VideopokerState.DOUBLE_WIN;
+		button_black.enabled = canGuess;
+		button_black.state = canGuess ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled;
+		button_black.gameObject.SetActive(showGuess);
+		button_red.enabled = canGuess;
+		button_red.state = canGuess ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled;
+		button_red.gameObject.SetActive(showGuess);
+		button_clover.enabled = canGuess;
+		button_clover.state = canGuess ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled;
+		button_clover.gameObject.SetActive(showGuess);
+		button_diamond.enabled = canGuess;
+		button_diamond.state = canGuess ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled;
+		button_diamond.gameObject.SetActive(showGuess);
+		button_spade.enabled = canGuess;
+		button_spade.state = canGuess ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled;
+		button_spade.gameObject.SetActive(showGuess);
+		button_heart.enabled = canGuess;
+		button_heart.state = canGuess ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled;
+		button_heart.gameObject.SetActive(showGuess);
+		bool canCollect = machine.state == VideopokerState.POKER_WIN || machine.state == VideopokerState.DOUBLE_WIN;
 		// Payout and Double stay visible whenever the guess buttons are hidden, so the two groups
 		// take turns on screen.
-		bool flag4 = flag3 || !flag2;
-		button_payout.enabled = flag3;
-		button_payout.state = ((!flag3) ? UIButtonColor.State.Disabled : UIButtonColor.State.Normal);
-		button_payout.gameObject.SetActive(flag4);
-		button_double.enabled = flag3;
-		button_double.state = ((!flag3) ? UIButtonColor.State.Disabled : UIButtonColor.State.Normal);
-		button_double.gameObject.SetActive(flag4);
+		bool showCollect = canCollect || !showGuess;
+		button_payout.enabled = canCollect;
+		button_payout.state = canCollect ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled;
+		button_payout.gameObject.SetActive(showCollect);
+		button_double.enabled = canCollect;
+		button_double.state = canCollect ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled;
+		button_double.gameObject.SetActive(showCollect);
 		// Deal replaces Draw in the same place; Draw is shown whenever Deal is hidden and is only
 		// clickable in POKER_DEAL.
-		bool flag5 = (machine.state == VideopokerState.POKER_READY || machine.state == VideopokerState.POKER_LOSE || machine.state == VideopokerState.DOUBLE_LOSE) && !doubleGame.gameObject.active;
-		button_deal.gameObject.SetActive(flag5);
-		button_deal.enabled = flag5;
-		button_deal.state = ((!flag5) ? UIButtonColor.State.Disabled : UIButtonColor.State.Normal);
+		bool canDeal = (machine.state == VideopokerState.POKER_READY || machine.state == VideopokerState.POKER_LOSE || machine.state == VideopokerState.DOUBLE_LOSE) && !doubleGame.gameObject.active;
+		button_deal.gameObject.SetActive(canDeal);
+		button_deal.enabled = canDeal;
+		button_deal.state = canDeal ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled;
 		button_draw.gameObject.SetActive(!button_deal.gameObject.activeSelf);
 		button_draw.enabled = machine.state == VideopokerState.POKER_DEAL;
-		button_draw.state = ((machine.state != VideopokerState.POKER_DEAL) ? UIButtonColor.State.Disabled : UIButtonColor.State.Normal);
-		bool flag6 = machine.state == VideopokerState.POKER_READY || machine.state == VideopokerState.POKER_LOSE || machine.state == VideopokerState.DOUBLE_LOSE;
-		button_bet.enabled = flag6;
-		button_bet.state = ((!flag6) ? UIButtonColor.State.Disabled : UIButtonColor.State.Normal);
+		button_draw.state = machine.state == VideopokerState.POKER_DEAL ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled;
+		bool canBet = machine.state == VideopokerState.POKER_READY || machine.state == VideopokerState.POKER_LOSE || machine.state == VideopokerState.DOUBLE_LOSE;
+		button_bet.enabled = canBet;
+		button_bet.state = canBet ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled;
 	}
 
 	private void updateBet()
@@ -510,11 +505,11 @@ public class FrameSubVideopoker : FrameBase
 		{
 			// Slot index is the tenth character of the object name, so cardItem_0 to cardItem_9
 			// give 0 to 9; names longer than 9 digits would break this.
-			int num = int.Parse(obj.name.Substring(9, 1));
+			int slot = int.Parse(obj.name.Substring(9, 1));
 			// Hold flag toggles between 0 and 1.
-			int num2 = (machine.playerHoldStateArray[num] == 0) ? 1 : 0;
-			machine.playerHoldStateArray[num] = num2;
-			cardItems[num].transform.FindChild("hold").gameObject.SetActive(num2 == 1);
+			int hold = (machine.playerHoldStateArray[slot] == 0) ? 1 : 0;
+			machine.playerHoldStateArray[slot] = hold;
+			cardItems[slot].transform.FindChild("hold").gameObject.SetActive(hold == 1);
 			BaseSingleton<MgrSound>.Instance.PlaySound(CommonSound.BINGO_TICKET_SELECT_1, SoundLayer.None, SoundTag.None, bLoop: false, 1f);
 		}
 	}
@@ -524,8 +519,7 @@ public class FrameSubVideopoker : FrameBase
 		if (machine.state == VideopokerState.POKER_READY || machine.state == VideopokerState.POKER_LOSE || machine.state == VideopokerState.DOUBLE_LOSE)
 		{
 			// Bet level wraps back to 0 after BET_MAX_COUNT-1.
-			int currentBetIndex = (machine.currentBetIndex + 1) % VideopokerMachine.BET_MAX_COUNT;
-			machine.currentBetIndex = currentBetIndex;
+			machine.currentBetIndex = (machine.currentBetIndex + 1) % VideopokerMachine.BET_MAX_COUNT;
 			updateBet();
 			BaseSingleton<MgrSound>.Instance.PlaySound(CommonSound.SLOT_BET_CHANGE, SoundLayer.None, SoundTag.None, bLoop: false, 1f);
 		}
@@ -545,10 +539,10 @@ public class FrameSubVideopoker : FrameBase
 	{
 		BaseSingleton<MgrSound>.Instance.PlaySound(CommonSound.BACCARAT_BET_SELECT, SoundLayer.None, SoundTag.None, bLoop: false, 1f);
 		// Stake is bet level × base bet, the same sum POKER_DEAL later charges.
-		long num = (machine.currentBetIndex + 1) * machine.currentBetAmount;
-		if (UserData.instance.mMoney < num)
+		long stake = (machine.currentBetIndex + 1) * machine.currentBetAmount;
+		if (UserData.instance.mMoney < stake)
 		{
-			m_Root.Notify(NOTIFICATION_TYPE.NeedMoney, "videopoker", num);
+			m_Root.Notify(NOTIFICATION_TYPE.NeedMoney, "videopoker", stake);
 		}
 		else
 		{
