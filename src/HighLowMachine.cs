@@ -165,13 +165,13 @@ public class HighLowMachine : MonoBehaviour
 	public void SetPayoutButtonState(SlotState state)
 	{
 		// After a win only payout is enabled; otherwise only high and low can be pressed.
-		bool isEnalbed = state == SlotState.HIGHLOW_WIN;
-		ButtonPayOut.enabled = isEnalbed;
-		ButtonPayOut.state = isEnalbed ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled;
-		ButtonUp.enabled = !isEnalbed;
-		ButtonUp.state = !isEnalbed ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled;
-		ButtonDown.enabled = !isEnalbed;
-		ButtonDown.state = !isEnalbed ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled;
+		bool isWin = state == SlotState.HIGHLOW_WIN;
+		ButtonPayOut.enabled = isWin;
+		ButtonPayOut.state = isWin ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled;
+		ButtonUp.enabled = !isWin;
+		ButtonUp.state = !isWin ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled;
+		ButtonDown.enabled = !isWin;
+		ButtonDown.state = !isWin ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled;
 	}
 
     public void Check(int selectType)

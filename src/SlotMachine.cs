@@ -205,19 +205,19 @@ public class SlotMachine : MonoBehaviour
 
         string log = string.Empty;
 
-        string[] asdasd = new string[list[0].Count];
+        string[] rows = new string[list[0].Count];
 
         for (int i = 0; i < TOTAL_LINE; i++)
         {
             for (int j = 0; j < list[i].Count; j++)
             {
-                asdasd[j] += list[i][j] + "\t";
+                rows[j] += list[i][j] + "\t";
             }
         }
 
-        for (int i = 0; i < asdasd.Length; i++)
+        for (int i = 0; i < rows.Length; i++)
         {
-            log += asdasd[i] + "\n";
+            log += rows[i] + "\n";
         }
 
     }
@@ -314,7 +314,7 @@ public class SlotMachine : MonoBehaviour
             {
                 for (int k = 0; k < TOTAL_LINE; k++)
                 {
-                    symbols[j, k] = m_slotData.getReelTableDataList()[j][(int)(UtilRandom.Next(0, m_slotData.getReelTableDataList()[j].Count))];
+                    symbols[j, k] = m_slotData.getReelTableDataList()[j][UtilRandom.Next(0, m_slotData.getReelTableDataList()[j].Count)];
                 }
             }
 
@@ -335,19 +335,19 @@ public class SlotMachine : MonoBehaviour
             m_slotTileDataList.Insert(UnityEngine.Random.Range(0, m_slotTileDataList.Count), slotTileData);
         }
 
-        bool sing = false;
+        bool hasSign = false;
 
         for (int i = 0; i < m_slotTileDataList.Count; ++i)
         {
             if(m_slotTileDataList[i].flag == true)
             {
-                sing = true;
+                hasSign = true;
             }
         }
 
         // This reports whether any grid left in the pool carries a sign hit, not only the next
         // one.
-        m_isSign = sing;
+        m_isSign = hasSign;
     }
 
     private void Gernerate()
@@ -358,7 +358,7 @@ public class SlotMachine : MonoBehaviour
         {
             for (int j = 0; j < m_symbolIndex[i].Count; j++)
             {
-                m_symbolIndex[i][j] = m_slotData.getReelTableDataList()[i][(int)(UtilRandom.Next(0, m_slotData.getReelTableDataList()[i].Count))];
+                m_symbolIndex[i][j] = m_slotData.getReelTableDataList()[i][UtilRandom.Next(0, m_slotData.getReelTableDataList()[i].Count)];
             }
         }
 
@@ -407,7 +407,7 @@ public class SlotMachine : MonoBehaviour
                 // The simulation tallies hits per pay entry and sums the raw pay without the bet;
                 // index must lie within the pay table count.
                 resultCombination[type0.index]++;
-                this.resultReturnPay += type0.pay;
+                resultReturnPay += type0.pay;
             }
         }
 
@@ -426,7 +426,7 @@ public class SlotMachine : MonoBehaviour
             if (ASSURANCE)
             {
                 resultCombination[type1.index]++;
-                this.resultReturnPay += type1.pay;
+                resultReturnPay += type1.pay;
             }
         }
 
@@ -444,7 +444,7 @@ public class SlotMachine : MonoBehaviour
             if (ASSURANCE)
             {
                 resultCombination[type2.index]++;
-                this.resultReturnPay += type2.pay;
+                resultReturnPay += type2.pay;
             }
         }
 
@@ -462,7 +462,7 @@ public class SlotMachine : MonoBehaviour
             if (ASSURANCE)
             {
                 resultCombination[type3.index]++;
-                this.resultReturnPay += type3.pay;
+                resultReturnPay += type3.pay;
             }
         }
 
@@ -480,7 +480,7 @@ public class SlotMachine : MonoBehaviour
             if (ASSURANCE)
             {
                 resultCombination[type4.index]++;
-                this.resultReturnPay += type4.pay;
+                resultReturnPay += type4.pay;
             }
         }
     }
@@ -660,9 +660,9 @@ public class SlotMachine : MonoBehaviour
         double sum_bet = m_bet_money * BET_MAX_LINE * assurance_reel_total_count;
         var sum_pay = resultReturnPay * m_bet_money;
         // For example, with a bet of 100 and 703040 raw pay: 70304000 / 70304000 = 1.
-        var rateRate = sum_pay / sum_bet;
+        var returnRate = sum_pay / sum_bet;
 
-        str += "\n\t" + sum_pay.ToString() +"-/-"+ sum_bet.ToString() + "\t" + rateRate.ToString("##.##") + "(%)";
+        str += "\n\t" + sum_pay.ToString() +"-/-"+ sum_bet.ToString() + "\t" + returnRate.ToString("##.##") + "(%)";
 
         str = string.Format(str, sum_rate.ToString("##.######") + "(%)");
 

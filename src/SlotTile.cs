@@ -43,23 +43,23 @@ public class SlotTile : MonoBehaviour
         sprite_symbol.alpha = 1f;
     }
 
-    public void ShowCorrect(bool flag)
+    public void ShowCorrect(bool isCorrect)
     {
-        if (flag)
+        if (isCorrect)
         {
-            animation_correct.gameObject.SetActive(flag);
+            animation_correct.gameObject.SetActive(isCorrect);
             animation_correct.Reset();
             sprite_symbol.alpha = 1f;
         }
 
         // Dims to alpha 0.4 over 0.2 s only a tile that was not highlighted; clearing a highlight
         // keeps full alpha.
-        if (!m_isCorrect && !flag)
+        if (!m_isCorrect && !isCorrect)
         {
             TweenAlpha.Begin(sprite_symbol.gameObject, 0.2f, 0.4f);
         }
 
-        m_isCorrect = flag;
+        m_isCorrect = isCorrect;
     }
 
     public void SetTileSprite(int type)
@@ -102,11 +102,11 @@ public class SlotTile : MonoBehaviour
     {
         tr.localPosition = pos1;
 
-        TweenParms parms2 = new TweenParms();
-        parms2.Prop("localPosition", pos2);
-        parms2.Ease(EaseType.Linear);
+        TweenParms parms = new TweenParms();
+        parms.Prop("localPosition", pos2);
+        parms.Ease(EaseType.Linear);
 
-        HOTween.To(tr, 0.06f, parms2);
+        HOTween.To(tr, 0.06f, parms);
     }
 
     private void TweenMove2Back(Transform tr, Vector3 pos1, Vector3 pos2, Vector3 pos3)
