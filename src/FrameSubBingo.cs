@@ -61,7 +61,7 @@ public class FrameSubBingo : FrameBase {
 	public int m_iMyBingoTicketCount;
 	int m_iCurBingoCount;
 
-	float m_fLastBingoTiime;
+	float m_fLastBingoTime;
 
 	long m_totalBetMoney = 0;
 	public long m_winPaid = 0;
@@ -145,7 +145,6 @@ public class FrameSubBingo : FrameBase {
 	{
 		base.OnLeave();
 		
-		var panel = GetComponent<UIPanel>();
 		// Clipping is turned off on leave and set back to SoftClip in OnEnter.
 		m_panel.clipping = UIDrawCall.Clipping.None;
 	}
@@ -167,10 +166,10 @@ public class FrameSubBingo : FrameBase {
 				// Random.Range with int arguments excludes the upper bound, so drawn numbers run 1
 				// to 75. The retry loop only ends if MAX_BINGO_NUM is at most 75, because every
 				// number in the list is unique.
-				int iTemp = Random.Range(1, 76);
-				if(!m_listBallNum.Contains(iTemp))
+				int iBallNum = Random.Range(1, 76);
+				if(!m_listBallNum.Contains(iBallNum))
                 {
-					m_listBallNum.Add(iTemp);
+					m_listBallNum.Add(iBallNum);
 					break;
 				}
 			}
@@ -194,7 +193,7 @@ public class FrameSubBingo : FrameBase {
 		m_labelRemainCount.text = m_iRemainBingoCount.ToString();
 
 		m_queOtherBingoProcess.Clear();
-		m_fLastBingoTiime = 0f;
+		m_fLastBingoTime = 0f;
 	}
 	
 
@@ -363,16 +362,16 @@ public class FrameSubBingo : FrameBase {
     /// <returns></returns>
     public int GetWinPaidByBallCount(int iBallIndex)
     {
-        int _winMoney = 0;
+        int winMoney = 0;
         // Ball indexes past the end of the reward-rate table fall back to a fixed 1.5 times the
         // single bet. For example, a bet of 1000 pays 1500. The result is truncated to int.
-        if (this.m_listBingoRewardRate.Count - 1 < iBallIndex)
-            _winMoney = (int)(1.5f * this.m_singleBetMoney);
+        if (m_listBingoRewardRate.Count - 1 < iBallIndex)
+            winMoney = (int)(1.5f * m_singleBetMoney);
         else
-            _winMoney = (int)(this.m_listBingoRewardRate[iBallIndex] * this.m_singleBetMoney);
+            winMoney = (int)(m_listBingoRewardRate[iBallIndex] * m_singleBetMoney);
 
-        Debug.Log("WinMoney: " + _winMoney + " / index: " + iBallIndex);
-        return _winMoney;
+        Debug.Log("WinMoney: " + winMoney + " / index: " + iBallIndex);
+        return winMoney;
     }
 
 	long m_singleBetMoney;
@@ -452,8 +451,8 @@ public class FrameSubBingo : FrameBase {
 		BaseSingleton<MgrSound>.Instance.PlaySound(CommonSound.COMMON_POPUP_SHOW, SoundLayer.Game, SoundTag.Bingo, false);
 		
 		m_ResultPopup.SetActive(true);
-		int iTemp = (int)(m_singleBetMoney) / 4;
-		m_ResultPopup.transform.FindChild("BtnAddBall/Label").GetComponent<UILabel>().text =  UtilString.CommaFormat("" + iTemp);
+		int iCost = (int)(m_singleBetMoney) / 4;
+		m_ResultPopup.transform.FindChild("BtnAddBall/Label").GetComponent<UILabel>().text =  UtilString.CommaFormat("" + iCost);
 		StartCoroutine("AddBallCountDown");
 	}
 
@@ -580,8 +579,8 @@ public class FrameSubBingo : FrameBase {
 
         // 2. pass event info & costum log
         CheckBingWinFailLog(m_iTicketCount, m_iMyBingoTicketCount);
-        int _iUid = PlayerPrefs.GetInt("bingoUid");
-        SwayEventLogManager.instance.bingo_result(_iUid.ToString(), (int)this.m_totalBetMoney, (int)this.m_winPaid);
+        int iUid = PlayerPrefs.GetInt("bingoUid");
+        SwayEventLogManager.instance.bingo_result(iUid.ToString(), (int)m_totalBetMoney, (int)m_winPaid);
 
         // 3. check win money
         if (m_iMyBingoTicketCount > 0)
@@ -741,15 +740,15 @@ public class FrameSubBingo : FrameBase {
 		}
 		
 		// 볼 나오는 방향을 부드럽게 하기 위해 y=150 위치에서 모션시작... 
-		BingoBall temp = GetBingoBallFromPool(m_iCurBallIndex);
-		temp.m_iPosIndex = 0;
-		temp.transform.localPosition = new Vector3(-738f, 150f, 1f);
+		BingoBall newBall = GetBingoBallFromPool(m_iCurBallIndex);
+		newBall.m_iPosIndex = 0;
+		newBall.transform.localPosition = new Vector3(-738f, 150f, 1f);
 
 		
-		TweenPosition tp2 = TweenPosition.Begin(temp.gameObject, 0.7f,  m_listBallPos[temp.m_iPosIndex]);
+		TweenPosition tp2 = TweenPosition.Begin(newBall.gameObject, 0.7f,  m_listBallPos[newBall.m_iPosIndex]);
 		tp2.method = UITweener.Method.BounceIn;
-		TweenScale.Begin(temp.gameObject, 0.7f, Vector3.one);
-		m_queBall.Enqueue(temp);
+		TweenScale.Begin(newBall.gameObject, 0.7f, Vector3.one);
+		m_queBall.Enqueue(newBall);
 
 		m_iCurBallIndex ++;
 		m_labelBallCount.text = m_iCurBallIndex.ToString();
@@ -807,9 +806,9 @@ public class FrameSubBingo : FrameBase {
             // Announcement times are chained so that each new rival bingo comes 0.4 to 1.0 s after
             // the previous queued one, or after now if that time has passed. For example, if the
             // last queued time is 10.5 and Time.time is 10.0, the next is 10.5 plus 0.4 to 1.0.
-            float fCurTime_ = Time.time > m_fLastBingoTiime ? Time.time : m_fLastBingoTiime;
-            m_fLastBingoTiime = fCurTime_ + UnityEngine.Random.Range(0.4f, 1.0f);
-            m_queOtherBingoProcess.Enqueue(m_fLastBingoTiime);
+            float fStartTime = Time.time > m_fLastBingoTime ? Time.time : m_fLastBingoTime;
+            m_fLastBingoTime = fStartTime + UnityEngine.Random.Range(0.4f, 1.0f);
+            m_queOtherBingoProcess.Enqueue(m_fLastBingoTime);
         }
 	}
 
@@ -895,7 +894,7 @@ public class FrameSubBingo : FrameBase {
         if (UserData.instance.mMoney >= m_totalBetMoney)
         {
             m_fsmBingo.Event("FINISHED");
-            this.m_winPaid = 0;
+            m_winPaid = 0;
 
             UpdateMoney();
             UpdateLabel();
