@@ -71,8 +71,7 @@ public class RoulletMachine : MonoBehaviour
 
         for (int i = 0; i < RoulletDefine.CELL_COUNT * 2; ++i)
         {
-            Animation light = transform.FindChild("LightRoot/Light" + i).GetComponent<Animation>();
-            m_listLight.Add(light);
+            m_listLight.Add(transform.FindChild("LightRoot/Light" + i).GetComponent<Animation>());
         }
 
         m_bFree = bFree;
@@ -412,7 +411,7 @@ public class RoulletMachine : MonoBehaviour
         float fStartTime = Time.time;
         float fOldTime = Time.time;
 
-        float fVA = -fStartSpeed / RoulletDefine.SPIN_TIME;
+        float fAccel = -fStartSpeed / RoulletDefine.SPIN_TIME;
         float fOldCellAngle = GetCellAngle(m_fCurAngle);
         int iCurCell = GetCellNum(m_fCurAngle);
         int iOldCellNum = iCurCell;
@@ -427,26 +426,26 @@ public class RoulletMachine : MonoBehaviour
             yield return new WaitForSeconds(0.01f);
 
             float fPassTime = Time.time - fStartTime;
-            float DTime = Time.time - fOldTime;
-            float fCurSpeed = fVA * DTime + fOldSpeed;
+            float fStepTime = Time.time - fOldTime;
+            float fCurSpeed = fAccel * fStepTime + fOldSpeed;
 
             // 종료
             float fDeltaTime;
             if (fPassTime > RoulletDefine.SPIN_TIME)
             {
-                fDeltaTime = DTime - (fPassTime - RoulletDefine.SPIN_TIME);
+                fDeltaTime = fStepTime - (fPassTime - RoulletDefine.SPIN_TIME);
                 bRun = false;
             }
             else
             {
-                fDeltaTime = DTime;
+                fDeltaTime = fStepTime;
             }
 
-            float fTemp = (fCurSpeed + fOldSpeed) / 2f * fDeltaTime;
-            m_RoulletPlane.Rotate(Vector3.forward, fTemp);
-            fCurRotate += fTemp;
+            float fStepRotate = (fCurSpeed + fOldSpeed) / 2f * fDeltaTime;
+            m_RoulletPlane.Rotate(Vector3.forward, fStepRotate);
+            fCurRotate += fStepRotate;
 
-            m_fCurAngle += fTemp;
+            m_fCurAngle += fStepRotate;
             m_fCurAngle %= 360;
 
             iCurCell = GetCellNum(m_fCurAngle);
