@@ -20,17 +20,16 @@ public class BettingBoardListItem : RecycleListItem {
         // Displayed number is one-based; m_dataIndex is zero-based.
         transform.FindChild("label_number").GetComponent<UILabel>().text = (m_dataIndex + 1).ToString();
 
-        double tempRate = 0;
         // betRate is stored as a string and must parse as a number, otherwise this throws.
-        tempRate = double.Parse(data.betRate);
+        double rate = double.Parse(data.betRate);
         // Odds are capped so the label stays short, e.g. 1523.4 shows as x999.9.
-        if (tempRate > 999.9)
+        if (rate > 999.9)
         {
-            tempRate = 999.9;
+            rate = 999.9;
         }
         // The "#.#" format drops a leading zero and trailing zeros, so 0.5 shows as "x.5" and 3.0
         // as "x3".
-        transform.FindChild("label_odds").GetComponent<UILabel>().text = "x" + tempRate.ToString("#.#");
+        transform.FindChild("label_odds").GetComponent<UILabel>().text = "x" + rate.ToString("#.#");
         transform.FindChild("label_bet").GetComponent<UILabel>().text = UtilString.MoneySimpleFormat(data.money);
 
         // Type 1 is one horse, 2 two, 3 three; data.number[0] must hold at least that many

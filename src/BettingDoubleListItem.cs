@@ -93,26 +93,26 @@ public class BettingDoubleListItem : MonoBehaviour, IBetRateRow
             Debug.Log("Error!!!!!");
             return 0;
         }
-        // pos*passRate*10 spans 0 to rateArray.Length as passRate goes 0 to 1; e.g. 20 entries at
+        // scale*passRate*10 spans 0 to rateArray.Length as passRate goes 0 to 1; e.g. 20 entries at
         // 0.37 gives 7.4001, index 7 blending toward index 8.
-        float pos = m_bettingRateData.rateArray.Length * 0.1f;
+        float scale = m_bettingRateData.rateArray.Length * 0.1f;
 
         // The small offset keeps values like 7.0 from landing on 6.9999. The whole part is the
         // index and the fraction the blend, so 7.4001 blends 0.4001 of the way to index 8.
-        double tempValue = pos * passRate * 10 + 0.0001f;
+        double position = scale * passRate * 10 + 0.0001f;
 
-        int tempIndex0 = (int)tempValue;
+        int index0 = (int)position;
         // Index is clamped to the last entry, where both ends of the blend use the same value.
-        tempIndex0 = (m_bettingRateData.rateArray.Length - 1) <= tempIndex0 ? m_bettingRateData.rateArray.Length - 1 : tempIndex0;
-        int tempIndex1 = (m_bettingRateData.rateArray.Length - 1) <= tempIndex0 ? tempIndex0 : tempIndex0 + 1;
+        index0 = (m_bettingRateData.rateArray.Length - 1) <= index0 ? m_bettingRateData.rateArray.Length - 1 : index0;
+        int index1 = (m_bettingRateData.rateArray.Length - 1) <= index0 ? index0 : index0 + 1;
 
-        float nowValue = float.Parse(m_bettingRateData.rateArray[tempIndex0], CultureInfo.InvariantCulture);
-        float nextValue = float.Parse(m_bettingRateData.rateArray[tempIndex1], CultureInfo.InvariantCulture);
-        float controllValue = (float)(tempValue - (int)tempValue);
+        float nowValue = float.Parse(m_bettingRateData.rateArray[index0], CultureInfo.InvariantCulture);
+        float nextValue = float.Parse(m_bettingRateData.rateArray[index1], CultureInfo.InvariantCulture);
+        float ratio = (float)(position - (int)position);
 
-        float rateControllValue = Mathf.Lerp(nowValue, nextValue, controllValue);
+        float rate = Mathf.Lerp(nowValue, nextValue, ratio);
 
-        m_currentBetRate = m_betRate * rateControllValue;
+        m_currentBetRate = m_betRate * rate;
 
         LabelBetRate.text = "x" + m_currentBetRate.ToString("#.##");
 

@@ -191,20 +191,20 @@ public class BettingSingleListItem : MonoBehaviour, IBetRateRow
 		// Walks the rate table by passRate: whole part of rateArray.Length * passRate picks the
 		// entry, the fraction becomes the blend factor. Example: 10 entries, passRate 0.45
 		// gives 4.5001, so entries 4 and 5 blended by 0.5001.
-		float df = m_bettingRateData.rateArray.Length * 0.1f;
+		float scale = m_bettingRateData.rateArray.Length * 0.1f;
 		// The 0.0001 nudge keeps a whole result such as 4 from landing on 3.9999.
-		double cal = df * passRate*10 + 0.0001;
+		double position = scale * passRate*10 + 0.0001;
 		
-		int a = (int)cal;
+		int index0 = (int)position;
 		// Clamps to the last entry so passRate of 1 or more cannot index past the table; when
-		// clamped, b equals a and the rate stays on the final entry.
-		a = m_bettingRateData.rateArray.Length - 1 <= a ? m_bettingRateData.rateArray.Length - 1 : a;
-		int b = m_bettingRateData.rateArray.Length - 1 <= a ? a : a + 1;
+		// clamped, index1 equals index0 and the rate stays on the final entry.
+		index0 = m_bettingRateData.rateArray.Length - 1 <= index0 ? m_bettingRateData.rateArray.Length - 1 : index0;
+		int index1 = m_bettingRateData.rateArray.Length - 1 <= index0 ? index0 : index0 + 1;
 		
-		float obj = float.Parse(m_bettingRateData.rateArray[a], CultureInfo.InvariantCulture);
-		float target = float.Parse(m_bettingRateData.rateArray[b], CultureInfo.InvariantCulture);
-		float ratio = (float)(cal - (int)cal);
-		float rate = Mathf.Lerp(obj, target, ratio);
+		float nowValue = float.Parse(m_bettingRateData.rateArray[index0], CultureInfo.InvariantCulture);
+		float nextValue = float.Parse(m_bettingRateData.rateArray[index1], CultureInfo.InvariantCulture);
+		float ratio = (float)(position - (int)position);
+		float rate = Mathf.Lerp(nowValue, nextValue, ratio);
 
 		m_currentBetRate = m_betRate * rate;
 
@@ -315,9 +315,9 @@ public class BettingSingleListItem : MonoBehaviour, IBetRateRow
 			// 베팅창으로 이동 처리
 			if (UserData.instance.GetBettingData(RootData.instance.m_CurrentRaceData.endDate, m_number) == null) {
 				//베팅하기
-				FrameModalBetting Obj_Modal = (FrameModalBetting)RootData.instance.m_RootView.AttachFrame(FRAME_NAME.ModalBetting);
-				Obj_Modal.SetSingleData(gameObject.name, m_number, m_currentBetRate);
-				Obj_Modal.SetCallback(BettingComplete, BettingCancel);
+				FrameModalBetting pop = (FrameModalBetting)RootData.instance.m_RootView.AttachFrame(FRAME_NAME.ModalBetting);
+				pop.SetSingleData(gameObject.name, m_number, m_currentBetRate);
+				pop.SetCallback(BettingComplete, BettingCancel);
 
 				// Bet markers are shown while the dialog is open; BettingCancel hides them again
 				// through UpdateMoneyLabel when no data was stored.

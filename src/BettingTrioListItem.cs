@@ -119,17 +119,17 @@ public class BettingTrioListItem : MonoBehaviour, IBetRateRow
 			return 0f;
 		}
 		
-		float df = m_bettingRateData.rateArray.Length * 0.1f;
-		double cal = df * passRate*10 + 0.0001;
+		float scale = m_bettingRateData.rateArray.Length * 0.1f;
+		double position = scale * passRate*10 + 0.0001;
 		
-		int a = (int)cal;
-		a = m_bettingRateData.rateArray.Length - 1 <= a ? m_bettingRateData.rateArray.Length - 1 : a;
-		int b = m_bettingRateData.rateArray.Length - 1 <= a ? a : a + 1;
+		int index0 = (int)position;
+		index0 = m_bettingRateData.rateArray.Length - 1 <= index0 ? m_bettingRateData.rateArray.Length - 1 : index0;
+		int index1 = m_bettingRateData.rateArray.Length - 1 <= index0 ? index0 : index0 + 1;
 		
-		float obj = float.Parse(m_bettingRateData.rateArray[a], CultureInfo.InvariantCulture);
-		float target = float.Parse(m_bettingRateData.rateArray[b], CultureInfo.InvariantCulture);
-		float ratio = (float)(cal - (int)cal);
-		float rate = Mathf.Lerp(obj, target, ratio);
+		float nowValue = float.Parse(m_bettingRateData.rateArray[index0], CultureInfo.InvariantCulture);
+		float nextValue = float.Parse(m_bettingRateData.rateArray[index1], CultureInfo.InvariantCulture);
+		float ratio = (float)(position - (int)position);
+		float rate = Mathf.Lerp(nowValue, nextValue, ratio);
 
 		// While a race is playing, the table curve is ignored and the rate stays at the opening
 		// value.
@@ -235,9 +235,9 @@ public class BettingTrioListItem : MonoBehaviour, IBetRateRow
 				Debug.Log("GetBettingData : ["+m_number1+"]["+m_number2+"]["+m_number3+"]");
 				//베팅하기
 				SpriteNumber.spriteName = "[DV]1_derby(double)-list_title_" + m_number3;
-				FrameModalBetting Obj_Modal = (FrameModalBetting)RootData.instance.m_RootView.AttachFrame(FRAME_NAME.ModalBetting);
-				Obj_Modal.SetTrioData(gameObject.name, m_number1, m_number2, m_number3, m_currentBetRate);
-				Obj_Modal.SetCallback(BettingComplete, BettingCancel);
+				FrameModalBetting pop = (FrameModalBetting)RootData.instance.m_RootView.AttachFrame(FRAME_NAME.ModalBetting);
+				pop.SetTrioData(gameObject.name, m_number1, m_number2, m_number3, m_currentBetRate);
+				pop.SetCallback(BettingComplete, BettingCancel);
 
 				SpriteBetOn.SetActive(true);
 				SpriteBetMy.SetActive(true);

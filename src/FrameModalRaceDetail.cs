@@ -25,10 +25,10 @@ public class FrameModalRaceDetail : FrameBase
 		// with more than ITEM_COUNT entrants show only the first ITEM_COUNT.
 		for (int i = 0; i < ITEM_COUNT; i++)
 		{
-			GameObject obj = NGUITools.AddChild(m_grid.gameObject, PrefabItem);
-			obj.SetActive(false);
+			GameObject row = NGUITools.AddChild(m_grid.gameObject, PrefabItem);
+			row.SetActive(false);
 
-			RaceDetailListItem item = obj.GetComponent<RaceDetailListItem>();
+			RaceDetailListItem item = row.GetComponent<RaceDetailListItem>();
 			m_listItem.Add(item);
 		}
 	}

@@ -55,7 +55,7 @@ public class FrameSubDerby : FrameBase
 				// Tutorial races always show the final odds, whatever time has passed.
 				if(RootData.instance.m_CurrentRaceData.isTutorial)
 				{
-					RefreshBetRate((float)GameDefine.BETTING_WAIT_TIME);
+					RefreshBetRate(GameDefine.BETTING_WAIT_TIME);
 				}
 				else
 				{
@@ -63,7 +63,7 @@ public class FrameSubDerby : FrameBase
 					// elapsed-time ones.
 					if(passTimeInt >= GameDefine.BETTING_WAIT_TIME - 5)
 					{
-						RefreshBetRate((float)GameDefine.BETTING_WAIT_TIME);
+						RefreshBetRate(GameDefine.BETTING_WAIT_TIME);
 					}
 					else
 					{

@@ -144,15 +144,15 @@ public class FrameSubRacing : FrameBase
 					|| kv.Value.number[0][2] == raceData.result.ranks[0] && kv.Value.number[0][1] == raceData.result.ranks[1] && kv.Value.number[0][0] == raceData.result.ranks[2]
 					|| kv.Value.number[0][2] == raceData.result.ranks[0] && kv.Value.number[0][0] == raceData.result.ranks[1] && kv.Value.number[0][1] == raceData.result.ranks[2])
 					{
-						double _rate = raceData.result.triple_;
+						double trioRate = raceData.result.triple_;
 						// The trio rate is capped at 999.9 before the payout is multiplied. For
 						// example, 100 staked at a rate of 1500 pays 99990.
-						if(_rate > 999.9d)
+						if(trioRate > 999.9d)
 						{
-							_rate = 999.9;
+							trioRate = 999.9;
 						}
 
-						m_trioReward = (long)System.Math.Round(kv.Value.money * _rate);
+						m_trioReward = (long)System.Math.Round(kv.Value.money * trioRate);
 					}
 				}
 			}
@@ -179,12 +179,12 @@ public class FrameSubRacing : FrameBase
 		m_rank2.FindChild("label_record").GetComponent<UILabel>().text = recordedData.SPT.ToString("#.##");
         m_rank2.FindChild("sprite_horse").GetComponent<UISprite>().spriteName = "[DV]monitor-sign_05-horse_no(rank)-" + raceData.result.ranks[2].ToString();
 		// The shown trio rate is capped at 999.9, the same cap used for the payout.
-		double _rate2 = raceData.result.triple_;
-		if(_rate2 > 999.9)
+		double shownTrioRate = raceData.result.triple_;
+		if(shownTrioRate > 999.9)
 		{
-			_rate2 = 999.9;
+			shownTrioRate = 999.9;
 		}
-		m_rank2.FindChild("label_rate").GetComponent<UILabel>().text = _rate2.ToString("#.##");
+		m_rank2.FindChild("label_rate").GetComponent<UILabel>().text = shownTrioRate.ToString("#.##");
 
         // Shows one cap object per entered horse, so Cap0 up to Cap(entryCount-1).
         for (int i = 0; i < GameDefine.MAX_HORSE_COUNT; ++i)

@@ -56,14 +56,14 @@ public class RacingCamera : MonoBehaviour {
 		}
 	}
 	
-	public void InitData(RacingHorse _targetHorse, RacingMain rMain)
+	public void InitData(RacingHorse targetHorse, RacingMain racingMain)
 	{
-		m_TargetHorse = _targetHorse;
-		m_RacingMain = rMain;
+		m_TargetHorse = targetHorse;
+		m_RacingMain = racingMain;
 	}
 	
-	public void SetTargetHorse(RacingHorse _targetHorse)
+	public void SetTargetHorse(RacingHorse targetHorse)
 	{
-		m_TargetHorse = _targetHorse;
+		m_TargetHorse = targetHorse;
 	}
 }

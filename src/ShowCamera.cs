@@ -12,9 +12,9 @@ public class ShowCamera : MonoBehaviour
     private Vector3 m_mouseDownPos;
     private bool m_bMouseDown;
 
-    private float m_fA = -4.5f;
-    private float m_fB = 5.5f;
-    private float m_fC = 1.5f;
+    private float m_fTargetUpOffset = -4.5f;
+    private float m_fCameraHeight = 5.5f;
+    private float m_fLookHeight = 1.5f;
 
     private void Start()
     {
@@ -26,11 +26,11 @@ public class ShowCamera : MonoBehaviour
     {
         if (m_listShowHorse.Count > m_iCurHorse && m_listShowHorse.Count > 0)
         {
-            Vector3 newPos = Vector3.Lerp(m_OldPos, m_listShowHorse[m_iCurHorse].m_Target.position + m_listShowHorse[m_iCurHorse].m_Target.up * m_fA + Vector3.up * m_fB, Time.deltaTime * 3);
+            Vector3 newPos = Vector3.Lerp(m_OldPos, m_listShowHorse[m_iCurHorse].m_Target.position + m_listShowHorse[m_iCurHorse].m_Target.up * m_fTargetUpOffset + Vector3.up * m_fCameraHeight, Time.deltaTime * 3);
             transform.position = newPos;
             m_OldPos = newPos;
 
-            newPos = Vector3.Lerp(m_OldTargetPos, m_listShowHorse[m_iCurHorse].m_Target.position + Vector3.up * m_fC, Time.deltaTime * 3);
+            newPos = Vector3.Lerp(m_OldTargetPos, m_listShowHorse[m_iCurHorse].m_Target.position + Vector3.up * m_fLookHeight, Time.deltaTime * 3);
             transform.LookAt(newPos);
             m_OldTargetPos = newPos;
         }
@@ -52,8 +52,8 @@ public class ShowCamera : MonoBehaviour
         {
             if (m_bMouseDown)
             {
-                float fD = Vector3.Distance(m_mouseDownPos, Input.mousePosition);
-                if (fD > 100f)
+                float fDragDistance = Vector3.Distance(m_mouseDownPos, Input.mousePosition);
+                if (fDragDistance > 100f)
                 {
                     if (m_mouseDownPos.x > Input.mousePosition.x)
                     {
@@ -89,8 +89,8 @@ public class ShowCamera : MonoBehaviour
     {
         m_iCurHorse = 0;
         m_listShowHorse = listHorse;
-        m_OldPos = m_listShowHorse[m_iCurHorse].m_Target.position + m_listShowHorse[m_iCurHorse].m_Target.up * m_fA + Vector3.up * m_fB;
-        m_OldTargetPos = m_listShowHorse[m_iCurHorse].m_Target.position + Vector3.up * m_fC;
+        m_OldPos = m_listShowHorse[m_iCurHorse].m_Target.position + m_listShowHorse[m_iCurHorse].m_Target.up * m_fTargetUpOffset + Vector3.up * m_fCameraHeight;
+        m_OldTargetPos = m_listShowHorse[m_iCurHorse].m_Target.position + Vector3.up * m_fLookHeight;
         transform.position = m_OldPos;
         transform.LookAt(m_OldTargetPos);
 
