@@ -47,35 +47,35 @@ public class BettingBoardRateController : MonoBehaviour {
         {
             for (int i = 0; i < m_bettingData.Count; ++i)
             {
-                BettingData tempBettingData = (BettingData)m_bettingData[i];
+                BettingData bettingData = (BettingData)m_bettingData[i];
                 if (num3.Equals(0))
                 {
                     if (num2.Equals(0))
                     {
                         // Single bets are matched by a count of one or less, so a bet with an
                         // empty number list throws here.
-                        if (tempBettingData.number[0].Count <= 1 &&
-                        num1.Equals(tempBettingData.number[0][0]))
+                        if (bettingData.number[0].Count <= 1 &&
+                        num1.Equals(bettingData.number[0][0]))
                         {
-                            tempBettingData.betRate = value;
+                            bettingData.betRate = value;
                         }
                     }
                     else
                     {
-                        if (tempBettingData.number[0].Count == 2 &&
-                        num1.Equals(tempBettingData.number[0][0]) && num2.Equals(tempBettingData.number[0][1]))
+                        if (bettingData.number[0].Count == 2 &&
+                        num1.Equals(bettingData.number[0][0]) && num2.Equals(bettingData.number[0][1]))
                         {
-                            tempBettingData.betRate = value;
+                            bettingData.betRate = value;
                          }
 
                     }
                 }
                 else
                 {
-                    if (tempBettingData.number[0].Count > 2 &&
-                    num1.Equals(tempBettingData.number[0][0]) && num2.Equals(tempBettingData.number[0][1]) && num3.Equals(tempBettingData.number[0][2]))
+                    if (bettingData.number[0].Count > 2 &&
+                    num1.Equals(bettingData.number[0][0]) && num2.Equals(bettingData.number[0][1]) && num3.Equals(bettingData.number[0][2]))
                     {
-                        tempBettingData.betRate = value;
+                        bettingData.betRate = value;
 
                     }
                 }

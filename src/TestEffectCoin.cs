@@ -17,7 +17,7 @@ public class TestEffectCoin : MonoBehaviour {
         {
             // The arguments 0, 15, 5 and 0.1f are passed through to EffectCoinManager.Play
             // unchanged.
-            EffectCoinManager.instance.Play(this.transform, 0, 15, 5, 0.1f);
+            EffectCoinManager.instance.Play(transform, 0, 15, 5, 0.1f);
         }
 	}
 }
