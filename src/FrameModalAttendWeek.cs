@@ -38,16 +38,16 @@ public class FrameModalAttendWeek : FrameBase
 
         BaseSingleton<MgrSound>.Instance.PlaySound(CommonSound.COMMON_CLICK_3, SoundLayer.Popup, SoundTag.None, false, 1);
 
-        List<AttendWeekTableData> attendMonth = MgrTable.GetList<AttendWeekTableData>();
+        List<AttendWeekTableData> attendWeek = MgrTable.GetList<AttendWeekTableData>();
 
-        for (int i = 0; i < attendMonth.Count; ++i)
+        for (int i = 0; i < attendWeek.Count; ++i)
         {
             Transform item = transform.FindChild("contents/items/item_" + i);
 
             if (item != null)
             {
-                item.FindChild("sprite_reward").GetComponent<UISprite>().spriteName = attendMonth[i].spriteName;
-                item.FindChild("label_value").GetComponent<UILabel>().text = attendMonth[i].rewardValue.ToString("N0");
+                item.FindChild("sprite_reward").GetComponent<UISprite>().spriteName = attendWeek[i].spriteName;
+                item.FindChild("label_value").GetComponent<UILabel>().text = attendWeek[i].rewardValue.ToString("N0");
                 // Every day up to and including attendWeekIndex is checked; -1 checks none.
                 item.FindChild("sprite_check").gameObject.SetActive(i <= UserData.instance.attendWeekIndex);
             }

@@ -1,11 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Store rating pop-up; the chosen star count is kept across showings in startCount.
+/// Store rating pop-up; the chosen star count is kept across showings in starCount.
 /// </summary>
 public class FrameModalEvaluate : FrameBase
 {
-    private int startCount;
+    private int starCount;
 
     private void Awake()
     {
@@ -24,7 +24,7 @@ public class FrameModalEvaluate : FrameBase
         MgrSound.Instance.PlaySound(CommonSound.COMMON_CLICK_3, SoundLayer.Popup, SoundTag.None, false, 1f);
         gameObject.SetActive(true);
 
-        setStars(startCount);
+        setStars(starCount);
     }
 
     public override void Escape()
@@ -47,7 +47,7 @@ public class FrameModalEvaluate : FrameBase
             transform.FindChild("contents/items/item_" + i).gameObject.SetActive(i + 1 <= count);
         }
 
-        startCount = count;
+        starCount = count;
     }
 
     public void OnConfirm()
@@ -57,8 +57,8 @@ public class FrameModalEvaluate : FrameBase
 
         // The saved value is the rating given, or 0 on cancel; only a full five stars opens the
         // store page.
-        PlayerPrefs.SetInt(UserData.LOCAL_EVALUATE_INDEX, startCount);
-        if (startCount >= 5)
+        PlayerPrefs.SetInt(UserData.LOCAL_EVALUATE_INDEX, starCount);
+        if (starCount >= 5)
         {
             Application.OpenURL(GameDebug.GOOGLEPLAY_URL);
         }

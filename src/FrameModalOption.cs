@@ -83,9 +83,9 @@ public class FrameModalOption : FrameBase
 
 		// When the main game room frame is absent or closed the choice goes to PlayerPrefs
 		// directly; otherwise the room is notified and handles it.
-		FrameMainGameRoom root = (FrameMainGameRoom)RootBase.GetRoot.GetFrame(FRAME_NAME.MainGameRoom);
+		FrameMainGameRoom gameRoom = (FrameMainGameRoom)RootBase.GetRoot.GetFrame(FRAME_NAME.MainGameRoom);
 
-		if(root == null || !root.IsActive())
+		if(gameRoom == null || !gameRoom.IsActive())
 		{
 			Debug.Log("NULL !!!!");
 			if (m_BgmToggle.value)
@@ -177,9 +177,9 @@ public class FrameModalOption : FrameBase
 	{
 		string url = m_WebURL;
 		// The page is requested and awaited before the URL is opened in the external browser.
-		WWW www3 = new WWW(url);
+		WWW www = new WWW(url);
 		
-		yield return www3;
+		yield return www;
 		Application.OpenURL(url);
 	}
 }
