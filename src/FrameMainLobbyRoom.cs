@@ -330,12 +330,12 @@ public class FrameMainLobbyRoom : FrameBase
     void NextProcess()
     {
         if (m_listProcess.Count > 0) {
-            Action p = m_listProcess[0];
+            Action process = m_listProcess[0];
 
             //새로 시작하는 프로세스는 리스트에서 삭제 해준다
             m_listProcess.RemoveAt(0);
 
-            p.Invoke();
+            process.Invoke();
         } else {            
             FinishedProcess();
         }       

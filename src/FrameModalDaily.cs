@@ -23,9 +23,9 @@ public class FrameModalDaily : FrameBase
             if (list[i].active == 1)
             {
                 GameObject go = NGUITools.AddChild(m_grid.gameObject, PrefabItem);
-                DailyListItem comp = go.GetComponent<DailyListItem>();
-                comp.SetData(list[i], m_grid);
-                m_listItem.Add(comp);
+                DailyListItem item = go.GetComponent<DailyListItem>();
+                item.SetData(list[i], m_grid);
+                m_listItem.Add(item);
             }
         }
     }

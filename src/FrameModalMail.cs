@@ -62,8 +62,8 @@ public class FrameModalMail : FrameBase
 
         foreach (MailData data in UserData.instance.m_listMailData)
         {
-            GameObject obj = NGUITools.AddChild(m_grid.gameObject, PrefabItem);
-            MailListItem item = obj.GetComponent<MailListItem>();
+            GameObject go = NGUITools.AddChild(m_grid.gameObject, PrefabItem);
+            MailListItem item = go.GetComponent<MailListItem>();
             item.SetData(data, this);
             m_listItem.Add(item);
         }

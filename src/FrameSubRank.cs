@@ -85,9 +85,9 @@ public class FrameSubRank : FrameBase
 			
 			// The list is copied into an ArrayList because that is the type ScrollView.Init takes.
 			ArrayList list = new ArrayList();		// 표시 대상
-			foreach(var f in RootData.instance.m_listFriendRankData)
+			foreach(var rankData in RootData.instance.m_listFriendRankData)
 			{
-				list.Add(f);
+				list.Add(rankData);
 			}
 			ScrollView.Init(list);
 		}

@@ -78,11 +78,11 @@ public class InviteListItem : RecycleListItem {
     void appRequestCallback(FBResult result) {
         // The response is read only without an error; an empty one counts as not sent.
         JsonData json = string.IsNullOrEmpty(result.Error) && !string.IsNullOrEmpty(result.Text) ? JsonMapper.ToObject(result.Text) : null;
-        bool is_cancel = json == null || json.Keys.Contains("cancelled") && json["cancelled"].Equals(true);
+        bool isCancelled = json == null || json.Keys.Contains("cancelled") && json["cancelled"].Equals(true);
         Debug.Log("appRequestCallback result text: " + result.Text);
         Debug.Log("appRequestCallback result error: " + result.Error);
         
-        if(string.IsNullOrEmpty(result.Error) && !is_cancel)
+        if(string.IsNullOrEmpty(result.Error) && !isCancelled)
         {
             // Runs after the server records the invite: ticket effect, invite time, daily mission
             // 16, then the button is hidden when CanInvite now says no.

@@ -74,7 +74,7 @@ public class RankListItem : RecycleListItem {
             SpriteFlag.gameObject.SetActive(false);
         }
 
-        LabelMoney.text = UtilString.MoneySimpleFormat((long)m_rankData.point);
+        LabelMoney.text = UtilString.MoneySimpleFormat(m_rankData.point);
         // Ranks 1 to 3 get their own icon and every later rank shares icon 4.
         SpriteMoneyIcon.spriteName = rank > 3 ? "[DV]menu_rank-icon_4" : "[DV]menu_rank-icon_" + rank;
 
@@ -189,11 +189,11 @@ public class RankListItem : RecycleListItem {
     void appRequestCallback(FBResult result) {
         // The response is read only without an error; an empty one counts as not sent.
         JsonData json = string.IsNullOrEmpty(result.Error) && !string.IsNullOrEmpty(result.Text) ? JsonMapper.ToObject(result.Text) : null;
-        bool is_cancel = json == null || json.Keys.Contains("cancelled") && json["cancelled"].Equals(true);
+        bool isCancelled = json == null || json.Keys.Contains("cancelled") && json["cancelled"].Equals(true);
         Debug.Log("appRequestCallback result text: " + result.Text);
         Debug.Log("appRequestCallback result error: " + result.Error);
         
-        if(string.IsNullOrEmpty(result.Error) && !is_cancel)
+        if(string.IsNullOrEmpty(result.Error) && !isCancelled)
         {
             FriendRankData data = (FriendRankData)m_rankData;
             
