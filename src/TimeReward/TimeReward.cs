@@ -129,7 +129,7 @@ namespace TimeReward
                 TimeRewardTableData tableData = tableDatas[0];    // coin
                 // Runs when the server answers. It shows the reward, hides the loading view, and
                 // restarts the countdown from the server time that comes back.
-                System.Action<double> actionDelegate = (double serverTime) => {
+                System.Action<double> onCoinReceived = (double serverTime) => {
                     RootData.instance.m_RootView.showTimeReward(tableData.reward[UserData.instance.classIndex]);
                     RootData.instance.m_RootView.ShowLoading(false, false);
                     coinDefaultTime = serverTime;
@@ -137,7 +137,7 @@ namespace TimeReward
                 // The loading view is shown before the request and hidden only in the callback, so
                 // it stays on screen if the callback is never called.
                 RootData.instance.m_RootView.ShowLoading(true, false);
-                UserData.instance.SendReciveCoinReward(actionDelegate);
+                UserData.instance.SendReciveCoinReward(onCoinReceived);
             }
         }
 
@@ -152,13 +152,13 @@ namespace TimeReward
             else
             {
                 TimeRewardTableData tableData = MgrTable.GetList<TimeRewardTableData>()[1];    // mega
-                System.Action actionDelegate = () => {
+                System.Action onMegaReceived = () => {
                     RootData.instance.m_RootView.showTimeReward(tableData.reward[UserData.instance.classIndex]);
                     RootData.instance.m_RootView.ShowLoading(false, false);
                     megaDefaultTime = RootData.instance.ServerTime;
                 };
                 RootData.instance.m_RootView.ShowLoading(true, false);
-                UserData.instance.SendReciveMegaReward(actionDelegate);
+                UserData.instance.SendReciveMegaReward(onMegaReceived);
             }
         }
 
@@ -166,13 +166,11 @@ namespace TimeReward
         {
             // Remaining time is base + user recharge offset − current server time. Example: base
             // 1000 + 600 − now 1300 leaves 300 s, shown as 05:00.
-            double tempTime = coinDefaultTime + UserData.instance.coinRewardTime - RootData.instance.ServerTime;
-            return tempTime;
+            return coinDefaultTime + UserData.instance.coinRewardTime - RootData.instance.ServerTime;
         }
         double getRemainMegaTime()
         {
-            double tempTime = megaDefaultTime + UserData.instance.megaRewardTime - RootData.instance.ServerTime;
-            return tempTime;
+            return megaDefaultTime + UserData.instance.megaRewardTime - RootData.instance.ServerTime;
         }
 
     }
