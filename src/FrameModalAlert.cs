@@ -111,7 +111,7 @@ public class FrameModalAlert : FrameBase
                     float interval = 45f;
                     // Centres the rows around 0 with 45 units apart; with 3 rows, center is -45
                     // and the rows sit at -45, 0 and 45.
-                    float center = (float)((interval / 2) * (reward.Count - 1)) * -1;
+                    float center = ((interval / 2) * (reward.Count - 1)) * -1;
                     float yPos = center + (interval * i);
 
                     rewardItems[i].transform.localPosition = new Vector3(30f, yPos, 0f);

@@ -127,7 +127,7 @@ public class FrameModalIAMPopup : FrameBase
                 transform.FindChild("contents/button_todayNot").transform.localPosition = new Vector3(texture.width / 2 - 30, texture.height / -2 -55, 1);
             }
         };
-        ServerProcess.instance.LoadTexture(this.imageUrl, serial, cbLoaded);
+        ServerProcess.instance.LoadTexture(imageUrl, serial, cbLoaded);
 
         // Logs an impression each time data is set, before any tap.
         SwayEventLogManager.instance.iam_imp(position, "iam_popup", serial, serial_grp);

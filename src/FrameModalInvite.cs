@@ -37,7 +37,7 @@ public class FrameModalInvite : FrameBase
 	{
 		RecycleScrollView scrollView = transform.FindChild("scrollList").GetComponent<RecycleScrollView>();
 		// Copies the user's invite list into an ArrayList for the scroll view.
-		System.Collections.ArrayList listViewData = new System.Collections.ArrayList();
+		ArrayList listViewData = new ArrayList();
 		
 		foreach (FacebookUserData info in UserData.instance.m_listInviteDatas) {
 			listViewData.Add(info);

@@ -62,7 +62,7 @@ public class FrameModalLevelUp : FrameBase
     {
         reward = _reward;
         // Counts from 0 to the reward, then writes the exact amount when the animation ends.
-        this.StartCoroutine("rewardAnimation");
+        StartCoroutine("rewardAnimation");
     }
 
     public void SetCallback(Action _callback)

@@ -34,7 +34,7 @@ public class FrameModalRefill : FrameBase
 	public override void Escape(){}
 	
 	public void setCloseCallback(Action method){
-		this.closeCallback = method;
+		closeCallback = method;
 	}
 	public void OnClickCollect()
 	{

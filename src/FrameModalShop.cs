@@ -41,7 +41,7 @@ public class FrameModalShop : FrameBase
 	{
 		//pool
 		for(int i=0;i<5;i++){
-			ShopPackageListItem l = createShopPackageListItem();
+			createShopPackageListItem();
 		}
 		
 		List<ShopTableData> list = MgrTable.GetList<ShopTableData>();

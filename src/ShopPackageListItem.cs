@@ -301,7 +301,7 @@ public class ShopPackageListItem : MonoBehaviour
 
     private void loadProductTexture()
     {
-        Action<Texture2D> successEvnet = new Action<Texture2D>((Texture2D texture) =>
+        Action<Texture2D> onTextureLoaded = new Action<Texture2D>((Texture2D texture) =>
         {
             if(GameDebug.SWAY_LOG)
             {
@@ -313,7 +313,7 @@ public class ShopPackageListItem : MonoBehaviour
             texture_product.MakePixelPerfect();
         });
 
-        ServerProcess.instance.LoadTexture(productUrl, serial + "_product", successEvnet);
+        ServerProcess.instance.LoadTexture(productUrl, serial + "_product", onTextureLoaded);
     }
 
     private bool isEndLiveSeconds()
