@@ -118,9 +118,9 @@ public class RootBase : MonoBehaviour
         else if( frame.GetType() == FRAME_TYPE.Modal )
         {
             UIPanel panel = frame.transform.GetComponent<UIPanel>();
-            FrameBase temp = GetMostTopModal();
+            FrameBase topModal = GetMostTopModal();
             // A modal opened over another goes above it, so it also takes the back key first.
-            if( temp != frame )
+            if( topModal != frame )
             {
                 panel.depth = GetMostTopDepth();
             }
@@ -273,9 +273,9 @@ public class RootBase : MonoBehaviour
                 else
                 {
                     UIPanel panel = pair.Value.transform.GetComponent<UIPanel>();
-                    UIPanel temp = top.transform.GetComponent<UIPanel>();
+                    UIPanel topPanel = top.transform.GetComponent<UIPanel>();
 
-                    if( panel.depth > temp.depth )
+                    if( panel.depth > topPanel.depth )
                     {
                         top = pair.Value;
                     }
@@ -356,12 +356,12 @@ public class RootBase : MonoBehaviour
         ShowLoading( false );
     }
 
-    public void ShowLoading( bool flag, bool transparency = false )
+    public void ShowLoading( bool show, bool transparency = false )
     {
         if( m_Loading != null )
         {
-            m_Loading.SetActive( flag );
-            if( flag )
+            m_Loading.SetActive( show );
+            if( show )
             {
                 // Transparent loading disables the panel so nothing is drawn while the object
                 // stays active.

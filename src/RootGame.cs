@@ -17,9 +17,9 @@ public class RootGame : RootBase {
 		// Load Dummy
 		RootData.instance.LoadDummyData ();
 
-		Transform trTemp = GameObject.Find ("Root3D").transform;
-		m_RacingMain = trTemp.FindChild ("RacingMain").GetComponent<RacingMain> ();
-		m_ShowMain = trTemp.FindChild ("ShowMain").GetComponent<ShowMain> ();
+		Transform tr3D = GameObject.Find ("Root3D").transform;
+		m_RacingMain = tr3D.FindChild ("RacingMain").GetComponent<RacingMain> ();
+		m_ShowMain = tr3D.FindChild ("ShowMain").GetComponent<ShowMain> ();
 	}
 
 	void Start () {

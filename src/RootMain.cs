@@ -75,11 +75,11 @@ public class RootMain : RootView {
 			BaseSingleton<IAMData>.Instance.shopPackageDataList.Clear();
 			for(int i=0; i<BaseSingleton<IAMData>.Instance.m_json.Count; i++) {
 
-				LitJson.JsonData products = BaseSingleton<IAMData>.Instance.m_json[i]["actions"];
-				for(int j=0; j<products.Count; j++) {
-					if(((string)products[j]["action"]).Equals("product")) {
+				LitJson.JsonData actions = BaseSingleton<IAMData>.Instance.m_json[i]["actions"];
+				for(int j=0; j<actions.Count; j++) {
+					if(((string)actions[j]["action"]).Equals("product")) {
 						ShopPackageData shopData = new ShopPackageData();
-						shopData.uid = (string)products[j]["sku_id"];
+						shopData.uid = (string)actions[j]["sku_id"];
 						shopData.cashAmount = 10;
 						shopData.dollorAmount = 10000;
 						shopData.couponAmount = 30;
@@ -216,11 +216,11 @@ public class RootMain : RootView {
 		}
 	}
 
-	private void OnApplicationPause(bool flag) {
-		// flag false means the app is resuming. Money is resynced from the server only if no
+	private void OnApplicationPause(bool paused) {
+		// paused false means the app is resuming. Money is resynced from the server only if no
 		// server, Facebook login, billing or ad flow is under way, since those return to the app
 		// themselves.
-		if (!GameDebug.USE_DUMMY_DATA && !flag) {
+		if (!GameDebug.USE_DUMMY_DATA && !paused) {
 
 			if(!RootData.instance.m_isServerProcess && !RootData.instance.m_isFacebookLoginProcess
 			   && !RootData.instance.m_isBillingProcess && !RootData.instance.m_isAdProcess) {
@@ -242,8 +242,8 @@ public class RootMain : RootView {
 		Debug.Log("OnApplicationOnResume: " + flag);
 	}
 
-	private void OnApplicationFocus(bool flag) {
-		if (flag) {
+	private void OnApplicationFocus(bool hasFocus) {
+		if (hasFocus) {
 			resumeTime = Time.realtimeSinceStartup;
 		} else {
 			pauseTime = Time.realtimeSinceStartup;

@@ -252,7 +252,7 @@ public class RootView : RootBase
 		else
 		if(type == NOTIFICATION_TYPE.ChangeCurrentClassView)
 		{
-			FrameBase lobbyRoom = GetFrame(FRAME_NAME.MainLobbyRoom) as FrameBase;
+			FrameBase lobbyRoom = GetFrame(FRAME_NAME.MainLobbyRoom);
 			
 			if(lobbyRoom != null)
 			{
@@ -269,7 +269,7 @@ public class RootView : RootBase
 		else
 		if(type == NOTIFICATION_TYPE.SetLobbyClassView)
 		{	
-			FrameBase lobbyRoom = GetFrame(FRAME_NAME.MainLobbyRoom) as FrameBase;			
+			FrameBase lobbyRoom = GetFrame(FRAME_NAME.MainLobbyRoom);			
 			
 			if(lobbyRoom != null)
 			{	
@@ -303,7 +303,7 @@ public class RootView : RootBase
 		{
 			// Always sends 0, so every rank update resets the lobby to its first rank tab.
 			int rankFlag = 0;		// 탭 상태 저장			
-			FrameBase lobbyRoom = GetFrame(FRAME_NAME.MainLobbyRoom) as FrameBase;
+			FrameBase lobbyRoom = GetFrame(FRAME_NAME.MainLobbyRoom);
 			
 			if(lobbyRoom != null)
 			{
@@ -316,7 +316,7 @@ public class RootView : RootBase
 		else
 		if(type == NOTIFICATION_TYPE.RankMe)
 		{
-			FrameBase lobbyRoom = GetFrame(FRAME_NAME.MainLobbyRoom) as FrameBase;
+			FrameBase lobbyRoom = GetFrame(FRAME_NAME.MainLobbyRoom);
 			
 			if(lobbyRoom != null)
 			{
@@ -505,7 +505,7 @@ public class RootView : RootBase
 		{
 			string currentScene = ((string)value1);
 			// value2 goes through ToString, so any boxed payload is accepted as the message.
-			string msg = ((string)value2.ToString());
+			string msg = value2.ToString();
 			
 			SwayEventLogManager.instance.coin_lack(currentScene, msg);
 				
@@ -575,15 +575,15 @@ public class RootView : RootBase
 	/// </summary>
 	IEnumerator	SwitchRoulletBtn() {
 		UISprite spr = transform.FindChild("CommonView/RoulletMenu/BtnRoullet/Background1").GetComponent<UISprite>();		
-		bool bType = false;
+		bool showCash = false;
 		while(true)
 		{
 			yield return new WaitForSeconds(0.5f);
-			if(bType)
+			if(showCash)
 				spr.spriteName = "[DV]menu_btn(3)-1[btn]roullet_3-on_nomal";
 			else
 				spr.spriteName = "[DV]menu_btn(3)-1[btn]roullet_4-on_nomal";
-			bType = !bType;
+			showCash = !showCash;
 		}
 	}
 	
@@ -637,7 +637,7 @@ public class RootView : RootBase
 	{		
 		// Markers show only while the menu bar is open. The package and refill markers are always
 		// off.
-		bool isNewMail = UserData.instance.newMailCount == 0 ? false : true;
+		bool isNewMail = UserData.instance.newMailCount != 0;
 		bool isNewDaily = UserData.instance.GetDailyRewardStateListCount() > 0;
 		bool isNewPackage = false;
 		bool isNewRefill = false;
@@ -1090,20 +1090,20 @@ public class RootView : RootBase
 	}
 
 	/// <summary>
-	/// Slides every bar piece open (flag true) or closed over 0.25 s, with the selected menu's button
+	/// Slides every bar piece open (open true) or closed over 0.25 s, with the selected menu's button
 	/// and popup background when a menu is selected.
 	/// </summary>
-	public void ShowMeneBar(bool flag, bool playSound = true)
+	public void ShowMeneBar(bool open, bool playSound = true)
 	{
 		Transform UpMenu = transform.FindChild("CommonView/UpMenu");
-		int UvMenuXPosition = flag == true ? -950 : -805;
+		int UpMenuXPosition = open == true ? -950 : -805;
 		
 		Transform UpMenuLeft = UpMenu.FindChild("Left");
-		Vector3 UpMenuLeftPosition = new Vector3(UvMenuXPosition, 495, 0);
+		Vector3 UpMenuLeftPosition = new Vector3(UpMenuXPosition, 495, 0);
 		TweenPosition.Begin(UpMenuLeft.gameObject, 0.25f, UpMenuLeftPosition).method = UITweener.Method.EaseOut;
 		
 		Transform UpMenuRight = UpMenu.FindChild("Right");
-		Vector3 UpMenuRightPosition = new Vector3(flag == true ? 952 : 805, 495, 0);
+		Vector3 UpMenuRightPosition = new Vector3(open == true ? 952 : 805, 495, 0);
 		TweenPosition.Begin(UpMenuRight.gameObject, 0.25f, UpMenuRightPosition).method = UITweener.Method.EaseOut;
 		
 		Transform UpMenuReserveClass = UpMenu.FindChild("ReserveClass");
@@ -1111,7 +1111,7 @@ public class RootView : RootBase
 		TweenPosition.Begin(UpMenuReserveClass.gameObject, 0.25f, UpMenuReserveClassPosition).method = UITweener.Method.EaseOut;
 		
 		Transform LowerMenu = transform.FindChild("CommonView/LowerMenu");
-		int LowerMenuYPosition = flag == true ? -250 : (RootData.instance.isLobbyRoom == true ? -280 : -380);
+		int LowerMenuYPosition = open == true ? -250 : (RootData.instance.isLobbyRoom == true ? -280 : -380);
 		
 		Transform LowerMenuLeft = LowerMenu.FindChild("Left");
 		Vector3 LowerMenuLeftPosition = new Vector3(-950, LowerMenuYPosition, 0);
@@ -1122,16 +1122,16 @@ public class RootView : RootBase
 		TweenPosition.Begin(LowerMenuRight.gameObject, 0.25f, LowerMenuRightPosition).method = UITweener.Method.EaseOut;
 		
 		Transform banner = transform.FindChild("CommonView/AD");
-		Vector3 bannerPosition = new Vector3(810, flag == true ? -400 : -510, 0);
+		Vector3 bannerPosition = new Vector3(810, open == true ? -400 : -510, 0);
 		TweenPosition.Begin(banner.gameObject, 0.25f, bannerPosition).method = UITweener.Method.EaseOut;
 		
 		Transform menu = transform.FindChild("CommonView/Menu");
-		Vector3 menuPosition = new Vector3(0, flag == true ? -250 : -352, 0);
+		Vector3 menuPosition = new Vector3(0, open == true ? -250 : -352, 0);
 		TweenPosition.Begin(menu.gameObject, 0.25f, menuPosition).method = UITweener.Method.EaseOut;
 		
 		Transform openButton = transform.FindChild("CommonView/button_open");
-		Vector3 openButtonPosition = new Vector3(-960, flag == true ? 300 : -135, 0);
-		TweenRotation tweenRotation = TweenRotation.Begin(openButton.gameObject, 0.25f, Quaternion.Euler(0, 0, flag == true ? 0 : 180));
+		Vector3 openButtonPosition = new Vector3(-960, open == true ? 300 : -135, 0);
+		TweenRotation tweenRotation = TweenRotation.Begin(openButton.gameObject, 0.25f, Quaternion.Euler(0, 0, open == true ? 0 : 180));
 		tweenRotation.method = UITweener.Method.EaseOut;
 		if(playSound)tweenRotation.AddOnFinished(delegate(){
 			BaseSingleton<MgrSound>.Instance.PlaySound(CommonSound.COMMON_HIDE);
@@ -1141,17 +1141,17 @@ public class RootView : RootBase
 		
 		if(m_currentMenuButtonType >= 0)
 		{
-			Vector3 frameMenuButtonPosition = new Vector3(0, flag == true ? 99 : -115, 0);
+			Vector3 frameMenuButtonPosition = new Vector3(0, open == true ? 99 : -115, 0);
 			FRAME_NAME frameName = MenuFrameName[m_currentMenuButtonType];
 			GameObject frameMenuButton = GetFrame(frameName).transform.FindChild("btn_background").gameObject;
 			TweenPosition.Begin(frameMenuButton, 0.25f, frameMenuButtonPosition).method = UITweener.Method.EaseOut;
 		
 			// ButtonEvent keeps its relative position in step with the moved button.
-			MenuButton[m_currentMenuButtonType].transform.localPosition = new Vector2(MenuButton[m_currentMenuButtonType].transform.localPosition.x, flag == true ? -202 : 8);
+			MenuButton[m_currentMenuButtonType].transform.localPosition = new Vector2(MenuButton[m_currentMenuButtonType].transform.localPosition.x, open == true ? -202 : 8);
 			MenuButton[m_currentMenuButtonType].GetComponent<ButtonEvent>().relativePosition = MenuButton[m_currentMenuButtonType].transform.localPosition;
 		}
 		
-		m_isMenu = flag;
+		m_isMenu = open;
 	}
 	
 	public void OnRoulletShow() {
@@ -1377,9 +1377,9 @@ public class RootView : RootBase
 		System.Action callback = delegate() {
 		};
 		
-		FrameModalTimeReward levelupPopup = AttachFrame(FRAME_NAME.ModalTimeReward) as FrameModalTimeReward;
-		levelupPopup.SetReward(reward);
-		levelupPopup.SetCallback(callback);
+		FrameModalTimeReward timeRewardPopup = AttachFrame(FRAME_NAME.ModalTimeReward) as FrameModalTimeReward;
+		timeRewardPopup.SetReward(reward);
+		timeRewardPopup.SetCallback(callback);
 		
 
 	}
