@@ -270,17 +270,17 @@ public class RootData : MonoBehaviour
     public void SetTripleData(RaceData data)
     {
         double sum = 0;
-        string log1 = string.Empty;
+        string singleLog = string.Empty;
 
         // A zero sum (an empty single_, or all odds zero) makes every weight NaN or infinite. With
         // an empty single_ no trios are produced at all.
         foreach (KeyValuePair<string, double> item in data.dividend.single_)
         {
             sum = sum + item.Value;
-            log1 = log1+" no : " + item.Key + " " +item.Value + "\n";
+            singleLog = singleLog+" no : " + item.Key + " " +item.Value + "\n";
         }
 
-        string log2 = string.Empty;
+        string weightLog = string.Empty;
 
         Dictionary<string, double> weight = new Dictionary<string, double>();
 
@@ -288,11 +288,11 @@ public class RootData : MonoBehaviour
         foreach (KeyValuePair<string, double> item in data.dividend.single_)
         {
             double rate = item.Value / sum;
-            log2 = log2 + "" + rate + "\n";
+            weightLog = weightLog + "" + rate + "\n";
             weight.Add(item.Key, rate);
         }
 
-        string log3 = string.Empty;
+        string tripleLog = string.Empty;
 
         data.dividend.triple_ = new Dictionary<string, Dictionary<string, Dictionary<string, double>>>();
 
@@ -357,7 +357,7 @@ public class RootData : MonoBehaviour
                             data.result.triple_ = multiply;
                         }
 
-                        log3 = log3 + "[" + f + "][" + s + "][" + t + "]=" + multiply + " sumThreeSpecific : " + sumThreeRate + " sumThreeSingleBet: " + sumThreeSingle + "\n";
+                        tripleLog = tripleLog + "[" + f + "][" + s + "][" + t + "]=" + multiply + " sumThreeSpecific : " + sumThreeRate + " sumThreeSingleBet: " + sumThreeSingle + "\n";
 
                         data.dividend.triple_[f.ToString()][s.ToString()].Add(t.ToString(), multiply);
                     }
@@ -365,7 +365,7 @@ public class RootData : MonoBehaviour
             }
         }
 
-        Debug.Log("log : " + log3);
+        Debug.Log("log : " + tripleLog);
     }
 
     public void SetTripleDataList(List<RaceData> datas)
@@ -1149,7 +1149,7 @@ public class RootData : MonoBehaviour
         // Grows linearly from 0 at startTime to baseGold at endTime and is not clamped outside
         // that span. Equal start and end times divide by zero. For example, halfway through with
         // baseGold 1000 this gives 500.
-        return (long)(((ServerTime - m_jackpotStartTime) / (m_jackpotEndTime - m_jackpotStartTime)) * (double)m_jackpotBaseGold);
+        return (long)(((ServerTime - m_jackpotStartTime) / (m_jackpotEndTime - m_jackpotStartTime)) * m_jackpotBaseGold);
     }
 
     public void LoadJackpotResetTime(Action complete)

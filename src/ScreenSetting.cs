@@ -26,7 +26,7 @@ public class ScreenSetting : BaseSingleton<ScreenSetting>
     private void Start()
     {
         SetResolution(mResoultion);
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
     }
 
     private void SetResolution(Vector2 resolution)
@@ -58,28 +58,28 @@ public class ScreenSetting : BaseSingleton<ScreenSetting>
     private Vector2 GetResolutionRatio(Vector2 resolution)
     {
         float fValue = 0;
-        float fSmaller = 0;
+        float fDivisor = 0;
         float fMod = 0;
 
         if (resolution.x < resolution.y)
         {
             fValue = resolution.x;
-            fSmaller = resolution.y;
+            fDivisor = resolution.y;
         }
         else
         {
             fValue = resolution.y;
-            fSmaller = resolution.x;
+            fDivisor = resolution.x;
         }
 
-        while (fValue % fSmaller != 0)
+        while (fValue % fDivisor != 0)
         {
-            fMod = fValue % fSmaller;
-            fValue = fSmaller;
-            fSmaller = fMod;
+            fMod = fValue % fDivisor;
+            fValue = fDivisor;
+            fDivisor = fMod;
         }
 
-        return new Vector2(resolution.x / fSmaller, resolution.y / fSmaller);
+        return new Vector2(resolution.x / fDivisor, resolution.y / fDivisor);
     }
 
     public Vector2 GetMousePosition()

@@ -256,7 +256,7 @@ public class ServerProcess : MonoBehaviour
         //FaceBook 로그인 유저.
         if (FB.IsLoggedIn)
         {
-            data["fb_id"] = (string)FB.UserId;
+            data["fb_id"] = FB.UserId;
         }
         //Guest 유저라면..
         else if (UserData.instance.GuestId != string.Empty)

@@ -225,11 +225,11 @@ public class StringTable
 	public static void Setting(string var, string language, string path)
 	{
         Debug.LogWarning("Local language: "+language);
-        string  textAsset = MgrTable.ReadTextAsset(path);
+        string  tableText = MgrTable.ReadTextAsset(path);
         // CRLF is folded to LF first, so a table saved with Windows line endings does not leave a
         // trailing \r on the last column.
-        string[] line = textAsset.Replace ("\r\n", "\n").Split ("\n"[0]);
-        string[] head = line [0].Split ("\t"[0]);
+        string[] lines = tableText.Replace ("\r\n", "\n").Split ("\n"[0]);
+        string[] head = lines [0].Split ("\t"[0]);
         // When var or language is not found in the header, columns 1 and 2 are used instead, so an
         // unknown language silently reads whatever column 2 holds.
         int infoCol = 1;
@@ -251,9 +251,9 @@ public class StringTable
 
         // A row with fewer columns, for example an empty trailing line, and a name that matches no
         // field are skipped.
-        for (int i = 1; i < line.Length; ++i)
+        for (int i = 1; i < lines.Length; ++i)
         {
-            string[] col = line [i].Split ("\t"[0]);
+            string[] col = lines [i].Split ("\t"[0]);
             FieldInfo info = col.Length > Math.Max(infoCol, langCol) ? classObject.GetType().GetField(col[infoCol]) : null;
             if (info == null)
             {
@@ -261,8 +261,7 @@ public class StringTable
             }
             // Each text passes through LineAlignmentFormat before it is stored, so table texts
             // differ from the built-in ones in that way.
-            string str = UtilString.LineAlignmentFormat(col[langCol]);
-            info.SetValue(classObject, str);
+            info.SetValue(classObject, UtilString.LineAlignmentFormat(col[langCol]));
         }
 	}
 

@@ -1035,15 +1035,15 @@ public class UserData : MonoBehaviour
 		
 		Action<JsonData> success = delegate(JsonData data)
 		{
-			MailData temp = null;
+			MailData acceptedMail = null;
 			foreach(MailData mailData in m_listMailData)
 			{
 				if(mailData.idx == mailIndex)
 				{
-					temp = mailData;
+					acceptedMail = mailData;
 				}
 			}
-			m_listMailData.Remove(temp);
+			m_listMailData.Remove(acceptedMail);
 			
 			int addMoney = (int)data["addGold"];
 			
