@@ -79,8 +79,7 @@ public class IAMData : BaseSingleton<IAMData>
     /// </summary>
     public void checkIAM()
     {
-        string stringData = string.Empty;
-        stringData = Sway.checkIAM();
+        string stringData = Sway.checkIAM();
         if( GameDebug.USE_DUMMY_DATA == true )
         {
             // Dummy data overrides the live result when the debug flag is set.
@@ -151,9 +150,9 @@ public class IAMData : BaseSingleton<IAMData>
         DateTime start_time = Convert.ToDateTime( (string)action["start_time"] );
         DateTime end_time = Convert.ToDateTime( (string)action["end_time"] );
         int now = (int)RootData.instance.ServerTime;
-        int time1 = (int)RootData.ParseTime( start_time );
-        int time2 = (int)RootData.ParseTime( end_time );
-        return now >= time1 && now <= time2;
+        int start = (int)RootData.ParseTime( start_time );
+        int end = (int)RootData.ParseTime( end_time );
+        return now >= start && now <= end;
     }
 
     /// <summary>
@@ -262,10 +261,10 @@ public class IAMData : BaseSingleton<IAMData>
             {
                 if( data["notify"][i].Keys.Contains( "priority" ) )
                 {
-                    int temp = (int)data["notify"][i]["priority"];
-                    if( temp > priority )
+                    int notifyPriority = (int)data["notify"][i]["priority"];
+                    if( notifyPriority > priority )
                     {
-                        priority = temp;
+                        priority = notifyPriority;
                     }
                 }
             }
@@ -293,8 +292,7 @@ public class IAMData : BaseSingleton<IAMData>
                 {
                     if( hasValueGoodsShelves( action, "shop" ) )
                     {
-                        bool isValidTypeName = isValidPackageID( (string)action["sku_id"] );
-                        if( isValidTypeName )
+                        if( isValidPackageID( (string)action["sku_id"] ) )
                         {
                             int liveSeconds = (int)action["live_seconds"];
                             string serialSave = (string)iam["msg_serial"];
@@ -303,8 +301,7 @@ public class IAMData : BaseSingleton<IAMData>
                             // and only the start/end window applies.
                             if( liveSeconds < 0 )
                             {
-                                bool isValidityCheckTime = this.isValidityCheckTime( action );
-                                if( isValidityCheckTime )
+                                if( isValidityCheckTime( action ) )
                                 {
                                     action["msg_serial"] = iam["msg_serial"];
                                     action["msg_serial_grp"] = iam["msg_serial_grp"];
@@ -358,8 +355,7 @@ public class IAMData : BaseSingleton<IAMData>
                             }
                             else
                             {
-                                bool isValidityCheckTime = this.isValidityCheckTime( action );
-                                if( isValidityCheckTime )
+                                if( isValidityCheckTime( action ) )
                                 {
                                     action["msg_serial"] = iam["msg_serial"];
                                     action["msg_serial_grp"] = iam["msg_serial_grp"];
@@ -393,8 +389,7 @@ public class IAMData : BaseSingleton<IAMData>
                 // and session rules.
                 if( typeName.Equals( "popup" ) || typeName.Equals( "alarm" ) )
                 {
-                    bool isContainsPosition = this.containsPosition( action, pos );
-                    if( isContainsPosition )
+                    if( containsPosition( action, pos ) )
                     {
                         bool isValidityCheckTime = this.isValidityCheckTime( action );
                         bool isValidTodayNotShow = this.isValidTodayNotShow( (string)iam["msg_serial"] );
@@ -412,11 +407,11 @@ public class IAMData : BaseSingleton<IAMData>
                 {
                     for( int k = 0 ; k < action["notify"].Count ; k++ )
                     {
-                        bool isValidTypeName = isValidPackageID( (string)action["sku_id"] );
+                        bool isValidPackage = isValidPackageID( (string)action["sku_id"] );
                         bool isContainsPosition = this.containsPosition( action["notify"][k], pos );
                         bool isValidSession = this.isValidSession( (string)iam["msg_serial"] );
                         bool isValidTodayNotShow = this.isValidTodayNotShow( (string)iam["msg_serial"] );
-                        if( isValidTypeName && isContainsPosition && isValidSession && isValidTodayNotShow )
+                        if( isValidPackage && isContainsPosition && isValidSession && isValidTodayNotShow )
                         {
                             int liveSeconds = (int)action["live_seconds"];
                             string serialSave = (string)iam["msg_serial"];
@@ -426,8 +421,7 @@ public class IAMData : BaseSingleton<IAMData>
                             // is taken from the notify entry instead of the action.
                             if( liveSeconds < 0 )
                             {
-                                bool isValidityCheckTime = this.isValidityCheckTime( action["notify"][k] );
-                                if( isValidityCheckTime )
+                                if( isValidityCheckTime( action["notify"][k] ) )
                                 {
                                     action["msg_serial"] = iam["msg_serial"];
                                     action["msg_serial_grp"] = iam["msg_serial_grp"];
@@ -481,8 +475,7 @@ public class IAMData : BaseSingleton<IAMData>
                             }
                             else
                             {
-                                bool isValidityCheckTime = this.isValidityCheckTime( action["notify"][k] );
-                                if( isValidityCheckTime )
+                                if( isValidityCheckTime( action["notify"][k] ) )
                                 {
                                     action["msg_serial"] = iam["msg_serial"];
                                     action["msg_serial_grp"] = iam["msg_serial_grp"];

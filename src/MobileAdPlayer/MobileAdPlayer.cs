@@ -74,11 +74,11 @@ namespace MobileAdPlayer
             {
                 if (RootData.instance.AD_INTERVAL > 0)
                 {
-                    double adWatchingTime = getRemainTime();
+                    double remainTime = getRemainTime();
                     // Shows the remaining seconds as mm:ss, for example 125 as 02:05.
-                    label_time.text = UtilString.ZeroNumberFormat((int)adWatchingTime / 60) + ":" + UtilString.ZeroNumberFormat((int)adWatchingTime % 60);
+                    label_time.text = UtilString.ZeroNumberFormat((int)remainTime / 60) + ":" + UtilString.ZeroNumberFormat((int)remainTime % 60);
 
-                    if (adWatchingTime <= 0)
+                    if (remainTime <= 0)
                     {
 						label_time.text = "00:00";
 						setState(true);
@@ -102,9 +102,9 @@ namespace MobileAdPlayer
 
         private double nextWachingTime = 0;
 
-        private void setState(bool flag)
+        private void setState(bool canWatch)
         {
-            canWatchingAd = flag;
+            canWatchingAd = canWatch;
 
             // The reward amount follows the player's class row, refreshed on every state change.
             ClassRewardTableData watchData = MgrTable.GetValue<ClassRewardTableData>("uid", UserData.instance.classIndex.ToString());
