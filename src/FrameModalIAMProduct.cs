@@ -253,7 +253,7 @@ public class FrameModalIAMProduct : FrameBase
                if (shopPackageData.couponAmount > 0) { reward.Add(RewardType.TICKET, shopPackageData.couponAmount); }
 
                RootData.instance.m_RootView.ShowAlertReward(StringTable.ALERT_TITLE_SHOP, StringTable.ALERT_SHOP_PURCHASE_SUCCESS, reward);
-               UserData.instance.AddDailyMissionCount(14);
+               UserData.instance.AddDailyMissionCount((int)DailyMissionType.HORSE_SHOP_TAP_2_TIMES);
                
                // A one-time offer is disabled after purchase so it is not offered again.
                if (rebuyable == 0)
